@@ -1,0 +1,60 @@
+using ILNumerics.Accelerator.Segmenter;
+using System;
+
+namespace ILNumerics.Accelerator.AST
+{
+    public class SinhNode<T> : UnaryNode
+    {
+
+        public SinhNode(BaseNode A) : base("Sinh",typeof(T),A) { }
+
+        protected SinhNode(SinhNode<T> source) : base(source) { }
+
+        internal SinhNode(Segmenter.AST.SinhNode<T> source, params BaseNode[] children) : base(name: "Sinh",
+                                                                                                 type: typeof(T),
+                                                                                                 A: children[0])
+        {
+            Tag = source.Tag;
+        }
+
+        #region overrides
+
+        /// <inheritdoc />
+        public override BaseNode Clone()
+        {
+            return new SinhNode<T>(this);
+        }
+
+        /// <inheritdoc />
+        public override T1 GetComputationExpression<T1>(T1 varInName, Composer<T1> composer,int targetOutputIndex = 0) 
+        {
+            if (targetOutputIndex == 0)
+            {
+                switch (composer.Kind)
+                {
+                    case SegmentKernelKind.Scalar:
+                        return composer.Compose("(" + typeof(T).Name + ")System.Math.Sinh({0})", varInName);
+
+                    case SegmentKernelKind.Legacy:
+                        return composer.Compose(Name.ToLower() + "({0})", varInName);
+                    case SegmentKernelKind.CLR:
+                        CodeExpression defAction = new CompoundExpression("({0}).Sinh()", varInName as CodeExpression);
+                        CodeExpression elseAction = new CompoundExpression("(" + typeof(T).Name + ")System.Math.Sinh({0})", varInName as CodeExpression);
+                        ConditionalExpression ifelse = new ConditionalExpression(defAction, elseAction, new IsVectorLenUnequalCondition(1));
+
+                        return composer.Compose("{0}", ifelse as T1);
+
+
+                    case SegmentKernelKind.GPU:
+                    case SegmentKernelKind.CPU:
+                        return composer.Compose("sinh({0})", varInName);
+                }
+            }
+            return varInName;
+        }
+        #endregion
+
+    }
+
+
+}

@@ -1,0 +1,18 @@
+using ctypes = ILNumerics.Core;
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
+{
+    /// <summary>
+    /// Public worker for the saturating variant of byte addition; the arithmetic lives in the base.
+    /// </summary>
+    public class ByteSat : BroadcastingBinaryBase<byte, Array<byte>, InArray<byte>, OutArray<byte>, RetArray<byte>, Storage<byte>>
+    {
+        public ByteSat() { }
+                
+        /// <summary>
+        /// Single shared instance; this class keeps no state of its own.
+        /// </summary>
+        public static ByteSat Instance = new ByteSat();
+    }
+}

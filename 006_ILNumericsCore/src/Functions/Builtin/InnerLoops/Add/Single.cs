@@ -1,0 +1,18 @@
+using ctypes = ILNumerics.Core;
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
+{
+    /// <summary>
+    /// Public worker for broadcasting addition of float arrays; the behaviour comes from the base.
+    /// </summary>
+    public class Single : BroadcastingBinaryBase<float, Array<float>, InArray<float>, OutArray<float>, RetArray<float>, Storage<float>>
+    {
+        public Single() { }
+                
+        /// <summary>
+        /// Single shared instance; this class keeps no state of its own.
+        /// </summary>
+        public static Single Instance = new Single();
+    }
+}

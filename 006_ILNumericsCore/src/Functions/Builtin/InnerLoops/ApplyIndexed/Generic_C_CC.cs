@@ -1,0 +1,24 @@
+using System;
+
+using static ILNumerics.Globals;
+
+using ILNumerics.Core;
+using ILNumerics.Core.Threading;
+using ILNumerics.Core.StorageLayer;
+using ILNumerics.Core.Settings;
+using ILNumerics.Core.MemoryManagement;
+using ILNumerics.Core.Exceptions;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.ApplyIndexed {
+    /// <summary>
+    /// Indexed apply worker with three independent element types. The long index passed to the
+    /// delegate comes from the base class loop.
+    /// </summary>
+    internal class Generic_C_CC<Tin1, Tin2, Tout> : BroadcastingBinaryMultiGenericBase_C_CC<Tin1, Array<Tin1>, InArray<Tin1>, OutArray<Tin1>, RetArray<Tin1>, Storage<Tin1>, Tin2, Array<Tin2>, InArray<Tin2>, OutArray<Tin2>, RetArray<Tin2>, Storage<Tin2>, Tout, Array<Tout>, InArray<Tout>, OutArray<Tout>, RetArray<Tout>, Storage<Tout>, Func<Tin1, Tin2, long, Tout>> {
+        /// <summary>
+        /// Shared static instance per closed generic type. Callers use it instead of constructing
+        /// new workers.
+        /// </summary>
+        internal static Generic_C_CC<Tin1, Tin2, Tout> Instance = new Generic_C_CC<Tin1, Tin2, Tout>(); 
+    }
+}

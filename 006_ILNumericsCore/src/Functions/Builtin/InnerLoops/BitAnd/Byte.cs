@@ -1,0 +1,15 @@
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitAnd {
+    /// <summary> 
+    /// Class implements default broadcasting for Mixing functions.
+    /// </summary>
+    /// <typeparam name="Tx">byte</typeparam>
+    public class Byte : BroadcastingBinaryBase<byte, Array<byte>, InArray<byte>, OutArray<byte>, RetArray<byte>, Storage<byte>> {
+        /// <summary>
+        /// Shared instance for byte bitwise and; all broadcasting comes from the binary base class.
+        /// </summary>
+        public static Byte Instance = new Byte();
+    }
+
+}

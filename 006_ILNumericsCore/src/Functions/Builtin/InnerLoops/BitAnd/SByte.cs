@@ -1,0 +1,16 @@
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitAnd {
+    /// <summary> 
+    /// Class implements default broadcasting for Mixing functions.
+    /// </summary>
+    /// <typeparam name="Tx">sbyte</typeparam>
+    public class SByte : BroadcastingBinaryBase<sbyte, Array<sbyte>, InArray<sbyte>, OutArray<sbyte>, RetArray<sbyte>, Storage<sbyte>> {
+        /// <summary>
+        /// Shared instance for sbyte bitwise and; all broadcasting comes from the binary base
+        /// class.
+        /// </summary>
+        public static SByte Instance = new SByte();
+    }
+
+}

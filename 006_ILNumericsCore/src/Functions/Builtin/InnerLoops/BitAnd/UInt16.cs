@@ -1,0 +1,16 @@
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitAnd {
+    /// <summary> 
+    /// Class implements default broadcasting for Mixing functions.
+    /// </summary>
+    /// <typeparam name="Tx">ushort</typeparam>
+    public class UInt16 : BroadcastingBinaryBase<ushort, Array<ushort>, InArray<ushort>, OutArray<ushort>, RetArray<ushort>, Storage<ushort>> {
+        /// <summary>
+        /// Shared instance for ushort bitwise and; all broadcasting comes from the binary base
+        /// class.
+        /// </summary>
+        public static UInt16 Instance = new UInt16();
+    }
+
+}

@@ -1,0 +1,15 @@
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftLeft {
+    /// <summary> 
+    /// Class implements default broadcasting for Mixing functions.
+    /// </summary>
+    /// <typeparam name="Tx">byte</typeparam>
+    public class Byte : BroadcastingBinaryBase<byte, Array<byte>, InArray<byte>, OutArray<byte>, RetArray<byte>, Storage<byte>> {
+        /// <summary>
+        /// Shared instance for byte left shift; the shift amount uses the same byte element type.
+        /// </summary>
+        public static Byte Instance = new Byte();
+    }
+
+}

@@ -1,0 +1,16 @@
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftLeft {
+    /// <summary> 
+    /// Class implements default broadcasting for Mixing functions.
+    /// </summary>
+    /// <typeparam name="Tx">ushort</typeparam>
+    public class UInt16 : BroadcastingBinaryBase<ushort, Array<ushort>, InArray<ushort>, OutArray<ushort>, RetArray<ushort>, Storage<ushort>> {
+        /// <summary>
+        /// Shared instance for ushort left shift; the shift amount uses the same ushort element
+        /// type.
+        /// </summary>
+        public static UInt16 Instance = new UInt16();
+    }
+
+}

@@ -1,0 +1,15 @@
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftRight {
+    /// <summary> 
+    /// Class implements default broadcasting for Mixing functions.
+    /// </summary>
+    /// <typeparam name="Tx">int</typeparam>
+    public class Int32 : BroadcastingBinaryBase<int, Array<int>, InArray<int>, OutArray<int>, RetArray<int>, Storage<int>> {
+        /// <summary>
+        /// Shared instance for int right shift; the shift amount uses the same int element type.
+        /// </summary>
+        public static Int32 Instance = new Int32();
+    }
+
+}

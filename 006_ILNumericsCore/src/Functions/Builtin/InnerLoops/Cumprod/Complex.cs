@@ -1,0 +1,21 @@
+using System;
+using System.Runtime.CompilerServices;
+using Apred = ILNumerics.Storage.TransparentStorageBase.ArrayParameterReductionDelegate;
+using static ILNumerics.Core.Functions.Builtin.InnerLoops.BuiltinFunctions;
+using ILNumerics.Core.StorageLayer;
+
+//![CodeContractsIgnoreClass]
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumprod
+{
+    /// <summary>
+    /// Complex running product. The output has the same size and element type as the input, so the
+    /// same-size base provides the kernel.
+    /// </summary>
+    class Complex : UnarySameTypeSameSizeBase<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Storage<complex>>
+    {
+        #region singleton instance
+        internal static Complex Instance = new Complex();
+        #endregion
+    }
+}

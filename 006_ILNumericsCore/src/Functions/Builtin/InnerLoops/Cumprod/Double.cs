@@ -1,0 +1,21 @@
+using System;
+using System.Runtime.CompilerServices;
+using Apred = ILNumerics.Storage.TransparentStorageBase.ArrayParameterReductionDelegate;
+using static ILNumerics.Core.Functions.Builtin.InnerLoops.BuiltinFunctions;
+using ILNumerics.Core.StorageLayer;
+
+//![CodeContractsIgnoreClass]
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumprod
+{
+    /// <summary>
+    /// Double running product. The output has the same size and element type as the input, so the
+    /// same-size base provides the kernel.
+    /// </summary>
+    class Double : UnarySameTypeSameSizeBase<double, Array<double>, InArray<double>, OutArray<double>, RetArray<double>, Storage<double>>
+    {
+        #region singleton instance
+        internal static Double Instance = new Double();
+        #endregion
+    }
+}

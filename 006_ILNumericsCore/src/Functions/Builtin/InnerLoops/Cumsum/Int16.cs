@@ -1,0 +1,21 @@
+using System;
+using System.Runtime.CompilerServices;
+using Apred = ILNumerics.Storage.TransparentStorageBase.ArrayParameterReductionDelegate;
+using static ILNumerics.Core.Functions.Builtin.InnerLoops.BuiltinFunctions;
+using ILNumerics.Core.StorageLayer;
+
+//![CodeContractsIgnoreClass]
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumsum
+{
+    /// <summary>
+    /// Int16 running sum. The output has the same size and type as the input, so the same-size base
+    /// provides the whole kernel.
+    /// </summary>
+    class Int16 : UnarySameTypeSameSizeBase<short, Array<short>, InArray<short>, OutArray<short>, RetArray<short>, Storage<short>>
+    {
+        #region singleton instance
+        internal static Int16 Instance = new Int16();
+        #endregion
+    }
+}

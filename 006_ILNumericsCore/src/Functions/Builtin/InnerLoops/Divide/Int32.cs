@@ -1,0 +1,15 @@
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
+    /// <summary> 
+    /// Class implements default broadcasting for Mixing functions.
+    /// </summary>
+    /// <typeparam name="Tx">int</typeparam>
+    public class Int32 : BroadcastingBinaryBase<int, Array<int>, InArray<int>, OutArray<int>, RetArray<int>, Storage<int>> {
+        /// <summary>
+        /// Shared instance for plain int division; all broadcasting comes from the binary base.
+        /// </summary>
+        public static Int32 Instance = new Int32();
+    }
+
+}

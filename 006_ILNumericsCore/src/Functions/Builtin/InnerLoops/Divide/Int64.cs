@@ -1,0 +1,16 @@
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
+    /// <summary> 
+    /// Class implements default broadcasting for Mixing functions.
+    /// </summary>
+    /// <typeparam name="Tx">long</typeparam>
+    public class Int64 : BroadcastingBinaryBase<long, Array<long>, InArray<long>, OutArray<long>, RetArray<long>, Storage<long>> {
+        /// <summary>
+        /// Shared instance for plain long division; all broadcasting comes from the binary base
+        /// class.
+        /// </summary>
+        public static Int64 Instance = new Int64();
+    }
+
+}

@@ -1,0 +1,16 @@
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
+    /// <summary> 
+    /// Class implements default broadcasting for logical functions.
+    /// </summary>
+    /// <typeparam name="Tx">short</typeparam>
+    internal class Int16 : BroadcastingLogicalBase<short, Array<short>, InArray<short>, OutArray<short>, RetArray<short>, Storage<short>> {
+        /// <summary>
+        /// Single shared instance for short equality tests; all broadcasting and comparison logic
+        /// is inherited from the base.
+        /// </summary>
+        internal static Int16 Instance = new Int16();
+    }
+
+}

@@ -1,0 +1,195 @@
+using System;
+using System.Runtime.CompilerServices;
+using ILNumerics.Core.StorageLayer;
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Min
+{
+    /// <summary>
+    /// Min reduction for uint elements along the last dimension, with and without recording the
+    /// minimum's position.
+    /// </summary>
+    internal unsafe class UInt32 : ReduceSameTypeBaseIndices<uint, Array<uint>, InArray<uint>, OutArray<uint>, RetArray<uint>, Storage<uint>>
+    {
+#pragma warning disable 1591
+        /// <summary>
+        /// The header holds nd at [0], the byte offset at [2], the highest indices from [3], and
+        /// then the byte strides. Positions are written as long.
+        /// </summary>
+        override unsafe public void Strided64Indices(byte* pSrc, byte* pDest, byte* pIndices, long start, long len, long* bsdIn, long* bsdOut)
+        {
+            // Dimensions
+            uint nd = (uint)(*bsdIn);
+            // dims stores the highest index, so each length is dims + 1.
+            long* dims = bsdIn + 3;
+            long* pSS = (long*)((byte*)(bsdIn + 3) + nd * sizeof(long));
+            long* pSD = (long*)((byte*)(bsdOut + 3) + nd * sizeof(long));
+            // note: indices are Int64
+            long* pSI = (long*)((byte*)(bsdOut + 6) + nd * 3 * sizeof(long));
+            // length of the reduced dimension
+            long rl = (dims[nd - 1] + 1);
+            // stride on reeuced dimension
+            long pS__ = *((long*)((byte*)pSS + (nd - 1) * sizeof(long)));
+            // number of non-reduced dimensions
+            nd--;
+            // array of size of final dims
+            long* idx = stackalloc long[System.Math.Max((int)nd, 1)];
+            // setup pointers
+            pSrc += bsdIn[2];
+            // start is split column-major. With highest indices {2,3}, start 7 gives idx {1,2}.
+            pDest += bsdOut[2];
+            // initial index and data offsets
+            long tmp = *idx = start;
+            int d = 0;
+            for (; tmp > 0 && d < nd; d++)
+            {
+                idx[d] = tmp % (dims[d] + 1);
+                tmp /= dims[d] + 1;
+                // increment data pointer
+                pSrc += idx[d] * pSS[d];
+                pDest += idx[d] * pSD[d];
+                pIndices += idx[d] * pSI[d];
+            }
+            // set the rest to zero
+            for (; d < nd; d++)
+            {
+                idx[d] = 0;
+            }
+            // now execute
+            while (true)
+            {
+
+                // AND THE ACTUAL INNER LOOP 
+                byte* pSrc__ = pSrc;
+                // The reduced dimension must hold at least one element, because it is read without
+                // a check.
+                long _i = 0;
+                long ridx = -1;
+                
+                uint v = *(uint*)(pSrc__ + _i * pS__);
+
+                // The strict comparison keeps the earliest position among equal minima.
+                ridx = _i++;
+                for (; _i < rl; _i++)
+                {
+                    if(*(uint*)(pSrc__ + _i * pS__) < v)
+                    {
+                        v = *(uint*)(pSrc__ + _i * pS__);
+                        ridx = _i;
+                    }
+                }
+                *(int*)(pDest) = (int)v;
+                *(long*)(pIndices) = ridx;
+                // With the post-decrement, len+1 results are written.
+                if (len-- == 0) break;
+
+                // increment on last dimension fortran style
+                for (d = 0; d < nd; d++) {
+                    // Carry step: past the top index, rewind stride*dims[d] to index 0 and advance
+                    // the next dimension.
+                    if (idx[d] < dims[d])
+                    {
+                        pSrc += pSS[d];
+                        pDest += pSD[d];
+                        pIndices += pSI[d];
+                        idx[d]++;
+                        break;
+                    } else
+                    {
+                        pSrc -= pSS[d] * dims[d];
+                        pDest -= pSD[d] * dims[d];
+                        pIndices -= pSI[d] * dims[d];
+                        idx[d] = 0;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// strided
+        /// </summary>
+        override unsafe public void Strided64(byte * pSrc, byte * pDest, long start, long len, long* bsdIn, long* bsdOut)
+        {
+            // Dimensions
+            uint nd = (uint)(*bsdIn);
+            long* dims = bsdIn + 3;
+            long* pSS = (long*)((byte*)(bsdIn + 3) + nd * sizeof(long));
+            long* pSD = (long*)((byte*)(bsdOut + 3) + nd * sizeof(long));
+            // length of the reduced dimension
+            long rl = (dims[nd - 1] + 1);
+            // stride on reeuced dimension
+            long pS__ = *((long *)((byte*)pSS + (nd - 1) * sizeof(long)));
+            // number of non-reduced dimensions
+            nd--;
+            // array of size of final dims
+            long* idx = stackalloc long[System.Math.Max((int)nd, 1)];
+            // setup pointers
+            pSrc += bsdIn[2];
+            pDest += bsdOut[2];
+            // initial index and data offsets
+            long tmp = *idx = start;
+            int d = 0;
+            for (; tmp > 0 && d < nd; d++)
+            {
+                idx[d] = tmp % (dims[d] + 1);
+                tmp /= dims[d] + 1;
+                // increment data pointer
+                pSrc += idx[d] * pSS[d];
+                pDest += idx[d] * pSD[d];
+            }
+            // set the rest to zero
+            for (; d < nd; d++)
+            {
+                idx[d] = 0;
+            }
+            // now execute
+            while (true)
+            {
+
+                // AND THE ACTUAL INNER LOOP 
+                // start value and 
+                long i = rl;
+                uint inv;
+                byte* pTS = pSrc;
+                // The seed is compared with itself once, and the loop runs rl times.
+                uint value = (uint)(*(uint*)pTS);
+                while (i-- > 0)
+                {
+                    inv = (uint)(*(uint*)pTS);
+                    if (inv < value)
+                    {
+                        value = inv;
+                    }
+                    pTS += pS__;
+                }
+                *(int*)(pDest) = (int)value;
+
+                // With the pre-decrement, exactly len results are written, so len must be at least
+                // 1.
+                if ((--len) == 0) break;
+
+                // increment on last dimension
+                for (d = 0; d < nd; d++)
+                {
+                    if (idx[d] < dims[d])
+                    {
+                        pSrc += pSS[d];
+                        pDest += pSD[d];
+                        idx[d]++;
+                        break;
+                    }
+                    else
+                    {
+                        pSrc -= pSS[d] * dims[d];
+                        pDest -= pSD[d] * dims[d];
+                        idx[d] = 0;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// A stateless singleton shared by all callers.
+        /// </summary>
+        internal static UInt32 Instance = new UInt32();
+        #pragma warning restore 1591
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+using static ILNumerics.Globals;
+
+
+using ILNumerics.Core;
+using ILNumerics.Core.Threading;
+using ILNumerics.Core.StorageLayer;
+using ILNumerics.Core.Settings;
+using ILNumerics.Core.MemoryManagement;
+using ILNumerics.Core.Exceptions;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or {
+    /// <summary>
+    /// Logical OR worker for ulong arrays, built on the same logical base class as the AND workers.
+    /// </summary>
+    internal class UInt64 : BroadcastingLogicalBase<System.UInt64, ILNumerics.Array<System.UInt64>, InArray<System.UInt64>, OutArray<System.UInt64>, RetArray<System.UInt64>, Storage<System.UInt64>> {
+
+        /// <summary>
+        /// Shared singleton, so it must hold no per-call state.
+        /// </summary>
+        internal static UInt64 Instance = new UInt64();
+
+    }
+}

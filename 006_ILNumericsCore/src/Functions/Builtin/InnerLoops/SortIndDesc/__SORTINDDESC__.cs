@@ -1,0 +1,76 @@
+using System;
+using System.Numerics;
+using System.Runtime.CompilerServices;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.SortIndDesc
+{
+    /// <summary>
+    /// Descending sort with index output for double. The behaviour comes entirely from the base
+    /// class, and this type only selects the element type.
+    /// </summary>
+    internal class Double : UnaryInplaceAxisIndicesBase<double, ILNumerics.Array<double>, ILNumerics.InArray<double>, ILNumerics.OutArray<double>, ILNumerics.RetArray<double>, ILNumerics.Core.StorageLayer.Storage<double>>
+    {
+        /// <summary>
+        /// Shared singleton used as the entry point for this element type.
+        /// </summary>
+        internal static Double Instance = new Double();
+    }
+
+    /// <summary>
+    /// The fcomplex variant. How complex values are ordered is decided by the base class.
+    /// </summary>
+    internal class FComplex : UnaryInplaceAxisIndicesBase<fcomplex, ILNumerics.Array<fcomplex>, ILNumerics.InArray<fcomplex>, ILNumerics.OutArray<fcomplex>, ILNumerics.RetArray<fcomplex>, ILNumerics.Core.StorageLayer.Storage<fcomplex>>
+    {
+        internal static FComplex Instance = new FComplex();
+    }
+    internal class Complex : UnaryInplaceAxisIndicesBase<ILNumerics.complex, ILNumerics.Array<ILNumerics.complex>, ILNumerics.InArray<ILNumerics.complex>, ILNumerics.OutArray<ILNumerics.complex>, ILNumerics.RetArray<ILNumerics.complex>, ILNumerics.Core.StorageLayer.Storage<ILNumerics.complex>>
+    {
+        internal static Complex Instance = new Complex();
+    }
+    internal class Single : UnaryInplaceAxisIndicesBase<float, ILNumerics.Array<float>, ILNumerics.InArray<float>, ILNumerics.OutArray<float>, ILNumerics.RetArray<float>, ILNumerics.Core.StorageLayer.Storage<float>>
+    {
+        internal static Single Instance = new Single();
+    }
+    /// <summary>
+    /// Integer variants follow. Each one differs only in its type arguments.
+    /// </summary>
+    internal class Int64 : UnaryInplaceAxisIndicesBase<long, ILNumerics.Array<long>, ILNumerics.InArray<long>, ILNumerics.OutArray<long>, ILNumerics.RetArray<long>, ILNumerics.Core.StorageLayer.Storage<long>>
+    {
+        internal static Int64 Instance = new Int64();
+    }
+
+    internal class UInt64 : UnaryInplaceAxisIndicesBase<ulong, ILNumerics.Array<ulong>, ILNumerics.InArray<ulong>, ILNumerics.OutArray<ulong>, ILNumerics.RetArray<ulong>, ILNumerics.Core.StorageLayer.Storage<ulong>>
+    {
+        internal static UInt64 Instance = new UInt64();
+    }
+
+    internal class Int32 : UnaryInplaceAxisIndicesBase<int, ILNumerics.Array<int>, ILNumerics.InArray<int>, ILNumerics.OutArray<int>, ILNumerics.RetArray<int>, ILNumerics.Core.StorageLayer.Storage<int>>
+    {
+        internal static Int32 Instance = new Int32();
+    }
+
+    internal class UInt32 : UnaryInplaceAxisIndicesBase<uint, ILNumerics.Array<uint>, ILNumerics.InArray<uint>, ILNumerics.OutArray<uint>, ILNumerics.RetArray<uint>, ILNumerics.Core.StorageLayer.Storage<uint>>
+    {
+        internal static UInt32 Instance = new UInt32();
+    }
+
+    internal class Int16 : UnaryInplaceAxisIndicesBase<short, ILNumerics.Array<short>, ILNumerics.InArray<short>, ILNumerics.OutArray<short>, ILNumerics.RetArray<short>, ILNumerics.Core.StorageLayer.Storage<short>>
+    {
+        internal static Int16 Instance = new Int16();
+    }
+
+    internal class UInt16 : UnaryInplaceAxisIndicesBase<ushort, ILNumerics.Array<ushort>, ILNumerics.InArray<ushort>, ILNumerics.OutArray<ushort>, ILNumerics.RetArray<ushort>, ILNumerics.Core.StorageLayer.Storage<ushort>>
+    {
+        internal static UInt16 Instance = new UInt16();
+    }
+
+    internal class SByte : UnaryInplaceAxisIndicesBase<sbyte, ILNumerics.Array<sbyte>, ILNumerics.InArray<sbyte>, ILNumerics.OutArray<sbyte>, ILNumerics.RetArray<sbyte>, ILNumerics.Core.StorageLayer.Storage<sbyte>>
+    {
+        internal static SByte Instance = new SByte();
+    }
+
+    internal class Byte : UnaryInplaceAxisIndicesBase<byte, ILNumerics.Array<byte>, ILNumerics.InArray<byte>, ILNumerics.OutArray<byte>, ILNumerics.RetArray<byte>, ILNumerics.Core.StorageLayer.Storage<byte>>
+    {
+        internal static Byte Instance = new Byte();
+    }
+}

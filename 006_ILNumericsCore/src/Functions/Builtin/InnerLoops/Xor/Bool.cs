@@ -1,0 +1,25 @@
+using Storage = ILNumerics.Core.StorageLayer.LogicalStorage;
+using ctypes = ILNumerics.Core;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
+{
+    /// <summary>
+    /// Logical variant; it uses LogicalStorage and Logical arrays in place of Storage and Array
+    /// types.
+    /// </summary>
+    internal class Bool : BroadcastingLogicalBase<bool, Logical, InLogical, OutLogical, RetLogical, Storage>
+    {
+        #region loops declaration
+
+        public Bool() { }
+        
+        #endregion
+
+        /// <summary>
+        /// Single shared worker for element-wise XOR on logical arrays; reuse it rather than
+        /// allocating.
+        /// </summary>
+        internal static Bool Instance = new Bool();
+      
+    }
+}

@@ -1,0 +1,18 @@
+using ctypes = ILNumerics.Core;
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
+{
+    /// <summary>
+    /// Shared worker for XOR on byte arrays; all behaviour comes from the base class.
+    /// </summary>
+    internal class Byte : BroadcastingLogicalBase<byte, Array<byte>, InArray<byte>, OutArray<byte>, RetArray<byte>, Storage<byte>>
+    {
+        public Byte() { }
+                
+        /// <summary>
+        /// Single shared instance; this class keeps no state of its own.
+        /// </summary>
+        internal static Byte Instance = new Byte();
+    }
+}

@@ -1,0 +1,18 @@
+using ctypes = ILNumerics.Core;
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
+{
+    /// <summary>
+    /// Shared worker for XOR on double arrays; all behaviour comes from the broadcasting base.
+    /// </summary>
+    internal class Double : BroadcastingLogicalBase<double, Array<double>, InArray<double>, OutArray<double>, RetArray<double>, Storage<double>>
+    {
+        public Double() { }
+                
+        /// <summary>
+        /// Single shared instance; this class keeps no state of its own.
+        /// </summary>
+        internal static Double Instance = new Double();
+    }
+}

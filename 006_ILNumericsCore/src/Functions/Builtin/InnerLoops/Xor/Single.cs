@@ -1,0 +1,18 @@
+using ctypes = ILNumerics.Core;
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
+{
+    /// <summary>
+    /// Shared worker for XOR on float arrays; all behaviour comes from the broadcasting base.
+    /// </summary>
+    internal class Single : BroadcastingLogicalBase<float, Array<float>, InArray<float>, OutArray<float>, RetArray<float>, Storage<float>>
+    {
+        public Single() { }
+                
+        /// <summary>
+        /// Single shared instance; this class keeps no state of its own.
+        /// </summary>
+        internal static Single Instance = new Single();
+    }
+}

@@ -1,0 +1,18 @@
+using ctypes = ILNumerics.Core;
+using ILNumerics.Core.StorageLayer;
+
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
+{
+    /// <summary>
+    /// Shared worker for XOR on ushort arrays; all behaviour comes from the broadcasting base.
+    /// </summary>
+    internal class UInt16 : BroadcastingLogicalBase<ushort, Array<ushort>, InArray<ushort>, OutArray<ushort>, RetArray<ushort>, Storage<ushort>>
+    {
+        public UInt16() { }
+                
+        /// <summary>
+        /// Single shared instance; this class keeps no state of its own.
+        /// </summary>
+        internal static UInt16 Instance = new UInt16();
+    }
+}

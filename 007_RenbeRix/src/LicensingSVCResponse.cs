@@ -1,0 +1,27 @@
+using System;
+
+namespace RenbeRix {
+    /// <summary>
+    /// Result object of licensing operations
+    /// </summary>
+    public class LicensingSVCResponse
+    {
+        /// <summary>
+        /// Gets or sets the message.
+        /// </summary>
+        /// <value>The message.</value>
+        public String Message { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether this instance is success.
+        /// </summary>
+        /// <value><c>true</c> if this instance is success; otherwise, <c>false</c>.</value>
+        public bool IsSuccess { get; set; }
+
+        /// <summary>
+        /// Gets or sets the content.
+        /// </summary>
+        /// <value>The content.</value>
+        public String Content { get; set; }
+    }
+}
