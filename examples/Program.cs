@@ -1,0 +1,19 @@
+using System;
+
+namespace Examples
+{
+    // One short example per part, started with the part's name: dotnet run --project examples -- <part>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string part = args.Length > 0 ? args[0] : "";
+            switch (part)
+            {
+                default:
+                    Console.WriteLine("usage: dotnet run --project examples -- <part>");
+                    return part == "" ? 0 : 1;
+            }
+        }
+    }
+}
