@@ -10,6 +10,9 @@ namespace Examples
             string part = args.Length > 0 ? args[0] : "";
             switch (part)
             {
+                case "dsp":
+                    DspExample.Run();
+                    return 0;
                 default:
                     Console.WriteLine("usage: dotnet run --project examples -- <part>");
                     return part == "" ? 0 : 1;

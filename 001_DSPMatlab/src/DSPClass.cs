@@ -52,10 +52,9 @@ namespace DSPMatlab
 
 	  string ctfFilePath= assembly.Location;
 
-	  // Keeps everything before the last backslash, so a location such as C:\app\bin\DSPMatlab.dll
-	  // becomes C:\app\bin. Only the backslash is searched for; a location without one makes
-	  // LastIndexOf return -1 and Remove throw, and the catch below turns that into ex_.
-	  int lastDelimiter= ctfFilePath.LastIndexOf(@"\");
+	  // Keeps everything before the last directory separator of this platform, so a location such
+	  // as C:\app\bin\DSPMatlab.dll or /app/bin/DSPMatlab.dll becomes C:\app\bin or /app/bin.
+	  int lastDelimiter= ctfFilePath.LastIndexOf(Path.DirectorySeparatorChar);
 	  
 	  ctfFilePath= ctfFilePath.Remove(lastDelimiter, (ctfFilePath.Length - lastDelimiter));
 
