@@ -13,6 +13,9 @@ namespace Examples
                 case "dsp":
                     DspExample.Run();
                     return 0;
+                case "licensing":
+                    LicensingExample.Run();
+                    return 0;
                 default:
                     Console.WriteLine("usage: dotnet run --project examples -- <part>");
                     return part == "" ? 0 : 1;

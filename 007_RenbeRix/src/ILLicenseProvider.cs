@@ -61,8 +61,8 @@ namespace RenbeRix
                 }
                 catch (LicenseException e)
                 {
-                    Trace.WriteLine("No license found for type: {0}", type.ToString());
-                    Trace.WriteLine("Reason: {0}", e.ToString());
+                    Trace.WriteLine(String.Format("No license found for type: {0}", type.ToString()));
+                    Trace.WriteLine(String.Format("Reason: {0}", e.ToString()));
                     // If exceptions are not allowed, a failed lookup ends with null, and the
                     // caller treats null as "not licensed".
                     if (allowExceptions)

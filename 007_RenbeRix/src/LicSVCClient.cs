@@ -59,7 +59,7 @@ namespace RenbeRix
                 uri = new Uri(LicenseManager.LicenseDefaultWebSVCUri);
             // prepare URI: format the license request
             UriBuilder uriBuilder = new UriBuilder(uri);
-            uriBuilder.Query = string.Format("guid={0}&email={1}&machinekey={2}&data={3}", guid.ToString(), Uri.EscapeDataString(email), Uri.EscapeDataString(machineKey), Uri.EscapeDataString(Environment.UserDomainName + "\\" + Environment.UserName));
+            uriBuilder.Query = string.Format("guid={0}&email={1}&machinekey={2}&data={3}", guid.ToString(), Uri.EscapeDataString(email ?? String.Empty), Uri.EscapeDataString(machineKey), Uri.EscapeDataString(Environment.UserDomainName + "\\" + Environment.UserName));
             uri = uriBuilder.Uri;
 
             try
@@ -148,13 +148,17 @@ namespace RenbeRix
             }
             catch (WebException ex)
             {
-                // The event log entry is written before the message is chosen. If writing it
-                // throws, the exception escapes OnResponse and the callback is not reached.
-                using (EventLog eventLog = new EventLog("Application"))
+                // The event log entry is written before the message is chosen. A failure to write
+                // it (no event log on this platform) is swallowed, so the callback is still reached.
+                try
                 {
-                    eventLog.Source = "Application";
-                    eventLog.WriteEntry("RenbeRix SVC - Failure: " + ex.ToString(), System.Diagnostics.EventLogEntryType.Error, 101, 1);
+                    using (EventLog eventLog = new EventLog("Application"))
+                    {
+                        eventLog.Source = "Application";
+                        eventLog.WriteEntry("RenbeRix SVC - Failure: " + ex.ToString(), System.Diagnostics.EventLogEntryType.Error, 101, 1);
+                    }
                 }
+                catch (Exception) { }
 
                 // A 404 is worded as the server being temporarily down; every other web failure
                 // points the user at firewall settings.
@@ -166,11 +170,15 @@ namespace RenbeRix
             }
             catch (Exception ex)
             {
-                using (EventLog eventLog = new EventLog("Application"))
+                try
                 {
-                    eventLog.Source = "Application";
-                    eventLog.WriteEntry("RenbeRix SVC - Failure: " + ex.ToString(), System.Diagnostics.EventLogEntryType.Error, 101, 1);
+                    using (EventLog eventLog = new EventLog("Application"))
+                    {
+                        eventLog.Source = "Application";
+                        eventLog.WriteEntry("RenbeRix SVC - Failure: " + ex.ToString(), System.Diagnostics.EventLogEntryType.Error, 101, 1);
+                    }
                 }
+                catch (Exception) { }
                 response.Message = "There was an error downloading the licenses from the RenbeRix server. If the problem remains consider using offline activation or ask us for help: support@vendor.example";
             }
 

@@ -935,6 +935,51 @@ namespace ILNumerics.Core.Misc
             }
             return isSorted;
         }
+        // copy of fcomplex version, type adjusted to 'complex'
+        private unsafe static bool checkNaNDesc(long lo, ref long hi, long inc, complex* vec)
+        {
+            bool isSorted = true;
+            long i = lo, swp = lo;
+            if (hi == lo)
+            {
+                if (complex.IsNaN(vec[lo]))
+                    hi = lo - inc;
+                return true;
+            }
+            complex prev = vec[i];
+            for (; i <= hi; i += inc)
+            {
+                complex curr = vec[i];
+                if (complex.IsNaN(curr))
+                {
+                    // careful: actual search start can be 
+                    // beyond the currently processed element
+                    // we are just swapping along the track here. 
+                    // Consider vec = [1, 2]: 2 is not followed by NaNs
+                    swp = Math.Max(swp, i + inc);
+                    long hi1 = hi; // workaroung pointer sizes
+                    for (; swp <= hi1 && complex.IsNaN(vec[swp]); swp += inc) ;
+                    hi = hi1;
+                    if (swp > hi)
+                    {
+                        hi = i - inc; // vec[] is left sorted until i-inc (alo NaN free!)
+                        // we are DONE: 
+                        break;
+                    }
+                    else
+                    {
+                        vec[i] = vec[swp];
+                        vec[swp] = complex.NaN;
+                    }
+                }
+                if (isSorted && vec[i] > prev)
+                {
+                    isSorted = false;
+                }
+                prev = vec[i];
+            }
+            return isSorted;
+        }
         #endregion
         #endregion
     }

@@ -32,7 +32,7 @@ namespace ILNumerics.Core.Misc
     /// </list>
     /// </para>
     /// </remarks>
-    public static class QuickSort
+    public static partial class QuickSort
     {
         /// <summary>
         /// Descending sort of unsigned integer

@@ -36,7 +36,7 @@ namespace ILNumerics.Core.Misc
                 // Both sides are scaled by inc because lo and hi are strided offsets. With inc = 3
                 // and a threshold of 10, a range spans at least 30 offsets before it gets
                 // partitioned.
-                if (hi - lo >= Settings.MinimumQuicksortLength * inc)
+                if (hi - lo >= ILNumerics.Settings.MinimumQuicksortLength * inc)
                 {
                     // if (there are at least more than MinimumQuicksortLength elements:
                     m = lo + (int)((hi - lo) / inc / 2) * inc;     // find middle index
@@ -193,7 +193,7 @@ namespace ILNumerics.Core.Misc
                 // Descending order mirrors the ascending code. Here vec[lo] receives the largest
                 // sample and vec[hi] the smallest, and they act as sentinels for the reversed
                 // scans.
-                if (hi - lo >= Settings.MinimumQuicksortLength * inc)
+                if (hi - lo >= ILNumerics.Settings.MinimumQuicksortLength * inc)
                 {
                     // if (there are at least MinimumQuicksortLength elements:
                     m = lo + (int)((hi - lo) / inc / 2) * inc;     // find middle index
@@ -318,7 +318,7 @@ namespace ILNumerics.Core.Misc
             long m; long i; //  middle and actual index
             while (true)
             {
-                if (hi - lo >= Settings.MinimumQuicksortLength * inc)
+                if (hi - lo >= ILNumerics.Settings.MinimumQuicksortLength * inc)
                 {
                     // if (there are at least more than MinimumQuicksortLength elements:
                     m = lo + (int)((hi - lo) / inc / 2) * inc;     // find middle index
@@ -451,7 +451,7 @@ namespace ILNumerics.Core.Misc
             long m; long i; //  middle and actual index
             while (true)
             {
-                if (hi - lo >= Settings.MinimumQuicksortLength * inc)
+                if (hi - lo >= ILNumerics.Settings.MinimumQuicksortLength * inc)
                 {
                     // if (there are at least more than MinimumQuicksortLength elements:
                     m = lo + (int)((hi - lo) / inc / 2) * inc;     // find middle index
@@ -572,7 +572,7 @@ namespace ILNumerics.Core.Misc
             long m; long i; //  middle and actual index
             while (true)
             {
-                if (hi - lo >= Settings.MinimumQuicksortLength * inc)
+                if (hi - lo >= ILNumerics.Settings.MinimumQuicksortLength * inc)
                 {
                     // if (there are at least more than MinimumQuicksortLength elements:
                     m = lo + (int)((hi - lo) / inc / 2) * inc;     // find middle index
@@ -689,7 +689,7 @@ namespace ILNumerics.Core.Misc
             long m; long i; //  middle and actual index
             while (true)
             {
-                if (hi - lo >= Settings.MinimumQuicksortLength * inc)
+                if (hi - lo >= ILNumerics.Settings.MinimumQuicksortLength * inc)
                 {
                     // if (there are at least more than MinimumQuicksortLength elements:
                     m = lo + (int)((hi - lo) / inc / 2) * inc;     // find middle index

@@ -10,7 +10,7 @@ namespace ILNumerics.Core.Misc
     /// variants apply every move to vecIdx at the same offset, so vecIdx must have the same stride
     /// layout as vec.
     /// </summary>
-    public static class QuickSort
+    public static partial class QuickSort
     {
         /// <summary>
         /// Ascending sort of int values; vecIdx is permuted in step with vec.

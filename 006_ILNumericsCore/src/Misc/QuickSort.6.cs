@@ -43,7 +43,7 @@ namespace ILNumerics.Core.Misc {
                 // hence -> LOOP
 
                 // shortcut: recurse for parts which are not so big any more.
-                if (hi - lo < Settings.MinimumQuicksortLength * inc) {
+                if (hi - lo < ILNumerics.Settings.MinimumQuicksortLength * inc) {
                     // for this, we use insertion sort
                     for (c = lo + inc; c <= hi; c += inc) {
                         // The element at c is saved so that larger elements can shift up one
@@ -183,7 +183,7 @@ namespace ILNumerics.Core.Misc {
                 // hence -> LOOP
 
                 // shortcut: recurse for parts which are not so big any more.
-                if (hi - lo < Settings.MinimumQuicksortLength * inc) {
+                if (hi - lo < ILNumerics.Settings.MinimumQuicksortLength * inc) {
                     // for this, we use insertion sort
                     for (c = lo + inc; c <= hi; c += inc) {
                         d = vec[c];
@@ -308,7 +308,7 @@ namespace ILNumerics.Core.Misc {
                 // hence -> LOOP
 
                 // shortcut: recurse for parts which are not so big any more.
-                if (hi - lo < Settings.MinimumQuicksortLength * inc) {
+                if (hi - lo < ILNumerics.Settings.MinimumQuicksortLength * inc) {
                     // for this, we use insertion sort
                     for (c = lo + inc; c <= hi; c += inc) {
                         // The index is carried with its value; every move of vec below is mirrored
@@ -442,7 +442,7 @@ namespace ILNumerics.Core.Misc {
                 // hence -> LOOP
 
                 // shortcut: recurse for parts which are not so big any more.
-                if (hi - lo < Settings.MinimumQuicksortLength * inc) {
+                if (hi - lo < ILNumerics.Settings.MinimumQuicksortLength * inc) {
                     // for this, we use insertion sort
                     for (c = lo + inc; c <= hi; c += inc) {
                         d = vec[c]; tmp_index = vecIdx[c];

@@ -20,10 +20,10 @@ namespace RenbeRix {
     /// the user registry and by verifying runtime licenses embedded into assemblies.
     /// </summary>
     [SecuritySafeCritical]
-    internal class ILLicenseManager {
+    internal class LicenseManager {
         readonly HashSet<Type> licensedTypes = new HashSet<Type>();
 
-        internal static ILLicenseManager Current {
+        internal static LicenseManager Current {
             get { return m_instance; }
         }
 
@@ -67,7 +67,7 @@ namespace RenbeRix {
 
         private static readonly ConcurrentDictionary<string, bool> m_assemblyCache = new ConcurrentDictionary<string, bool>();
         private static readonly object s_typesCacheSyncObject = new object();
-        private static readonly ILLicenseManager m_instance = new ILLicenseManager();
+        private static readonly LicenseManager m_instance = new LicenseManager();
         private static readonly Nullable<bool> verified = null;
 
         /// <summary>
@@ -77,15 +77,15 @@ namespace RenbeRix {
 
         private object m_lockObject = new object();
 
-        internal static IEnumerable<T> GetLicenses<T>(string root = DefaultRegLicKeyLocationShared) 
+        internal static IEnumerable<T> GetLicenses<T>(string root = DefaultRegLicKeyLocationShared, bool viewFilter = false) 
         where T : ILLicense {
             var l0 = typeof(T).Name.ToString().Split('.');
             var clsName = l0[l0.Length - 1];
-            IEnumerable<string> l1 = ILLicenseManager.GetLicensesStringsFromRegistry(root);
+            IEnumerable<string> l1 = LicenseManager.GetLicensesStringsFromRegistry(root ?? DefaultRegLicKeyLocationShared);
 
             // retrieve all licenses of the requested type
             IEnumerable<T> licenses = l1.Where(code => code.Contains(clsName))
-                                        .Select(l2 => ILLicense.Create(l2) as T)
+                                        .Select(l2 => ILLicense.Create(l2, viewFilter) as T)
                                         .Where(l3 => l3 != null);
             return licenses;
         }
@@ -117,9 +117,9 @@ namespace RenbeRix {
         /// </summary>
         internal static void VerifyAssemblies() {
             AppDomain.CurrentDomain.AssemblyLoad += (_s, _a) =>
-                ILLicenseManager.VerifyAssembly(_a.LoadedAssembly);
+                LicenseManager.VerifyAssembly(_a.LoadedAssembly);
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
-                if (!assembly.IsDynamic) ILLicenseManager.VerifyAssembly(assembly);
+                if (!assembly.IsDynamic) LicenseManager.VerifyAssembly(assembly);
         }
 
         /// <summary>
@@ -182,6 +182,30 @@ namespace RenbeRix {
         }
 
         /// <summary>
+        /// The seat license key of the installation (the registry value that IsILNumericsInstalled
+        /// tests for); empty if none is stored
+        /// </summary>
+        internal static string GetSeatLicenseKey() {
+            return GetInstallationValue("LicenseKey");
+        }
+
+        /// <summary>
+        /// The email address the installation was licensed to; empty if none is stored
+        /// </summary>
+        internal static string GetLicenseEmail() {
+            return GetInstallationValue("LicenseEmail");
+        }
+
+        private static string GetInstallationValue(string name) {
+            using (RegistryKey regKey = RegistryKey.OpenBaseKey(
+                                          RegistryHive.CurrentUser, RegistryView.Registry32))
+            using (RegistryKey drvKey = regKey.OpenSubKey(DefaultRegLicKeyLocationBase)) {
+                object regValue = drvKey?.GetValue(name);
+                return regValue?.ToString() ?? string.Empty;
+            }
+        }
+
+        /// <summary>
         /// Attempt to retrieve embedded licenses for the given assembly
         /// Throws exceptions on failures. 
         /// </summary>
@@ -192,7 +216,7 @@ namespace RenbeRix {
             try {
                 // Note: resource names are case *sensitive* (!)
                 // do a bulk of fuzzy lookups to get it right:
-                var licName = ILLicenseManager.ILNumericsLicenseResourceName.ToLower();
+                var licName = LicenseManager.ILNumericsLicenseResourceName.ToLower();
                 var l1s = assembly.GetManifestResourceNames();
                 IEnumerable<string> l1 = l1s.Where(rn => rn.ToLower().Equals(licName));
                 if (l1.Count() == 1) {
@@ -341,7 +365,7 @@ namespace RenbeRix {
         internal static void SetLicenses(IEnumerable<string> licenseKeys, string regRoot = DefaultRegLicKeyLocationShared) {
 
             // first: try to fetch all registerd licenses
-            var allRegistered = ILLicenseManager.GetLicenses<ILRegRuntimeLicense>().Concat(ILLicenseManager.GetLicenses<ILDevelopmentLicense>());
+            var allRegistered = LicenseManager.GetLicenses<ILRegRuntimeLicense>().Concat(LicenseManager.GetLicenses<ILDevelopmentLicense>());
 
             IEnumerable<string> all = null;
             try {
@@ -370,7 +394,7 @@ namespace RenbeRix {
         internal static void SetLicenses(IEnumerable<Tuple<Guid, string>> licenseKeys, string regRoot = DefaultRegLicKeyLocationShared) {
 
             // first: try to fetch all registerd licenses
-            var allRegistered = ILLicenseManager.GetLicenses<ILRegRuntimeLicense>().Concat(ILLicenseManager.GetLicenses<ILDevelopmentLicense>());
+            var allRegistered = LicenseManager.GetLicenses<ILRegRuntimeLicense>().Concat(LicenseManager.GetLicenses<ILDevelopmentLicense>());
 
             IEnumerable<string> all = null;
             try {

@@ -3,7 +3,7 @@ using ILNumerics;
 using ILNumerics.Core;
 using ILNumerics.Core.Segments;
 using ILNumerics.Core.Segments.Scheduling;
-using ILNumerics.Scope;
+using static ILNumerics.Scope;
 
 
 namespace ILNumerics.Core.StorageLayer {

@@ -10,27 +10,27 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Any {
     /// </summary>
     internal unsafe class Byte : ReduceOtherTypeBase<byte, Array<byte>, InArray<byte>, OutArray<byte>, RetArray<byte>, Storage<byte>, bool, Logical, InLogical, OutLogical, RetLogical, LogicalStorage> {
         internal static Byte Instance = new Byte();
-        public override void Strided64(byte* pSrc, byte* pDest, Int64 start, Int64 len,
-            Int64* bsdIn, Int64* bsdOut, Int64* nrTrues) {
+        public override void Strided64(byte* pSrc, byte* pDest, long start, long len,
+            long* bsdIn, long* bsdOut, long* nrTrues) {
             uint d = (uint)*bsdIn;
             if (d == 0) {
                 pDest += bsdOut[2];
-                *(UInt64*)nrTrues = *pDest = (byte) (pSrc[bsdIn[2]] == 0 ? 0 : 1);
+                *(ulong*)nrTrues = *pDest = (byte) (pSrc[bsdIn[2]] == 0 ? 0 : 1);
                 return;
             }
-            Int64* bsIn = bsdIn + 3;
-            Int64* sIn = bsdIn + 3 + d;
-            Int64* sOut = bsdOut + 3 + d;
+            long* bsIn = bsdIn + 3;
+            long* sIn = bsdIn + 3 + d;
+            long* sOut = bsdOut + 3 + d;
             // The last dimension is the one reduced, so nb elements spaced ss apart feed each
             // output; the remaining d-1 dimensions are iterated.
-            Int64 nb = (bsIn[d - 1]) + 1;
-            Int64 ss = sIn[d - 1];
+            long nb = (bsIn[d - 1]) + 1;
+            long ss = sIn[d - 1];
             d--;
-            Int64* il = stackalloc Int64[Math.Max((int)d, 1)];
+            long* il = stackalloc long[Math.Max((int)d, 1)];
             *nrTrues = 0;
             pSrc += bsdIn[2]; pDest += bsdOut[2];
             il[0] = start;
-            Int64 i, tmp;
+            long i, tmp;
             int dd;
             // Splits the linear start index into per-dimension counters, e.g. start 7 with
             // dimension extents 3 and 4 gives il = {1, 2}.
@@ -54,7 +54,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Any {
                 *nrTrues += *pDest;
                 if (--len == 0)
                     break;
-                for (Int32 index = 0; index < d; index++) {
+                for (int index = 0; index < d; index++) {
                     if (il[index] < bsIn[index]) {
                         pSrc += sIn[index];
                         pDest += sOut[index];

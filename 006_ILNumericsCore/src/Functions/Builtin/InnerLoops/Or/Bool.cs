@@ -1,4 +1,4 @@
-using Storage = ILNumerics.Core.StorageLayer.LogicalStorage;
+using LogicalStorage = ILNumerics.Core.StorageLayer.LogicalStorage;
 using ctypes = ILNumerics.Core;
 
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or
@@ -7,7 +7,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or
     /// Logical variant; it uses LogicalStorage and Logical arrays in place of Storage and Array
     /// types.
     /// </summary>
-    internal class Bool : BroadcastingLogicalBase<bool, Logical, InLogical, OutLogical, RetLogical, Storage>
+    internal class Bool : BroadcastingLogicalBase<bool, Logical, InLogical, OutLogical, RetLogical, LogicalStorage>
     {
         #region loops declaration
 

@@ -15,12 +15,12 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Signum {
     {
         /// <summary>Strided to continuous C</summary>
         [System.Security.SecuritySafeCritical]
-        public override unsafe void Strided64(Storage<long> A, Storage<Int32> Out)
+        public override unsafe void Strided64(Storage<long> A, Storage<int> Out)
         {
             // Counts written elements. The output is filled densely, one slot per iterated source
             // element.
             int perf_counter = 0;
-            Int32* pOut = (Int32*)Out.Handles[0].Pointer + Out.S.BaseOffset;
+            int* pOut = (int*)Out.Handles[0].Pointer + Out.S.BaseOffset;
             long* da = (long*)A.Handles[0].Pointer; 
             // The source is walked in the output's storage order, so element k of the iteration
             // lands at output slot k. Source offsets may jump by any stride.
@@ -40,10 +40,10 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Signum {
     {
         /// <summary>Strided to continuous C</summary>
         [System.Security.SecuritySafeCritical]
-        public override unsafe void Strided64(Storage<float> A, Storage<Int32> Out)
+        public override unsafe void Strided64(Storage<float> A, Storage<int> Out)
         {
             int perf_counter = 0;
-            Int32* pOut = (Int32*)Out.Handles[0].Pointer + Out.S.BaseOffset; 
+            int* pOut = (int*)Out.Handles[0].Pointer + Out.S.BaseOffset; 
             float* da = (float*)A.Handles[0].Pointer;
             foreach (long adr in A.S.Iterator(Out.S.StorageOrder))
                 * (pOut + perf_counter++) = Math.Sign(*(da + adr));
@@ -61,10 +61,10 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Signum {
     {
         /// <summary>Strided to continuous C</summary>
         [System.Security.SecuritySafeCritical]
-        public override unsafe void Strided64(Storage<double> A, Storage<Int32> Out)
+        public override unsafe void Strided64(Storage<double> A, Storage<int> Out)
         {
             int perf_counter = 0;
-            Int32* pOut = (Int32*)Out.Handles[0].Pointer + Out.S.BaseOffset;
+            int* pOut = (int*)Out.Handles[0].Pointer + Out.S.BaseOffset;
             double* da = (double*)A.Handles[0].Pointer;
             foreach (long adr in A.S.Iterator(Out.S.StorageOrder))
                 * (pOut + perf_counter++) = Math.Sign(*(da + adr));

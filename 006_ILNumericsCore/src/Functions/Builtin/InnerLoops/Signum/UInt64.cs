@@ -17,10 +17,16 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Signum {
         UnaryBaseOutOfPlace<ulong, Array<ulong>, InArray<ulong>, OutArray<ulong>, RetArray<ulong>, Storage<ulong>,
                             int, Array<int>, InArray<int>, OutArray<int>, RetArray<int>, Storage<int>> {
 
-        /// <summary>
-        /// This class declares no Strided64 override of its own, so it relies on whatever the base
-        /// class provides for ulong input with int output.
-        /// </summary>
         internal static UInt64 Instance = new UInt64();
+
+        /// <summary>Strided to continuous; an unsigned element is 0 or positive.</summary>
+        [SecuritySafeCriticalAttribute()]
+        public override unsafe void Strided64(Storage<ulong> A, Storage<int> Out) {
+            int perf_counter = 0;
+            int* pOut = (int*)Out.Handles[0].Pointer + Out.S.BaseOffset;
+            ulong* da = (ulong*)A.Handles[0].Pointer;
+            foreach (long adr in A.S.Iterator(Out.S.StorageOrder))
+                *(pOut + perf_counter++) = *(da + adr) == 0 ? 0 : 1;
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using ILNumerics.Exceptions;
-using static ILNumerics.ILMath;
 using System.Runtime.InteropServices;
 using ILNumerics.Core.StorageLayer;
 using System.Reflection;

@@ -1,6 +1,5 @@
 using System;
 using ILNumerics;
-using static ILNumerics.ILMath;
 using ILNumerics.Core.Functions.Base;
 using ILNumerics.Core.Functions.Base.Unary;
 using ILNumerics.Core.StorageLayer;

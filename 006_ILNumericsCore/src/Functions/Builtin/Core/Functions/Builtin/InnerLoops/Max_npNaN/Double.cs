@@ -2,7 +2,7 @@ using System;
 using ILNumerics.Core;
 using ILNumerics.Core.StorageLayer;
 
-namespace ILNumerics.Core.Functions.Builtin.Core.Functions.Builtin.InnerLoops.Max_npNaN
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Max_npNaN
 {
     /// <summary>
     /// Maximum counterpart of the minimum loops. The first NaN in a slice becomes the result and

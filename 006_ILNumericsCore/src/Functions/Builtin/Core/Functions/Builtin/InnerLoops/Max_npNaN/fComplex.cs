@@ -1,7 +1,7 @@
 using System;
 using ILNumerics.Core.StorageLayer;
 
-namespace ILNumerics.Core.Functions.Builtin.Core.Functions.Builtin.InnerLoops.Max_npNaN
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Max_npNaN
 {
 #pragma warning disable //do not remove: block is auto-generated
     #region class declaration

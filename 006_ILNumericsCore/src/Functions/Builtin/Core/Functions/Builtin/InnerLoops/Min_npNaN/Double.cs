@@ -2,7 +2,7 @@ using System;
 using ILNumerics.Core;
 using ILNumerics.Core.StorageLayer;
 
-namespace ILNumerics.Core.Functions.Builtin.Core.Functions.Builtin.InnerLoops.Min_npNaN
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Min_npNaN
 {
     /// <summary>
     /// Minimum reduction along the last dimension in which the first NaN found in a slice becomes

@@ -2,7 +2,7 @@ using System;
 using ILNumerics.Core;
 using ILNumerics.Core.StorageLayer;
 
-namespace ILNumerics.Core.Functions.Builtin.Core.Functions.Builtin.InnerLoops.Min_npNaN
+namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Min_npNaN
 {
     /// <summary>
     /// Single-precision complex minimum along the last dimension. A NaN ends the slice scan and
