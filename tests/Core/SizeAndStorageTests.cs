@@ -32,6 +32,9 @@ namespace ILNumerics.Tests.Core
             s.SetValueSeq(-1, 3);
             Assert.Equal(-1, p[9]);
             Assert.Equal(5, *s.Ptr);
+            var ret = s.RetArray;
+            Assert.Same(s, ret.Storage);
+            Assert.Equal(StorageOrders.RowMajor, ret.StorageOrder);
         }
     }
 }

@@ -82,6 +82,20 @@ namespace ILNumerics.Core.StorageLayer
                 Unsafe.Write((byte*)m_handles[0].Pointer + offset * SizeOfT, value);
         }
 
+        /// <summary>A new return array over this storage.</summary>
+        public RetT RetArray => CreateArray<RetT>();
+
+        /// <summary>A new local array over this storage.</summary>
+        public LocalT GetLocalArray() => CreateArray<LocalT>();
+
+        /// <summary>A new array of type A (one of this family's array types) over this storage.</summary>
+        internal A CreateArray<A>() where A : ConcreteArray<T, LocalT, InT, OutT, RetT, StorageT>
+        {
+            var array = (A)Activator.CreateInstance(typeof(A), nonPublic: true);
+            array.m_storage = (StorageT)this;
+            return array;
+        }
+
         /// <summary>Sets the first element and returns this storage.</summary>
         public StorageT SetValue(T value)
         {
