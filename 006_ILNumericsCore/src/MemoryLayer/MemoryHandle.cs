@@ -6,7 +6,7 @@ namespace ILNumerics.Core.MemoryLayer
     /// <summary>
     /// A buffer of memory on a device.
     /// </summary>
-    public abstract class MemoryHandle : IDisposable
+    public abstract partial class MemoryHandle : IDisposable
     {
         /// <summary>Start of the buffer (element 0, not the base offset of a storage).</summary>
         public IntPtr Pointer { get; protected set; }
@@ -29,7 +29,7 @@ namespace ILNumerics.Core.MemoryLayer
     /// <summary>
     /// Unmanaged memory on the host.
     /// </summary>
-    public sealed unsafe class NativeHostHandle : MemoryHandle
+    public sealed unsafe partial class NativeHostHandle : MemoryHandle
     {
         public NativeHostHandle(ulong lengthBytes, bool clear)
         {
@@ -55,7 +55,7 @@ namespace ILNumerics.Core.MemoryLayer
     /// <summary>
     /// Managed memory on the host, for elements that hold references.
     /// </summary>
-    public sealed class ManagedHostHandle<T> : MemoryHandle
+    public sealed partial class ManagedHostHandle<T> : MemoryHandle
     {
         public ManagedHostHandle(ulong length)
         {

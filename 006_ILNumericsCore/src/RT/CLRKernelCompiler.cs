@@ -103,7 +103,8 @@ namespace ILNumerics.Core.Segments {
 				references: references,
 				options: new CSharpCompilationOptions(
 					outputKind: OutputKind.DynamicallyLinkedLibrary,
-					optimizationLevel: optimization));
+					optimizationLevel: optimization,
+					allowUnsafe: true));
 
 			using (var stream = new MemoryStream())
 			{

@@ -16,16 +16,16 @@ namespace ILNumerics.Core.Segments
         /// The list is stored as given, with no copy and no check. Callers see later changes made
         /// to it through the same reference.
         /// </summary>
-        protected CLRKernelBase(IList<(int size, int offset, Type type)> offsets)
+        protected CLRKernelBase(IList<(int offset, int size, Type type)> offsets)
         {
             Offsets = offsets;
         }
 
         /// <summary>
-        /// Each entry is a (size, offset, type) triple. The setter is private, so only the
+        /// Each entry is an (offset, size, type) triple. The setter is private, so only the
         /// constructor assigns the list.
         /// </summary>
-        public IList<(int size, int offset, Type type)> Offsets { get; private set; }
+        public IList<(int offset, int size, Type type)> Offsets { get; private set; }
 
         /// <summary>
         /// Runs the kernel. The argument is passed as object, so each derived kernel decides how to

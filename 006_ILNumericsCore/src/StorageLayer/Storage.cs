@@ -132,7 +132,7 @@ namespace ILNumerics.Core.StorageLayer
     /// <summary>
     /// The memory handles of one storage, one slot per device.
     /// </summary>
-    public sealed class CountableArray
+    public sealed partial class CountableArray
     {
         readonly MemoryHandle[] m_handles = new MemoryHandle[1];
 

@@ -12,7 +12,7 @@ namespace ILNumerics.Core.Logging.Events
     [DebuggerDisplay("{ShortInfo()}")]
     public class HeaderEvent : LogEventBase, ISetupEvent
     {
-        public string ShortInfo() {
+        public override string ShortInfo() {
             // FrequencyMs is printed unformatted as a float.
             return $"{Ticks} Thread:{ThreadID} Tick frequency {FrequencyMs}.";
         }

@@ -248,7 +248,7 @@ namespace ILNumerics.Core.Logging.Events {
                     {
                         var re = reader.ReadSingle();
                         var im = reader.ReadSingle();
-                        return new complex(re, im);
+                        return new fcomplex(re, im);
                     }
                 case "Int16":
                     return reader.ReadInt16();

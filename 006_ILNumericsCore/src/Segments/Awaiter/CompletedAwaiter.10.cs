@@ -68,10 +68,10 @@ namespace ILNumerics.Core.Segments.Awaiter {
                     }
                 };
             // add storages for input arguments:
-            awaiter.SetKernelArguments(In0.GetIStorage(), protect: false); // storages already fetched
+            awaiter.SetKernelArguments(In0.GetIStorage(), isOutput: false); // storages already fetched
             // Input storages are registered before the volatile inputs are disposed below, because
             // the awaiter needs them fetched first.
-            awaiter.SetKernelArguments(In1.GetIStorage(), protect: false);
+            awaiter.SetKernelArguments(In1.GetIStorage(), isOutput: false);
             // create empty storage set for output arguments:
             Storage<Out0T> out0 = null;
             // out0 is null here, so this relies on CreateSegmentInternal accepting a null receiver
@@ -81,7 +81,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
             // deferred work completes.
             RetArray<Out0T> Out0 = out0.GetRetArray();            
             // set output kernels:
-            awaiter.SetKernelArguments(out0, protect: true);
+            awaiter.SetKernelArguments(out0, isOutput: true);
             // keep scalar arguments:
             awaiter.Workload = Sc0;
             // Volatile inputs are disposed only after their storages were handed to the awaiter.
@@ -149,14 +149,14 @@ namespace ILNumerics.Core.Segments.Awaiter {
                     }
                 };
             // add storages for input arguments:
-            awaiter.SetKernelArguments(In0.GetIStorage(), protect: false); // storages already fetched
-            awaiter.SetKernelArguments(In1.GetIStorage(), protect: false);
+            awaiter.SetKernelArguments(In0.GetIStorage(), isOutput: false); // storages already fetched
+            awaiter.SetKernelArguments(In1.GetIStorage(), isOutput: false);
             // create empty storage set for output arguments:
             Storage<Out0T> out0 = null;
             out0 = out0.CreateSegmentInternal();
             RetArray<Out0T> Out0 = out0.GetRetArray();            
             // set output kernels:
-            awaiter.SetKernelArguments(out0, protect: true);
+            awaiter.SetKernelArguments(out0, isOutput: true);
             // keep scalar arguments:
             awaiter.Workload = (Sc0, Sc1);
             var in0v = (In0 as IVolatile);
@@ -223,17 +223,17 @@ namespace ILNumerics.Core.Segments.Awaiter {
                     }
                 };
             // add storages for input arguments:
-            awaiter.SetKernelArguments(In0.GetIStorage(), protect: false); // storages already fetched
-            awaiter.SetKernelArguments(In1.GetIStorage(), protect: false);
+            awaiter.SetKernelArguments(In0.GetIStorage(), isOutput: false); // storages already fetched
+            awaiter.SetKernelArguments(In1.GetIStorage(), isOutput: false);
             // create empty storage set for output arguments:
             Storage<Out0T> out0 = null;
             out0 = out0.CreateSegmentInternal();
             RetArray<Out0T> Out0 = out0.GetRetArray();            
             // set output kernels:
-            awaiter.SetKernelArguments(out0, protect: true);
+            awaiter.SetKernelArguments(out0, isOutput: true);
             // Out1 may be null. Its storage is registered as protected output so the caller's
             // array is written to, not replaced.
-            awaiter.SetKernelArguments(Out1?.GetIStorage(), protect: true);
+            awaiter.SetKernelArguments(Out1?.GetIStorage(), isOutput: true);
             var in0v = (In0 as IVolatile);
             if (in0v != null) in0v.Dispose();
             var in1v = (In1 as IVolatile);
@@ -296,15 +296,15 @@ namespace ILNumerics.Core.Segments.Awaiter {
                     }
                 };
             // add storages for input arguments:
-            awaiter.SetKernelArguments(In0.GetIStorage(), protect: false); // storages already fetched
-            awaiter.SetKernelArguments(In1.GetIStorage(), protect: false);
+            awaiter.SetKernelArguments(In0.GetIStorage(), isOutput: false); // storages already fetched
+            awaiter.SetKernelArguments(In1.GetIStorage(), isOutput: false);
             // create empty storage set for output arguments:
             Storage<Out0T> out0 = null;
             out0 = out0.CreateSegmentInternal();
             RetArray<Out0T> Out0 = out0.GetRetArray();            
             // set output kernels:
-            awaiter.SetKernelArguments(out0, protect: true);
-            awaiter.SetKernelArguments(Out1?.GetIStorage(), protect: true);
+            awaiter.SetKernelArguments(out0, isOutput: true);
+            awaiter.SetKernelArguments(Out1?.GetIStorage(), isOutput: true);
             // keep scalar arguments:
             awaiter.Workload = Sc0;
             // Disposal of volatile inputs has to follow their registration as kernel arguments.

@@ -9,6 +9,7 @@ using ILNumerics.Core.Logging.Events;
 
 namespace ILNumerics.Core.Segments.Awaiter
 {
+    using Settings = ILNumerics.Settings;
     public partial class CompletedAwaiter : SegmentAwaiter,
         Global.ICacheable<CompletedAwaiter>
     {
@@ -64,7 +65,7 @@ namespace ILNumerics.Core.Segments.Awaiter
             var paramsCount = 6 
                                   - (Equals(Out1, null) ? 1 : 0) - (Equals(Out2, null) ? 1 : 0); 
             CompletedAwaiter a = Create();
-            a.Init<byte, Func<byte>>(paramsCount: paramsCount);
+            a.Init<byte, Func<byte>>(null, null, paramCount: paramsCount);
 
             // Falls back to this method's own name when the delegate carries no method info. The
             // caller's file, line and member are appended to the name.
@@ -192,7 +193,7 @@ namespace ILNumerics.Core.Segments.Awaiter
             // The five slots are four inputs plus the one returned output.
             var paramsCount = 5;
             CompletedAwaiter a = Create();
-            a.Init<byte, Func<byte>>(paramsCount: paramsCount);
+            a.Init<byte, Func<byte>>(null, null, paramCount: paramsCount);
 
             a.Name = work.Method?.Name ?? MethodBase.GetCurrentMethod().Name;
             a.Name += "[" + origSourceFilePath + "," + origSourceLineNumber + ":" + origMemberName + "]";

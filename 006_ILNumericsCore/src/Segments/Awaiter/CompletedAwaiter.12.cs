@@ -25,7 +25,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
             /// is let go only after the outputs are assigned and completion is signalled.
             /// </summary>
             internal void yy(CompletedAwaiter aw) {
-                using (Release(aw.Context.ThreadingContext.ThreadBinLoggingEnabled)) {
+                using (SegmentLock.Release(aw.Context.ThreadingContext.ThreadBinLoggingEnabled)) {
                     Storage<In0T> inStgC0 = aw.InputStorages[0].GetStorage() as Storage<In0T>;
                     Storage<In1T> inStgC1 = aw.InputStorages[1].GetStorage() as Storage<In1T>;
                     Storage<In2T> inStgC2 = aw.InputStorages[2].GetStorage() as Storage<In2T>;

@@ -11,6 +11,7 @@ using ILNumerics.Core.StorageLayer;
 #pragma warning disable 1591
 namespace ILNumerics.Core.Segments.Awaiter
 {
+    using Settings = ILNumerics.Settings;
 #pragma warning restore 1591
 
     /// <summary>

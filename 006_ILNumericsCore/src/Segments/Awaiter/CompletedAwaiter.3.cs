@@ -100,7 +100,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
             // Assign output params/vars to our call state.  
             // This framework creates all variables / storages and no other setup is required.
             // Kernel return values are all assigned here.
-            segCtx.SetKernelArguments(storOut0, retArray: true);
+            segCtx.SetKernelArguments(storOut0, isOutput: true);
 
             // hint: done with the arrays
             (In0 as IVolatile)?.Dispose();
@@ -208,7 +208,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
             // Assign output params/vars to our call state.  
             // This framework creates all variables / storages and no other setup is required.
             // Kernel return values are all assigned here.
-            segCtx.SetKernelArguments(storOut0, retArray: true);
+            segCtx.SetKernelArguments(storOut0, isOutput: true);
 
             // hint: done with the arrays
             (In0 as IVolatile)?.Dispose();
@@ -311,7 +311,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
             // Assign output params/vars to our call state.  
             // This framework creates all variables / storages and no other setup is required.
             // Kernel return values are all assigned here.
-            segCtx.SetKernelArguments(storOut0, retArray: true);
+            segCtx.SetKernelArguments(storOut0, isOutput: true);
 
             // hint: done with the arrays
             (In0 as IVolatile)?.Dispose();
@@ -412,7 +412,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
             // Assign output params/vars to our call state.  
             // This framework creates all variables / storages and no other setup is required.
             // Kernel return values are all assigned here.
-            segCtx.SetKernelArguments(storOut0, retArray: true);
+            segCtx.SetKernelArguments(storOut0, isOutput: true);
 
             // hint: done with the arrays
             (In0 as IVolatile)?.Dispose();
@@ -474,7 +474,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
                     // retrieve storage and as parameters
                     Storage<In0T> storIn0 = aw.InputStorages[0].GetStorage() as Storage<In0T>;
                     // The output storage type must match the one registered by SetKernelArguments
-                    // with retArray set to true.
+                    // with isOutput set to true.
                     Storage<Out0T> storOut0 = aw.OutputStorages[0].GetStorage() as Storage<Out0T>;
                     // Workload holds Sc0 boxed as object, so this cast must use exactly Sc0T. A
                     // mismatch throws InvalidCastException.
@@ -519,7 +519,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
             // Assign output params/vars to our call state.  
             // This framework creates all variables / storages and no other setup is required.
             // Kernel return values are all assigned here.
-            segCtx.SetKernelArguments(storOut0, retArray: true);
+            segCtx.SetKernelArguments(storOut0, isOutput: true);
 
             // ### Setup c! ### assign workload data. Assume workload settings are complete.
 
@@ -626,7 +626,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
             // Assign output params/vars to our call state.  
             // This framework creates all variables / storages and no other setup is required.
             // Kernel return values are all assigned here.
-            segCtx.SetKernelArguments(storOut0, retArray: true);
+            segCtx.SetKernelArguments(storOut0, isOutput: true);
 
             // ### Setup c! ### assign workload data. Assume workload settings are complete.
 

@@ -9,14 +9,13 @@ using ILNumerics.Core.Arrays.Managed;
 using ILNumerics.Core.Internal;
 using ILNumerics.Core.Logging.Events;
 using ILNumerics.Core.Platforms;
-using ILNumerics.Core.Segments.Statistics;
 using ILNumerics.Core.StorageLayer;
-using ILNumerics.Settings;
 using ILNU = ILNumerics.Core.Internal;
 using GlobalResources = ILNumerics.Core.Properties.Resources;
 
 namespace ILNumerics.Core.Segments.Awaiter 
 {
+    using Settings = ILNumerics.Settings;
     public partial class CompletedAwaiter : SegmentAwaiter    
     {
         /// <summary>
@@ -48,7 +47,7 @@ namespace ILNumerics.Core.Segments.Awaiter
             // argument, so this count must match the number of SetKernelArguments calls.
             int paramsCount = 2;
             var aw = CompletedAwaiter.Create();
-            aw.Init<byte, Func<byte>>(paramsCount: paramsCount);
+            aw.Init<byte, Func<byte>>(null, null, paramCount: paramsCount);
 
             // Falls back to the name of this runner when work has no method info. The caller's
             // file, line and member are appended so each logged awaiter can be traced to its call
@@ -79,15 +78,15 @@ namespace ILNumerics.Core.Segments.Awaiter
                 for (int i = 0; i < paramsCount; ++i)
                     awA.ReleasePendingKernel(false);
             };
-            // The input is registered with recycle false, so the awaiter does not recycle the
-            // caller's storage. The output below uses recycle true.
-            aw.SetKernelArguments(In0.GetIStorage(), recycle: false);
+            // The input is registered with isOutput false, so the awaiter only reads the
+            // caller's storage. The output below uses isOutput true.
+            aw.SetKernelArguments(In0.GetIStorage(), isOutput: false);
             LogicalStorage Out0 = null;
             Out0 = Out0.CreateSegmentInternal();
             // The returned array is taken here, before work runs. It is filled later, when the
             // completed action assigns the result of work into this same storage.
             var Out0Data = Out0.GetRetArray();
-            aw.SetKernelArguments(Out0, recycle: true);
+            aw.SetKernelArguments(Out0, isOutput: true);
             aw.Workload = (Sc0, Sc1);
             (In0 as IVolatile)?.Dispose();
             // cannot be recycled since current thread stays 
@@ -135,7 +134,7 @@ namespace ILNumerics.Core.Segments.Awaiter
             // SetKernelArguments calls.
             int paramsCount = 2;
             var aw = CompletedAwaiter.Create();
-            aw.Init<byte, Func<byte>>(paramsCount: paramsCount);
+            aw.Init<byte, Func<byte>>(null, null, paramCount: paramsCount);
 
             aw.Name = work.Method?.Name ?? MethodBase.GetCurrentMethod().Name;
             aw.Name += $"[{origSourceFilePath},{origSourceLineNumber}:{origMemberName}]";
@@ -161,13 +160,13 @@ namespace ILNumerics.Core.Segments.Awaiter
                 for (int i = 0; i < paramsCount; ++i)
                     awA.ReleasePendingKernel(false);
             };
-            aw.SetKernelArguments(In0.GetIStorage(), recycle: false);
+            aw.SetKernelArguments(In0.GetIStorage(), isOutput: false);
             Storage<Out0T> Out0 = null;
             Out0 = Out0.CreateSegmentInternal();
             // The returned array shares storage with the awaiter's output, which Assign2 fills
             // when the completed action runs.
             var Out0Data = Out0.GetRetArray();
-            aw.SetKernelArguments(Out0, recycle: true);
+            aw.SetKernelArguments(Out0, isOutput: true);
             aw.Workload = (Sc0, Sc1);
             (In0 as IVolatile)?.Dispose();
             // cannot be recycled since current thread stays 
@@ -212,7 +211,7 @@ namespace ILNumerics.Core.Segments.Awaiter
             // Counts the input and the output kernel argument registered at lines 198 and 202.
             int paramsCount = 2;
             var aw = CompletedAwaiter.Create();
-            aw.Init<byte, Func<byte>>(paramsCount: paramsCount);
+            aw.Init<byte, Func<byte>>(null, null, paramCount: paramsCount);
 
             aw.Name = work.Method?.Name ?? MethodBase.GetCurrentMethod().Name;
             aw.Name += $"[{origSourceFilePath},{origSourceLineNumber}:{origMemberName}]";
@@ -238,13 +237,13 @@ namespace ILNumerics.Core.Segments.Awaiter
                 for (int i = 0; i < paramsCount; ++i)
                     awA.ReleasePendingKernel(false);
             };
-            aw.SetKernelArguments(In0.GetIStorage(), recycle: false);
+            aw.SetKernelArguments(In0.GetIStorage(), isOutput: false);
             LogicalStorage Out0 = null;
             Out0 = Out0.CreateSegmentInternal();
             // The array is handed out before work runs and is filled through Assign2 on
             // completion.
             var Out0Data = Out0.GetRetArray();
-            aw.SetKernelArguments(Out0, recycle: true);
+            aw.SetKernelArguments(Out0, isOutput: true);
             aw.Workload = (Sc0, Sc1);
             (In0 as IVolatile)?.Dispose();
             // cannot be recycled since current thread stays 
@@ -290,7 +289,7 @@ namespace ILNumerics.Core.Segments.Awaiter
             // scalars are passed through Workload instead.
             int paramsCount = 2;
             var aw = CompletedAwaiter.Create();
-            aw.Init<byte, Func<byte>>(paramsCount: paramsCount);
+            aw.Init<byte, Func<byte>>(null, null, paramCount: paramsCount);
 
             aw.Name = work.Method?.Name ?? MethodBase.GetCurrentMethod().Name;
             aw.Name += $"[{origSourceFilePath},{origSourceLineNumber}:{origMemberName}]";
@@ -316,12 +315,12 @@ namespace ILNumerics.Core.Segments.Awaiter
                 for (int i = 0; i < paramsCount; ++i)
                     awA.ReleasePendingKernel(false);
             };
-            aw.SetKernelArguments(In0.GetIStorage(), recycle: false);
+            aw.SetKernelArguments(In0.GetIStorage(), isOutput: false);
             Storage<Out0T> Out0 = null;
             Out0 = Out0.CreateSegmentInternal();
             // The result array is returned now and filled when the completed action runs.
             var Out0Data = Out0.GetRetArray();
-            aw.SetKernelArguments(Out0, recycle: true);
+            aw.SetKernelArguments(Out0, isOutput: true);
             aw.Workload = (Sc0, Sc1, Sc2);
             (In0 as IVolatile)?.Dispose();
             // cannot be recycled since current thread stays 
@@ -366,7 +365,7 @@ namespace ILNumerics.Core.Segments.Awaiter
             // The four scalars are not kernel arguments. Only the input and the output count here.
             int paramsCount = 2;
             var aw = CompletedAwaiter.Create();
-            aw.Init<byte, Func<byte>>(paramsCount: paramsCount);
+            aw.Init<byte, Func<byte>>(null, null, paramCount: paramsCount);
 
             aw.Name = work.Method?.Name ?? MethodBase.GetCurrentMethod().Name;
             aw.Name += $"[{origSourceFilePath},{origSourceLineNumber}:{origMemberName}]";
@@ -391,12 +390,12 @@ namespace ILNumerics.Core.Segments.Awaiter
                 for (int i = 0; i < paramsCount; ++i)
                     awA.ReleasePendingKernel(false);
             };
-            aw.SetKernelArguments(In0.GetIStorage(), recycle: false);
+            aw.SetKernelArguments(In0.GetIStorage(), isOutput: false);
             Storage<Out0T> Out0 = null;
             Out0 = Out0.CreateSegmentInternal();
             // Handed to the caller before work runs, and filled on completion through Assign2.
             var Out0Data = Out0.GetRetArray();
-            aw.SetKernelArguments(Out0, recycle: true);
+            aw.SetKernelArguments(Out0, isOutput: true);
             aw.Workload = (Sc0, Sc1, Sc2, Sc3);
             (In0 as IVolatile)?.Dispose();
             // cannot be recycled since current thread stays 

@@ -9,6 +9,7 @@ using ILNumerics.Core.Logging.Events;
 using ILNumerics.Core.StorageLayer;
 
 namespace ILNumerics.Core.Segments.Awaiter {
+    using Settings = ILNumerics.Settings;
 
     public partial class CompletedAwaiter : SegmentAwaiter, ICacheable<CompletedAwaiter> {
         

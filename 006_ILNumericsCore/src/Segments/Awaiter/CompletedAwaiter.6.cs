@@ -9,6 +9,7 @@ using ILNumerics.Core.Logging.Events;
 
 namespace ILNumerics.Core.Segments.Awaiter
 {
+    using Settings = ILNumerics.Settings;
     public partial class CompletedAwaiter : SegmentAwaiter, ICacheable<CompletedAwaiter>
     {
         /// <summary>

@@ -16,6 +16,7 @@ using ILNumerics.Core.StorageLayer;
 using Postulate = System.Diagnostics.Contracts.Contract;
 
 namespace ILNumerics.Core.Segments.Awaiter {
+    using Settings = ILNumerics.Settings;
     /// <summary>
     /// Awaiter for the built-in engine math functions. 
     /// 

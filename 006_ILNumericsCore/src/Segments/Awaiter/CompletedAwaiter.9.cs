@@ -13,6 +13,7 @@ using ILNumerics.Core.Macros;
 using ILNumerics.Core.StorageLayer;
 
 namespace ILNumerics.Core.Segments.Awaiter {
+    using Settings = ILNumerics.Settings;
 
     public partial class CompletedAwaiter : SegmentAwaiter, ICacheable<CompletedAwaiter>  {
 

@@ -4,7 +4,6 @@ using ILNumerics.Core.Logging.Events;
 using ILNumerics.Core.Memory;
 using ILNumerics.Core.StorageLayer;
 using ILNumerics.Exceptions;
-using ILNumerics.Settings;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -17,7 +16,6 @@ using ILNumerics.Core.Global;
 using ILNumerics.Core.Internal;
 using ILNumerics.Core.Memory.Transfers;
 using ILNumerics.Core.Platforms;
-using ILNumerics.Core.Device.Compute;
 using ILNumerics.Core.Logging.EntryPayloads;
 using ILNumerics.Core.Segments.Awaiter.Memory;
 

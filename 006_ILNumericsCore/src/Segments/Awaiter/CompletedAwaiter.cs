@@ -16,6 +16,7 @@ using ILNumerics.Core.Logging.Events.Extensions;
 using System.Security;
 
 namespace ILNumerics.Core.Segments.Awaiter {
+    using Settings = ILNumerics.Settings;
     [SecuritySafeCritical]
     public partial class CompletedAwaiter : SegmentAwaiter, Global.ICacheable<CompletedAwaiter> {
 

@@ -22,11 +22,12 @@ using System.Threading.Tasks;
 using System.Runtime.ExceptionServices;
 
 namespace ILNumerics.Core.Segments.Awaiter {
+    using Settings = ILNumerics.Settings;
     /// <summary>
     /// Awaiter controlling the asynchronous execution of a segment's kernel.
     /// </summary>
     [System.Security.SecuritySafeCritical]
-    public class SegmentAwaiter : AwaiterBase, ICacheable<SegmentAwaiter> {
+    public partial class SegmentAwaiter : AwaiterBase, ICacheable<SegmentAwaiter> {
         /// <summary>
         /// A sequentially chained set of awaiters
         /// </summary>
@@ -633,7 +634,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
                 this.GetType().Name,
                 result,
                 m_segment?.Name ?? "--",
-                Segment.GetIdFromNamespace(m_segment),
+                Segment.GetIdFromNamespace(m_segment, false),
                 (SignalStates)m_currentState,
                 Tag,
                 refCount,

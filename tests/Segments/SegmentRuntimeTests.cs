@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using ILNumerics;
+using ILNumerics.Core.Global;
+using ILNumerics.Core.Logging;
+using ILNumerics.Core.Logging.Events;
+using ILNumerics.Core.Logging.Reporting;
+using ILNumerics.Core.Segments;
+using ILNumerics.Core.Segments.Awaiter;
+using ILNumerics.Core.StorageLayer;
+using Xunit;
+
+namespace ILNumerics.Tests.Segments
+{
+    /// <summary>A CPU kernel as the accelerator writes them: B = 2 * A + 1 over one working dimension.</summary>
+    public class TwiceplusOneKernel : CLRKernelBase<TwiceplusOneKernel.CLRPTDef, TwiceplusOneKernel.RunDef>
+    {
+        [StructLayout(LayoutKind.Sequential)]
+        public unsafe struct CLRPTDef
+        {
+            public double* A;
+            public long* BSDA;
+            public double* B;
+            public long* BSDB;
+        }
+
+        public unsafe delegate void RunDef(double* A, long* BSDA, double* B, long* BSDB, long gid0 = 0, long localSize = 1, IntPtr localMemory = default);
+
+        public TwiceplusOneKernel(IKernel dkernel, ExecutionContext context) : base(dkernel, context) { }
+
+        protected TwiceplusOneKernel() : base(null) { }
+
+        public override unsafe void BaseRun(object p)
+        {
+            var P = (CLRWorkItemContext)p;
+            var pars = (CLRPTDef*)P.Context.SegmParamsBuffer;
+            var end = Math.Min((P.GID0 + 1) * P.Context.LocalSize, P.Context.GlobalRange);
+            for (var i = P.GID0 * P.Context.LocalSize; i < end; i++)
+                Run(pars->A, pars->BSDA, pars->B, pars->BSDB, i, P.Context.LocalSize, IntPtr.Zero);
+            P.Context.WICompleted();
+        }
+    }
+
+    /// <summary>Kernel source text, as a DynamicKernel renders it.</summary>
+    class SourceKernel : IKernel
+    {
+        readonly string m_name, m_code;
+        public SourceKernel(string name, string code) { m_name = name; m_code = code; }
+        public string GetName() => m_name;
+        public string GetCode(ExecutionContext context) => m_code;
+        public string GetIdentifier() => m_name;
+        public IEnumerable<Parameter> GetParameters() => Enumerable.Empty<Parameter>();
+        public SpecializeFlags GetSpecializeFlags() => SpecializeFlags.Default;
+    }
+
+    public class SegmentRuntimeTests
+    {
+        [Fact]
+        public void CreatingASegmentOrADeferredStaticMethodIsRefusedByTheLicenceCheck()
+        {
+            Assert.ThrowsAny<Exception>(() => new DummySegment());
+            Assert.ThrowsAny<Exception>(() => CompletedAwaiter.Run_0_1_0<double>(() => null, 0));
+        }
+
+        [Fact]
+        public void BinaryEventLogIsReadBackAndBuildsTheSegmentsReport()
+        {
+            var logger = new Logger();
+            var stream = new MemoryStream();
+            logger.AddListener(new BinaryWriter(stream));
+            var awaiter = CompletedAwaiter.Create();
+            logger.Log(new CompletedAwaiterCreatedEvent(awaiter, "plus", Profiler.GetTimestamp()));
+            logger.Log(new AwaiterScalarArgumentSetEvent(awaiter) { KernelArgumentIndex = 1, TypeName = "fcomplex", Value = new fcomplex(1, 2) });
+            logger.Log(new AwaiterCachedEvent(awaiter));
+            logger.Flush();
+
+            var events = Logger.Read(new MemoryStream(stream.ToArray()));
+            Assert.IsType<HeaderEvent>(events.First());
+            Assert.IsType<EndOfFileEvent>(events.Last());
+            Assert.Equal(new fcomplex(1, 2), events.OfType<AwaiterScalarArgumentSetEvent>().Single().Value);
+
+            var report = new SegmentsBuilder(events);
+            Assert.Equal(DeviceManagerNames(), report.DeviceNames);
+            var run = Assert.Single(report.Awaiters[awaiter.ID]);
+            Assert.Equal("plus", run.Operation);
+            Assert.True(run.EndMs >= run.StartMs);
+        }
+
+        static string[] DeviceManagerNames() => ILNumerics.Core.DeviceManagement.DeviceManager.GetDevices().Select(d => d.Name).ToArray();
+
+        [Fact]
+        public unsafe void CompiledCpuKernelRunsItsWorkItemsOverAnArrayOnTheHost()
+        {
+            const string code = @"
+                public static unsafe void twiceplusone(double* A, long* bsda, double* B, long* bsdb, long gid0 = 0, long localSize = 1, IntPtr ctx = default(IntPtr)) {
+                    B[bsdb[2] + gid0 * bsdb[3 + bsdb[0]]] = 2 * A[bsda[2] + gid0 * bsda[3 + bsda[0]]] + 1;
+                }";
+            var kernel = new TwiceplusOneKernel(new SourceKernel("twiceplusone", code), ExecutionContext.Default);
+            Assert.Equal(new[] { 0, 8, 16, 24 }, kernel.Offsets.Select(o => o.offset));
+
+            var A = Storage<double>.Create(new Size(5, 1));
+            for (int i = 0; i < 5; i++) A.SetValueSeq(i, i);
+            var B = Storage<double>.Create(new Size(5, 1));
+            var awaiter = SegmentAwaiter.Create<TwiceplusOneKernel.CLRPTDef, TwiceplusOneKernel.RunDef>(null, ExecutionContext.Default);
+            *(TwiceplusOneKernel.CLRPTDef*)awaiter.SegmParamsBuffer = new TwiceplusOneKernel.CLRPTDef
+            {
+                A = (double*)A.Handles[0].Pointer, BSDA = A.S.GetBSD(),
+                B = (double*)B.Handles[0].Pointer, BSDB = B.S.GetBSD()
+            };
+            awaiter.GlobalRange = 5;
+            awaiter.LocalSize = 2;
+            awaiter.WICounter = 3;
+            for (long gid = 0; gid < 3; gid++)
+                kernel.BaseRun(new CLRWorkItemContext { GID0 = gid, Context = awaiter });
+
+            Assert.True(awaiter.Completed);
+            Assert.Equal(new[] { 1.0, 3, 5, 7, 9 }, Enumerable.Range(0, 5).Select(i => B.GetValue(i)));
+        }
+
+        [Fact]
+        public void KernelThatDoesNotCompileIsReportedWithItsErrors()
+        {
+            var cwd = Directory.GetCurrentDirectory();
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            try
+            {
+                Directory.SetCurrentDirectory(dir);
+                var e = Assert.Throws<ArgumentException>(() => new TwiceplusOneKernel(new SourceKernel("twiceplusone", "public static void twiceplusone( {"), ExecutionContext.Default));
+                Assert.Contains("CS", e.Message);
+                Assert.Single(Directory.GetFiles(dir, "CLRKernelCompilerError_*.txt"));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public unsafe void SizeDescriptorKeepsBroadcastStridesUntilStridesAreUpdated()
+        {
+            var size = new Size(4, 1, 3);
+            long* bsd = size.GetBSD();
+            Assert.Equal(new long[] { 3, 12, 0, 4, 1, 3, 1, 4, 4 }, Enumerable.Range(0, 9).Select(i => bsd[i]));
+            Helper.BC_configureFinalize(bsd, 0);
+            Assert.Equal(0, size.GetBSD()[3 + 3 + 1]);
+            Assert.Equal(4, size.GetBSD(updateStrides: true)[3 + 3 + 1]);
+        }
+    }
+}
