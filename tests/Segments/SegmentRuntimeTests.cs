@@ -61,8 +61,11 @@ namespace ILNumerics.Tests.Segments
         [Fact]
         public void CreatingASegmentOrADeferredStaticMethodIsRefusedByTheLicenceCheck()
         {
-            Assert.ThrowsAny<Exception>(() => new DummySegment());
-            Assert.ThrowsAny<Exception>(() => CompletedAwaiter.Run_0_1_0<double>(() => null, 0));
+            // On this machine the licence lookup itself fails (no licence, no registry); either way the check refuses.
+            var e = Assert.ThrowsAny<Exception>(() => new DummySegment());
+            Assert.Contains("LicenseManager.Validate", e.StackTrace);
+            e = Assert.ThrowsAny<Exception>(() => CompletedAwaiter.Run_0_1_0<double>(() => null, 0));
+            Assert.Contains("LicenseManager.Validate", e.StackTrace);
         }
 
         [Fact]
