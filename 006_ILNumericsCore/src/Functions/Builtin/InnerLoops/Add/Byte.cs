@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for broadcasting addition of byte arrays; the behaviour comes from the base.
+    /// Public worker for broadcasting addition of byte arrays.
     /// </summary>
     public class Byte : BroadcastingBinaryBase<byte, Array<byte>, InArray<byte>, OutArray<byte>, RetArray<byte>, Storage<byte>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static Byte Instance = new Byte();
+        protected override byte Operation(byte a, byte b) => (byte)(a + b);
     }
 }

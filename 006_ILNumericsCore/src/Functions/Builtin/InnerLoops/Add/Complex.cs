@@ -4,8 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for broadcasting addition of complex arrays; the behaviour comes from the base
-    /// class.
+    /// Public worker for broadcasting addition of complex arrays.
     /// </summary>
     public class Complex : BroadcastingBinaryBase<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Storage<complex>>
     {
@@ -15,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static Complex Instance = new Complex();
+        protected override complex Operation(complex a, complex b) => a + b;
     }
 }

@@ -4,8 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for broadcasting addition of double arrays; the behaviour comes from the base
-    /// class.
+    /// Public worker for broadcasting addition of double arrays.
     /// </summary>
     public class Double : BroadcastingBinaryBase<double, Array<double>, InArray<double>, OutArray<double>, RetArray<double>, Storage<double>>
     {
@@ -15,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static Double Instance = new Double();
+        protected override double Operation(double a, double b) => a + b;
     }
 }

@@ -4,8 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for the saturating variant of short addition; the arithmetic lives in the base
-    /// class.
+    /// Public worker for the saturating variant of short addition.
     /// </summary>
     public class Int16Sat : BroadcastingBinaryBase<short, Array<short>, InArray<short>, OutArray<short>, RetArray<short>, Storage<short>>
     {
@@ -15,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static Int16Sat Instance = new Int16Sat();
+        protected override short Operation(short a, short b) => short.CreateSaturating((System.Int128)a + b);
     }
 }

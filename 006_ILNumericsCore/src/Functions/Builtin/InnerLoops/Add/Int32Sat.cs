@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for the saturating variant of int addition; the arithmetic lives in the base.
+    /// Public worker for the saturating variant of int addition.
     /// </summary>
     public class Int32Sat : BroadcastingBinaryBase<int, Array<int>, InArray<int>, OutArray<int>, RetArray<int>, Storage<int>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static Int32Sat Instance = new Int32Sat();
+        protected override int Operation(int a, int b) => int.CreateSaturating((System.Int128)a + b);
     }
 }

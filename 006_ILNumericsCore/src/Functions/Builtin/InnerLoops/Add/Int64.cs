@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for broadcasting addition of long arrays; the behaviour comes from the base.
+    /// Public worker for broadcasting addition of long arrays.
     /// </summary>
     public class Int64 : BroadcastingBinaryBase<long, Array<long>, InArray<long>, OutArray<long>, RetArray<long>, Storage<long>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static Int64 Instance = new Int64();
+        protected override long Operation(long a, long b) => a + b;
     }
 }

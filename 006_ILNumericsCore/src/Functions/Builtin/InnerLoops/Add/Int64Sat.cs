@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for the saturating variant of long addition; the arithmetic lives in the base.
+    /// Public worker for the saturating variant of long addition.
     /// </summary>
     public class Int64Sat : BroadcastingBinaryBase<long, Array<long>, InArray<long>, OutArray<long>, RetArray<long>, Storage<long>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static Int64Sat Instance = new Int64Sat();
+        protected override long Operation(long a, long b) => long.CreateSaturating((System.Int128)a + b);
     }
 }

@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for broadcasting addition of sbyte arrays; the behaviour comes from the base.
+    /// Public worker for broadcasting addition of sbyte arrays.
     /// </summary>
     public class SByte : BroadcastingBinaryBase<sbyte, Array<sbyte>, InArray<sbyte>, OutArray<sbyte>, RetArray<sbyte>, Storage<sbyte>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static SByte Instance = new SByte();
+        protected override sbyte Operation(sbyte a, sbyte b) => (sbyte)(a + b);
     }
 }

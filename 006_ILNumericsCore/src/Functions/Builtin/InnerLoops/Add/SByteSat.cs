@@ -4,8 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for the saturating variant of sbyte addition; the arithmetic lives in the base
-    /// class.
+    /// Public worker for the saturating variant of sbyte addition.
     /// </summary>
     public class SByteSat : BroadcastingBinaryBase<sbyte, Array<sbyte>, InArray<sbyte>, OutArray<sbyte>, RetArray<sbyte>, Storage<sbyte>>
     {
@@ -15,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static SByteSat Instance = new SByteSat();
+        protected override sbyte Operation(sbyte a, sbyte b) => sbyte.CreateSaturating((System.Int128)a + b);
     }
 }

@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for broadcasting addition of float arrays; the behaviour comes from the base.
+    /// Public worker for broadcasting addition of float arrays.
     /// </summary>
     public class Single : BroadcastingBinaryBase<float, Array<float>, InArray<float>, OutArray<float>, RetArray<float>, Storage<float>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static Single Instance = new Single();
+        protected override float Operation(float a, float b) => a + b;
     }
 }

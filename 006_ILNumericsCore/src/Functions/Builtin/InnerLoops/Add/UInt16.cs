@@ -4,8 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for broadcasting addition of ushort arrays; the behaviour comes from the base
-    /// class.
+    /// Public worker for broadcasting addition of ushort arrays.
     /// </summary>
     public class UInt16 : BroadcastingBinaryBase<ushort, Array<ushort>, InArray<ushort>, OutArray<ushort>, RetArray<ushort>, Storage<ushort>>
     {
@@ -15,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static UInt16 Instance = new UInt16();
+        protected override ushort Operation(ushort a, ushort b) => (ushort)(a + b);
     }
 }

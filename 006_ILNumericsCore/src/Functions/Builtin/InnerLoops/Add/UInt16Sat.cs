@@ -4,8 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for the saturating variant of ushort addition; the arithmetic lives in the
-    /// base class.
+    /// Public worker for the saturating variant of ushort addition.
     /// </summary>
     public class UInt16Sat : BroadcastingBinaryBase<ushort, Array<ushort>, InArray<ushort>, OutArray<ushort>, RetArray<ushort>, Storage<ushort>>
     {
@@ -15,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static UInt16Sat Instance = new UInt16Sat();
+        protected override ushort Operation(ushort a, ushort b) => ushort.CreateSaturating((System.Int128)a + b);
     }
 }

@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for broadcasting addition of uint arrays; the behaviour comes from the base.
+    /// Public worker for broadcasting addition of uint arrays.
     /// </summary>
     public class UInt32 : BroadcastingBinaryBase<uint, Array<uint>, InArray<uint>, OutArray<uint>, RetArray<uint>, Storage<uint>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static UInt32 Instance = new UInt32();
+        protected override uint Operation(uint a, uint b) => a + b;
     }
 }

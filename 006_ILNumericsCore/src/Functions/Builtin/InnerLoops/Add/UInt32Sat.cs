@@ -4,8 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
 {
     /// <summary>
-    /// Public worker for the saturating variant of uint addition; the arithmetic lives in the base
-    /// class.
+    /// Public worker for the saturating variant of uint addition.
     /// </summary>
     public class UInt32Sat : BroadcastingBinaryBase<uint, Array<uint>, InArray<uint>, OutArray<uint>, RetArray<uint>, Storage<uint>>
     {
@@ -15,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Add
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         public static UInt32Sat Instance = new UInt32Sat();
+        protected override uint Operation(uint a, uint b) => uint.CreateSaturating((System.Int128)a + b);
     }
 }

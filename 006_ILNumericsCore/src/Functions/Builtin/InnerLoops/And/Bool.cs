@@ -21,6 +21,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.And {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static Bool Instance = new Bool();
+        protected override bool Operation(bool a, bool b) => a && b;
 
     }
 }

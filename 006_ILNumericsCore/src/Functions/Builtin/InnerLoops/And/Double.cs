@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.And {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static Double Instance = new Double();
+        protected override bool Operation(double a, double b) => a != 0 && b != 0;
 
     }
 }

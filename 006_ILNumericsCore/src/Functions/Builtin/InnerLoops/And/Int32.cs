@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.And {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static Int32 Instance = new Int32();
+        protected override bool Operation(int a, int b) => a != 0 && b != 0;
 
     }
 }

@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.And {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static Single Instance = new Single();
+        protected override bool Operation(float a, float b) => a != 0 && b != 0;
 
     }
 }

@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.And {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static UInt16 Instance = new UInt16();
+        protected override bool Operation(ushort a, ushort b) => a != 0 && b != 0;
 
     }
 }

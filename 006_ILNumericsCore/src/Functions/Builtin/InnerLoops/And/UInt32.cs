@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.And {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static UInt32 Instance = new UInt32();
+        protected override bool Operation(uint a, uint b) => a != 0 && b != 0;
 
     }
 }

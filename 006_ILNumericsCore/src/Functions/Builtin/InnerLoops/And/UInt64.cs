@@ -12,8 +12,7 @@ using ILNumerics.Core.Exceptions;
 
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.And {
     /// <summary>
-    /// Logical AND worker for ulong arrays. The logical base class supplies the broadcasting and
-    /// the combination rule.
+    /// Logical AND worker for ulong arrays. The logical base class supplies the broadcasting.
     /// </summary>
     internal class UInt64 : BroadcastingLogicalBase<System.UInt64, ILNumerics.Array<System.UInt64>, InArray<System.UInt64>, OutArray<System.UInt64>, RetArray<System.UInt64>, Storage<System.UInt64>> {
 
@@ -21,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.And {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static UInt64 Instance = new UInt64();
+        protected override bool Operation(ulong a, ulong b) => a != 0 && b != 0;
 
     }
 }

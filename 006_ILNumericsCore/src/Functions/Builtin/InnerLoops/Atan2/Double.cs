@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Atan2 {
         /// double.
         /// </summary>
         public static Double Instance = new Double();
+        protected override double Operation(double a, double b) => System.Math.Atan2(a, b);
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Atan2 {
         /// Shared instance for float two-argument arctangent; both inputs and the result are float.
         /// </summary>
         public static Single Instance = new Single();
+        protected override float Operation(float a, float b) => System.MathF.Atan2(a, b);
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitOr {
         /// Shared instance for short bitwise or; all broadcasting comes from the binary base class.
         /// </summary>
         public static Int16 Instance = new Int16();
+        protected override short Operation(short a, short b) => (short)(a | b);
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitOr {
         /// Shared instance for sbyte bitwise or; all broadcasting comes from the binary base class.
         /// </summary>
         public static SByte Instance = new SByte();
+        protected override sbyte Operation(sbyte a, sbyte b) => (sbyte)(a | b);
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitOr {
         /// Shared instance for ulong bitwise or; all broadcasting comes from the binary base class.
         /// </summary>
         public static UInt64 Instance = new UInt64();
+        protected override ulong Operation(ulong a, ulong b) => a | b;
     }
 
 }

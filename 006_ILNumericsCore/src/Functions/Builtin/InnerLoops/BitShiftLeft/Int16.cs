@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftLeft {
         /// Shared instance for short left shift; the shift amount uses the same short element type.
         /// </summary>
         public static Int16 Instance = new Int16();
+        protected override short Operation(short a, short b) => (short)(a << (int)b);
     }
 
 }

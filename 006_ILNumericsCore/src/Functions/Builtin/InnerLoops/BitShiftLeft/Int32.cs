@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftLeft {
         /// Shared instance for int left shift; the shift amount uses the same int element type.
         /// </summary>
         public static Int32 Instance = new Int32();
+        protected override int Operation(int a, int b) => a << (int)b;
     }
 
 }

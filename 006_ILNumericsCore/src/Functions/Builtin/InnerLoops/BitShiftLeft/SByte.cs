@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftLeft {
         /// Shared instance for sbyte left shift; the shift amount uses the same sbyte element type.
         /// </summary>
         public static SByte Instance = new SByte();
+        protected override sbyte Operation(sbyte a, sbyte b) => (sbyte)(a << (int)b);
     }
 
 }

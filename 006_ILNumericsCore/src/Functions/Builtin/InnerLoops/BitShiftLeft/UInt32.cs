@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftLeft {
         /// Shared instance for uint left shift; the shift amount uses the same uint element type.
         /// </summary>
         public static UInt32 Instance = new UInt32();
+        protected override uint Operation(uint a, uint b) => a << (int)b;
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftLeft {
         /// Shared instance for ulong left shift; the shift amount uses the same ulong element type.
         /// </summary>
         public static UInt64 Instance = new UInt64();
+        protected override ulong Operation(ulong a, ulong b) => a << (int)b;
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftRight {
         /// Shared instance for byte right shift; the shift amount uses the same byte element type.
         /// </summary>
         public static Byte Instance = new Byte();
+        protected override byte Operation(byte a, byte b) => (byte)(a >> (int)b);
     }
 
 }

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftRight {
         /// type.
         /// </summary>
         public static Int16 Instance = new Int16();
+        protected override short Operation(short a, short b) => (short)(a >> (int)b);
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftRight {
         /// Shared instance for int right shift; the shift amount uses the same int element type.
         /// </summary>
         public static Int32 Instance = new Int32();
+        protected override int Operation(int a, int b) => a >> (int)b;
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitShiftRight {
         /// Shared instance for long right shift; the shift amount uses the same long element type.
         /// </summary>
         public static Int64 Instance = new Int64();
+        protected override long Operation(long a, long b) => a >> (int)b;
     }
 
 }

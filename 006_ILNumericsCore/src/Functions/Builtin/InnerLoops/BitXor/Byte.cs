@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitXor {
         /// Shared instance for byte bitwise xor; all broadcasting comes from the binary base class.
         /// </summary>
         public static Byte Instance = new Byte();
+        protected override byte Operation(byte a, byte b) => (byte)(a ^ b);
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitXor {
         /// Shared instance for int bitwise xor; all broadcasting comes from the binary base.
         /// </summary>
         public static Int32 Instance = new Int32();
+        protected override int Operation(int a, int b) => a ^ b;
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitXor {
         /// Shared instance for long bitwise xor; all broadcasting comes from the binary base class.
         /// </summary>
         public static Int64 Instance = new Int64();
+        protected override long Operation(long a, long b) => a ^ b;
     }
 
 }

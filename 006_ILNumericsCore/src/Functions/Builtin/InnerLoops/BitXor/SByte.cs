@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitXor {
         /// class.
         /// </summary>
         public static SByte Instance = new SByte();
+        protected override sbyte Operation(sbyte a, sbyte b) => (sbyte)(a ^ b);
     }
 
 }

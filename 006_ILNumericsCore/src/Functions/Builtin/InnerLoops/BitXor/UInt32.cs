@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.BitXor {
         /// Shared instance for uint bitwise xor; all broadcasting comes from the binary base class.
         /// </summary>
         public static UInt32 Instance = new UInt32();
+        protected override uint Operation(uint a, uint b) => a ^ b;
     }
 
 }

@@ -12,6 +12,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.CComplex {
         /// differs from the input type.
         /// </summary>
         public static Double Instance = new Double();
+        protected override complex Operation(double a, double b) => new complex(a, b);
     }
 
 }

@@ -12,6 +12,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.CComplex {
         /// differs from the input type.
         /// </summary>
         public static Single Instance = new Single();
+        protected override fcomplex Operation(float a, float b) => new fcomplex(a, b);
     }
 
 }

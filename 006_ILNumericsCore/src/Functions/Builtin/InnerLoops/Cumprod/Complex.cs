@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumprod
 {
     /// <summary>
-    /// Complex running product. The output has the same size and element type as the input, so the
-    /// same-size base provides the kernel.
+    /// Complex running product. The output has the same size and element type as the input.
     /// </summary>
     class Complex : UnarySameTypeSameSizeBase<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Storage<complex>>
     {
         #region singleton instance
         internal static Complex Instance = new Complex();
         #endregion
+        protected override complex Operation(complex previous, complex next) => previous * next;
     }
 }

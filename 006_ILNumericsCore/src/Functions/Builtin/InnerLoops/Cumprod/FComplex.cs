@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumprod
 {
     /// <summary>
-    /// FComplex running product. The output has the same size and element type as the input, so the
-    /// same-size base provides the kernel.
+    /// FComplex running product. The output has the same size and element type as the input.
     /// </summary>
     class FComplex : UnarySameTypeSameSizeBase<fcomplex, Array<fcomplex>, InArray<fcomplex>, OutArray<fcomplex>, RetArray<fcomplex>, Storage<fcomplex>>
     {
         #region singleton instance
         internal static FComplex Instance = new FComplex();
         #endregion
+        protected override fcomplex Operation(fcomplex previous, fcomplex next) => previous * next;
     }
 }

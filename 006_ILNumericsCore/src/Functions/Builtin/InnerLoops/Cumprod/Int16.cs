@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumprod
 {
     /// <summary>
-    /// Int16 running product. The output has the same size and type as the input, so the same-size
-    /// base provides the whole kernel.
+    /// Int16 running product. The output has the same size and type as the input.
     /// </summary>
     class Int16 : UnarySameTypeSameSizeBase<short, Array<short>, InArray<short>, OutArray<short>, RetArray<short>, Storage<short>>
     {
         #region singleton instance
         internal static Int16 Instance = new Int16();
         #endregion
+        protected override short Operation(short previous, short next) => (short)(previous * next);
     }
 }

@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumsum
 {
     /// <summary>
-    /// Byte running sum. The output has the same size and type as the input, so the same-size base
-    /// provides the whole kernel.
+    /// Byte running sum. The output has the same size and type as the input.
     /// </summary>
     class Byte : UnarySameTypeSameSizeBase<byte, Array<byte>, InArray<byte>, OutArray<byte>, RetArray<byte>, Storage<byte>>
     {
         #region singleton instance
         internal static Byte Instance = new Byte();
         #endregion
+        protected override byte Operation(byte previous, byte next) => (byte)(previous + next);
     }
 }

@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumsum
 {
     /// <summary>
-    /// Double running sum. The output has the same size and type as the input, so the same-size
-    /// base provides the whole kernel.
+    /// Double running sum. The output has the same size and type as the input.
     /// </summary>
     class Double : UnarySameTypeSameSizeBase<double, Array<double>, InArray<double>, OutArray<double>, RetArray<double>, Storage<double>>
     {
         #region singleton instance
         internal static Double Instance = new Double();
         #endregion
+        protected override double Operation(double previous, double next) => previous + next;
     }
 }

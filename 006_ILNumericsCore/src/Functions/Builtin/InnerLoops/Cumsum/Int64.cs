@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumsum
 {
     /// <summary>
-    /// Int64 running sum. The output has the same size and type as the input, so the same-size base
-    /// provides the whole kernel.
+    /// Int64 running sum. The output has the same size and type as the input.
     /// </summary>
     class Int64 : UnarySameTypeSameSizeBase<long, Array<long>, InArray<long>, OutArray<long>, RetArray<long>, Storage<long>>
     {
         #region singleton instance
         internal static Int64 Instance = new Int64();
         #endregion
+        protected override long Operation(long previous, long next) => previous + next;
     }
 }

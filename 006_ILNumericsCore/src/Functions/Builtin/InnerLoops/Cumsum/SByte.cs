@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumsum
 {
     /// <summary>
-    /// SByte running sum. The output has the same size and type as the input, so the same-size base
-    /// provides the whole kernel.
+    /// SByte running sum. The output has the same size and type as the input.
     /// </summary>
     class SByte : UnarySameTypeSameSizeBase<sbyte, Array<sbyte>, InArray<sbyte>, OutArray<sbyte>, RetArray<sbyte>, Storage<sbyte>>
     {
         #region singleton instance
         internal static SByte Instance = new SByte();
         #endregion
+        protected override sbyte Operation(sbyte previous, sbyte next) => (sbyte)(previous + next);
     }
 }

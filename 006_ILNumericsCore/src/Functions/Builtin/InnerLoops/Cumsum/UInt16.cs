@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumsum
 {
     /// <summary>
-    /// UInt16 running sum. The output has the same size and type as the input, so the same-size
-    /// base provides the whole kernel.
+    /// UInt16 running sum. The output has the same size and type as the input.
     /// </summary>
     class UInt16 : UnarySameTypeSameSizeBase<ushort, Array<ushort>, InArray<ushort>, OutArray<ushort>, RetArray<ushort>, Storage<ushort>>
     {
         #region singleton instance
         internal static UInt16 Instance = new UInt16();
         #endregion
+        protected override ushort Operation(ushort previous, ushort next) => (ushort)(previous + next);
     }
 }

@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumsum
 {
     /// <summary>
-    /// UInt32 running sum. The output has the same size and type as the input, so the same-size
-    /// base provides the whole kernel.
+    /// UInt32 running sum. The output has the same size and type as the input.
     /// </summary>
     class UInt32 : UnarySameTypeSameSizeBase<uint, Array<uint>, InArray<uint>, OutArray<uint>, RetArray<uint>, Storage<uint>>
     {
         #region singleton instance
         internal static UInt32 Instance = new UInt32();
         #endregion
+        protected override uint Operation(uint previous, uint next) => previous + next;
     }
 }

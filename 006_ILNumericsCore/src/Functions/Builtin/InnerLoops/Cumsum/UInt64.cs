@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Cumsum
 {
     /// <summary>
-    /// UInt64 running sum. The output has the same size and type as the input, so the same-size
-    /// base provides the whole kernel.
+    /// UInt64 running sum. The output has the same size and type as the input.
     /// </summary>
     class UInt64 : UnarySameTypeSameSizeBase<ulong, Array<ulong>, InArray<ulong>, OutArray<ulong>, RetArray<ulong>, Storage<ulong>>
     {
         #region singleton instance
         internal static UInt64 Instance = new UInt64();
         #endregion
+        protected override ulong Operation(ulong previous, ulong next) => previous + next;
     }
 }

@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static Byte Instance = new Byte();
         #endregion
+        protected override byte Operation(byte previous, byte next) => (byte)(next - previous);
 
         /// <summary>
         /// Output length along the working dimension is the input length minus one, never negative.

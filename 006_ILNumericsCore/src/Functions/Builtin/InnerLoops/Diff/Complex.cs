@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static Complex Instance = new Complex();
         #endregion
+        protected override complex Operation(complex previous, complex next) => new complex(next.real - previous.real, next.imag - previous.imag);
 
         /// <summary>
         /// Differences shrink the working dimension by one, and the result is clamped at zero. For

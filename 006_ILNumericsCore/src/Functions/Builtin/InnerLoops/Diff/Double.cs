@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static Double Instance = new Double();
         #endregion
+        protected override double Operation(double previous, double next) => next - previous;
 
         /// <summary>
         /// The output holds one element fewer than the input along the working dimension. Max keeps

@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static FComplex Instance = new FComplex();
         #endregion
+        protected override fcomplex Operation(fcomplex previous, fcomplex next) => new fcomplex(next.real - previous.real, next.imag - previous.imag);
 
         /// <summary>
         /// Differences shrink the working dimension by one, and the result is clamped at zero. For

@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static Int16 Instance = new Int16();
         #endregion
+        protected override short Operation(short previous, short next) => (short)(next - previous);
 
         /// <summary>
         /// Output length along the working dimension is the input length minus one, never negative.

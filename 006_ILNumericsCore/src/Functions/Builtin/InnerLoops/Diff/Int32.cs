@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static Int32 Instance = new Int32();
         #endregion
+        protected override int Operation(int previous, int next) => next - previous;
 
         /// <summary>
         /// Output length along the working dimension is the input length minus one, never negative.

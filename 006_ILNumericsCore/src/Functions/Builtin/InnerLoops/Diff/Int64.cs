@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static Int64 Instance = new Int64();
         #endregion
+        protected override long Operation(long previous, long next) => next - previous;
 
         /// <summary>
         /// Output length along the working dimension is the input length minus one, never negative.

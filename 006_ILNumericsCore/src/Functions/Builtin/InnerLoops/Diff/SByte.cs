@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static SByte Instance = new SByte();
         #endregion
+        protected override sbyte Operation(sbyte previous, sbyte next) => (sbyte)(next - previous);
 
         /// <summary>
         /// Output length along the working dimension is the input length minus one, never negative.

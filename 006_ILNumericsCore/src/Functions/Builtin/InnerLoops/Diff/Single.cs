@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static Single Instance = new Single();
         #endregion
+        protected override float Operation(float previous, float next) => next - previous;
 
         /// <summary>
         /// Output length along the working dimension is the input length minus one, never negative.

@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static UInt16 Instance = new UInt16();
         #endregion
+        protected override ushort Operation(ushort previous, ushort next) => (ushort)(next - previous);
 
         /// <summary>
         /// Output length along the working dimension is the input length minus one, and Max stops

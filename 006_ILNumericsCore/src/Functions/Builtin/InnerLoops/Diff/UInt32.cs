@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static UInt32 Instance = new UInt32();
         #endregion
+        protected override uint Operation(uint previous, uint next) => next - previous;
 
         /// <summary>
         /// Output length along the working dimension is the input length minus one, never negative.

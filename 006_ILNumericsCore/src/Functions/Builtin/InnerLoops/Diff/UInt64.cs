@@ -13,6 +13,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Diff
         #region singleton instance
         internal static UInt64 Instance = new UInt64();
         #endregion
+        protected override ulong Operation(ulong previous, ulong next) => next - previous;
 
         /// <summary>
         /// Output length along the working dimension is the input length minus one, never negative.

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// class.
         /// </summary>
         public static Byte Instance = new Byte();
+        protected override byte Operation(byte a, byte b) => (byte)(a / b);
     }
 
 }

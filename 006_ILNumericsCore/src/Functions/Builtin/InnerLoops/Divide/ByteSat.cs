@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// Shared instance for saturating byte division; the class adds no state of its own.
         /// </summary>
         public static ByteSat Instance = new ByteSat();
+        protected override byte Operation(byte a, byte b) => KernelMath.DivideSat(a, b);
     }
 
 }

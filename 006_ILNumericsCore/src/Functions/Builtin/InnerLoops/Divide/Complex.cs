@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// complex.
         /// </summary>
         public static Complex Instance = new Complex();
+        protected override complex Operation(complex a, complex b) => KernelMath.Divide(a, b);
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// Shared instance for double division; all broadcasting comes from the binary base class.
         /// </summary>
         public static Double Instance = new Double();
+        protected override double Operation(double a, double b) => a / b;
     }
 
 }

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// fcomplex.
         /// </summary>
         public static FComplex Instance = new FComplex();
+        protected override fcomplex Operation(fcomplex a, fcomplex b) => KernelMath.Divide(a, b);
     }
 
 }

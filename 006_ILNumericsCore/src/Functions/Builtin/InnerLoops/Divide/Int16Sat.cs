@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// the plain Int16 worker.
         /// </summary>
         public static Int16Sat Instance = new Int16Sat();
+        protected override short Operation(short a, short b) => KernelMath.DivideSat(a, b);
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// Shared instance for plain int division; all broadcasting comes from the binary base.
         /// </summary>
         public static Int32 Instance = new Int32();
+        protected override int Operation(int a, int b) => a / b;
     }
 
 }

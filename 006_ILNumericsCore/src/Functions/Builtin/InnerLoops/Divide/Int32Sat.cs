@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// Int32 worker.
         /// </summary>
         public static Int32Sat Instance = new Int32Sat();
+        protected override int Operation(int a, int b) => KernelMath.DivideSat(a, b);
     }
 
 }

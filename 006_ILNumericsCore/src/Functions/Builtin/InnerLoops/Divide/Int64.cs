@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// class.
         /// </summary>
         public static Int64 Instance = new Int64();
+        protected override long Operation(long a, long b) => a / b;
     }
 
 }

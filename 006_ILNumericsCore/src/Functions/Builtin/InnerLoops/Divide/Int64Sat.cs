@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// Divide.Int64.
         /// </summary>
         public static Int64Sat Instance = new Int64Sat();
+        protected override long Operation(long a, long b) => KernelMath.DivideSat(a, b);
     }
 
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// Shared instance for saturating sbyte division; the class adds no state of its own.
         /// </summary>
         public static SByteSat Instance = new SByteSat();
+        protected override sbyte Operation(sbyte a, sbyte b) => KernelMath.DivideSat(a, b);
     }
 
 }

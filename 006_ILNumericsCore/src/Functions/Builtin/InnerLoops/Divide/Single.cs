@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// Shared instance for float division; all broadcasting comes from the binary base class.
         /// </summary>
         public static Single Instance = new Single();
+        protected override float Operation(float a, float b) => a / b;
     }
 
 }

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// class.
         /// </summary>
         public static UInt16 Instance = new UInt16();
+        protected override ushort Operation(ushort a, ushort b) => (ushort)(a / b);
     }
 
 }

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// plain UInt16 divide worker.
         /// </summary>
         public static UInt16Sat Instance = new UInt16Sat();
+        protected override ushort Operation(ushort a, ushort b) => KernelMath.DivideSat(a, b);
     }
 
 }

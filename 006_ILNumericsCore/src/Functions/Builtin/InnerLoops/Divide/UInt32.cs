@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// class.
         /// </summary>
         public static UInt32 Instance = new UInt32();
+        protected override uint Operation(uint a, uint b) => a / b;
     }
 
 }

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// Divide.UInt32.
         /// </summary>
         public static UInt32Sat Instance = new UInt32Sat();
+        protected override uint Operation(uint a, uint b) => KernelMath.DivideSat(a, b);
     }
 
 }

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// class.
         /// </summary>
         public static UInt64 Instance = new UInt64();
+        protected override ulong Operation(ulong a, ulong b) => a / b;
     }
 
 }

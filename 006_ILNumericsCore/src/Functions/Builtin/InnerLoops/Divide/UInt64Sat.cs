@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Divide {
         /// class identity.
         /// </summary>
         public static UInt64Sat Instance = new UInt64Sat();
+        protected override ulong Operation(ulong a, ulong b) => KernelMath.DivideSat(a, b);
     }
 
 }

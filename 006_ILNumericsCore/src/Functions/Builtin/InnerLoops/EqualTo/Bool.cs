@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
         /// LogicalStorage types.
         /// </summary>
         internal static Bool Instance = new Bool();
+        protected override bool Operation(bool a, bool b) => a == b;
     }
 
 }

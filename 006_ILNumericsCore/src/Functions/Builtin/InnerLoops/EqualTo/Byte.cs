@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
         /// this object.
         /// </summary>
         internal static Byte Instance = new Byte();
+        protected override bool Operation(byte a, byte b) => a == b;
     }
 
 }

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
         /// input and storage type argument.
         /// </summary>
         internal static Complex Instance = new Complex();
+        protected override bool Operation(complex a, complex b) => a == b;
     }
 
 }

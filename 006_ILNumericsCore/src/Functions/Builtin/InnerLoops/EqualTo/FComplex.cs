@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
         /// input and storage type argument.
         /// </summary>
         internal static FComplex Instance = new FComplex();
+        protected override bool Operation(fcomplex a, fcomplex b) => a == b;
     }
 
 }

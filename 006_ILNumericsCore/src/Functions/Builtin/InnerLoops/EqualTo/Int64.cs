@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
         /// the logical base class.
         /// </summary>
         internal static Int64 Instance = new Int64();
+        protected override bool Operation(long a, long b) => a == b;
     }
 
 }

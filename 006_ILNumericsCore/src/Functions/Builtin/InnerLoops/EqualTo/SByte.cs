@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
         /// generic logical base class.
         /// </summary>
         internal static SByte Instance = new SByte();
+        protected override bool Operation(sbyte a, sbyte b) => a == b;
     }
 
 }

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
         /// serves all callers.
         /// </summary>
         internal static Single Instance = new Single();
+        protected override bool Operation(float a, float b) => a == b;
     }
 
 }

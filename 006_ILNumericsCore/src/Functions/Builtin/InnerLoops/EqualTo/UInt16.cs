@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
         /// across calls is fine.
         /// </summary>
         internal static UInt16 Instance = new UInt16();
+        protected override bool Operation(ushort a, ushort b) => a == b;
     }
 
 }

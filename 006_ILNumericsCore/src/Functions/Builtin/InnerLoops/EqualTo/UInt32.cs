@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.EqualTo {
         /// serves all callers.
         /// </summary>
         internal static UInt32 Instance = new UInt32();
+        protected override bool Operation(uint a, uint b) => a == b;
     }
 
 }

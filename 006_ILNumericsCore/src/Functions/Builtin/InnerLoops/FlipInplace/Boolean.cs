@@ -17,5 +17,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.FlipInplace
         #region singleton instance
         internal static Boolean Instance = new Boolean();
         #endregion
+        public override unsafe void Strided64(byte* pLine, long len, long inc) => Reverse((bool*)pLine, len, inc);
     }
 }

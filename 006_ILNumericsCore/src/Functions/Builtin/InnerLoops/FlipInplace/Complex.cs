@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.FlipInplace
 {
     /// <summary>
-    /// Complex flip along one axis in place. The base class owns the algorithm, so this type only
-    /// fixes the complex element and its array types.
+    /// Complex flip along one axis in place. The base walks the lines; this type reverses each one.
     /// </summary>
     class Complex : UnaryInplaceAxisBase<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Storage<complex>>
     {
         #region singleton instance
         internal static Complex Instance = new Complex();
         #endregion
+        public override unsafe void Strided64(byte* pLine, long len, long inc) => Reverse((complex*)pLine, len, inc);
     }
 }

@@ -10,13 +10,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.FlipInplace
 {
     /// <summary>
-    /// Int16 flip along one axis in place. The inherited base implements it, so this type only
-    /// binds short and its array and storage types.
+    /// Int16 flip along one axis in place. The base walks the lines; this type reverses each one.
     /// </summary>
     class Int16 : UnaryInplaceAxisBase<short, Array<short>, InArray<short>, OutArray<short>, RetArray<short>, Storage<short>>
     {
         #region singleton instance
         internal static Int16 Instance = new Int16();
         #endregion
+        public override unsafe void Strided64(byte* pLine, long len, long inc) => Reverse((short*)pLine, len, inc);
     }
 }

@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.FlipInplace
 {
     /// <summary>
-    /// Single flip along one axis in place. The inherited base implements it, so this type only
-    /// binds float and its array and storage types.
+    /// Single flip along one axis in place. The base walks the lines; this type reverses each one.
     /// </summary>
     class Single : UnaryInplaceAxisBase<float, Array<float>, InArray<float>, OutArray<float>, RetArray<float>, Storage<float>>
     {
         #region singleton instance
         internal static Single Instance = new Single();
         #endregion
+        public override unsafe void Strided64(byte* pLine, long len, long inc) => Reverse((float*)pLine, len, inc);
     }
 }

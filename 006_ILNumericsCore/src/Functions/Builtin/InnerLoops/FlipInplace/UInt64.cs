@@ -9,13 +9,13 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.FlipInplace
 {
     /// <summary>
-    /// UInt64 flip along one axis in place. The inherited base implements it, so this type only
-    /// binds ulong and its array and storage types.
+    /// UInt64 flip along one axis in place. The base walks the lines; this type reverses each one.
     /// </summary>
     class UInt64 : UnaryInplaceAxisBase<ulong, Array<ulong>, InArray<ulong>, OutArray<ulong>, RetArray<ulong>, Storage<ulong>>
     {
         #region singleton instance
         internal static UInt64 Instance = new UInt64();
         #endregion
+        public override unsafe void Strided64(byte* pLine, long len, long inc) => Reverse((ulong*)pLine, len, inc);
     }
 }

@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.FlipOOplace {
         /// the static instance of this elementwise function (singleton)
         /// </summary>
         internal static FComplex Instance = new FComplex();        
+        protected override bool ReversesWorkDim => true;
 
 #pragma warning disable 169
         

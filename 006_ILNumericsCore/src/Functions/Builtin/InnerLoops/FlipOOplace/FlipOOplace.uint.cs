@@ -11,6 +11,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.FlipOOplace {
         /// the static instance of this elementwise function (singleton)
         /// </summary>
         internal static UInt32 Instance = new UInt32();        
+        protected override bool ReversesWorkDim => true;
 
 #pragma warning disable 169
         

@@ -9,13 +9,14 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.FlipOOplace
 {
     /// <summary>
-    /// SByte flip that writes into separate output storage. The inherited base does the work, so
-    /// this type only binds the sbyte element type.
+    /// SByte flip that writes into separate output storage. The base copies it through descriptors that
+    /// run backwards along the working dimension.
     /// </summary>
     class SByte : UnarySameTypeSameSizeBase<sbyte, Array<sbyte>, InArray<sbyte>, OutArray<sbyte>, RetArray<sbyte>, Storage<sbyte>>
     {
         #region singleton instance
         internal static SByte Instance = new SByte();
         #endregion
+        protected override bool ReversesWorkDim => true;
     }
 }

@@ -5,34 +5,37 @@ using static ILNumerics.ExtensionMethods;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.IsNaN
 {
     /// <summary>
-    /// Single-precision complex NaN-check kernel. It defines no loop of its own, and all work comes
-    /// from the logical out-of-place base class.
+    /// Single-precision complex NaN-check kernel. The base class runs the loop; this type gives the
+    /// test.
     /// </summary>
     class FComplex: UnaryBaseOutOfPlaceLogical<fcomplex, Array<fcomplex>, InArray<fcomplex>, OutArray<fcomplex>, RetArray<fcomplex>, Core.StorageLayer.Storage<fcomplex>>
     {
         internal static FComplex Instance = new FComplex();
+        protected override bool Operation(fcomplex a) => fcomplex.IsNaN(a);
     }
 
     /// <summary>
-    /// Double-precision complex NaN-check kernel. Only the shared instance is declared; the logic
-    /// comes from the base class.
+    /// Double-precision complex NaN-check kernel. The base class runs the loop; this type gives the
+    /// test.
     /// </summary>
     class Complex: UnaryBaseOutOfPlaceLogical<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Core.StorageLayer.Storage<complex>>
     {
         internal static Complex Instance = new Complex(); 
+        protected override bool Operation(complex a) => complex.IsNaN(a);
     }
 
     /// <summary>
-    /// Float NaN-check kernel. It adds nothing beyond the shared instance, so the base class
-    /// supplies the logic.
+    /// Float NaN-check kernel. The base class runs the loop; this type gives the test.
     /// </summary>
     class Single: UnaryBaseOutOfPlaceLogical<float, Array<float>, InArray<float>, OutArray<float>, RetArray<float>, Core.StorageLayer.Storage<float>>
     {
         internal static Single Instance = new Single(); // singleton
+        protected override bool Operation(float a) => float.IsNaN(a);
     }
 
     class Double: UnaryBaseOutOfPlaceLogical<double, Array<double>, InArray<double>, OutArray<double>, RetArray<double>, Core.StorageLayer.Storage<double>>
     {
         internal static Double Instance = new Double();
+        protected override bool Operation(double a) => double.IsNaN(a);
     }
 }

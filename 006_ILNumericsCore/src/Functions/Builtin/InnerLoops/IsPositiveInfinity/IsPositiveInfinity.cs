@@ -5,34 +5,37 @@ using static ILNumerics.ExtensionMethods;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.IsPositiveInfinity
 {
     /// <summary>
-    /// Single-precision complex kernel for the positive-infinity check. It only exposes a shared
-    /// instance, so all behaviour comes from the logical out-of-place base class.
+    /// Single-precision complex kernel for the positive-infinity check. The base class runs the loop;
+    /// this type gives the test.
     /// </summary>
     class FComplex: UnaryBaseOutOfPlaceLogical<fcomplex, Array<fcomplex>, InArray<fcomplex>, OutArray<fcomplex>, RetArray<fcomplex>, Core.StorageLayer.Storage<fcomplex>>
     {
         internal static FComplex Instance = new FComplex();
+        protected override bool Operation(fcomplex a) => float.IsPositiveInfinity(a.real) || float.IsPositiveInfinity(a.imag);
     }
 
     /// <summary>
-    /// Double-precision complex positive-infinity kernel. It adds nothing beyond its base class
-    /// except the shared instance.
+    /// Double-precision complex positive-infinity kernel. The base class runs the loop; this type gives
+    /// the test.
     /// </summary>
     class Complex: UnaryBaseOutOfPlaceLogical<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Core.StorageLayer.Storage<complex>>
     {
         internal static Complex Instance = new Complex();
+        protected override bool Operation(complex a) => double.IsPositiveInfinity(a.real) || double.IsPositiveInfinity(a.imag);
     }
 
     /// <summary>
-    /// Float positive-infinity kernel. It defines no loop of its own, and all work comes from the
-    /// logical out-of-place base class.
+    /// Float positive-infinity kernel. The base class runs the loop; this type gives the test.
     /// </summary>
     class Single: UnaryBaseOutOfPlaceLogical<float, Array<float>, InArray<float>, OutArray<float>, RetArray<float>, Core.StorageLayer.Storage<float>>
     {
         internal static Single Instance = new Single();
+        protected override bool Operation(float a) => float.IsPositiveInfinity(a);
     }
 
     class Double: UnaryBaseOutOfPlaceLogical<double, Array<double>, InArray<double>, OutArray<double>, RetArray<double>, Core.StorageLayer.Storage<double>>
     {
         internal static Double Instance = new Double();
+        protected override bool Operation(double a) => double.IsPositiveInfinity(a);
     }
 }

@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Minimum {
         /// <summary>Singleton accessor</summary>
         internal static UInt64 Instance = new UInt64(); 
         #endregion
+        protected override ulong Operation(ulong a, ulong b) => System.Math.Min(a, b);
 
   
     } 
@@ -22,6 +23,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Minimum {
 		/// <summary>Singleton accessor</summary>
 		internal static Int64 Instance = new Int64(); 
 		#endregion
+		protected override long Operation(long a, long b) => System.Math.Min(a, b);
 
   
     } 
@@ -34,6 +36,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Minimum {
 		/// <summary>Singleton accessor</summary>
 		internal static UInt32 Instance = new UInt32(); 
 		#endregion
+		protected override uint Operation(uint a, uint b) => System.Math.Min(a, b);
 
   
     } 

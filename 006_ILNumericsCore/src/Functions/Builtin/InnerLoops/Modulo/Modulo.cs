@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
         /// <summary>Singleton accessor</summary>
         public static UInt64 Instance = new UInt64(); 
         #endregion
+        protected override ulong Operation(ulong a, ulong b) => KernelMath.Mod(a, b);
     } 
     #endregion
 
@@ -20,6 +21,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
 		/// <summary>Singleton accessor</summary>
 		public static Int64 Instance = new Int64(); 
 		#endregion
+		protected override long Operation(long a, long b) => KernelMath.Mod(a, b);
     } 
     #endregion
 
@@ -30,6 +32,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
 		/// <summary>Singleton accessor</summary>
 		public static UInt32 Instance = new UInt32(); 
 		#endregion
+		protected override uint Operation(uint a, uint b) => KernelMath.Mod(a, b);
     } 
     #endregion
 
@@ -40,6 +43,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
 		/// <summary>Singleton accessor</summary>
 		public static Int32 Instance = new Int32(); 
 		#endregion
+		protected override int Operation(int a, int b) => KernelMath.Mod(a, b);
     } 
     #endregion
 
@@ -50,6 +54,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
 		/// <summary>Singleton accessor</summary>
 		public static UInt16 Instance = new UInt16(); 
 		#endregion
+		protected override ushort Operation(ushort a, ushort b) => KernelMath.Mod(a, b);
     } 
     #endregion
 
@@ -60,6 +65,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
 		/// <summary>Singleton accessor</summary>
 		public static Int16 Instance = new Int16(); 
 		#endregion
+		protected override short Operation(short a, short b) => KernelMath.Mod(a, b);
     } 
     #endregion
 
@@ -70,6 +76,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
 		/// <summary>Singleton accessor</summary>
 		public static Byte Instance = new Byte(); 
 		#endregion
+		protected override byte Operation(byte a, byte b) => KernelMath.Mod(a, b);
     } 
     #endregion
 
@@ -80,6 +87,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
 		/// <summary>Singleton accessor</summary>
 		public static SByte Instance = new SByte(); 
 		#endregion
+		protected override sbyte Operation(sbyte a, sbyte b) => KernelMath.Mod(a, b);
     } 
     #endregion
 
@@ -90,6 +98,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
 		/// <summary>Singleton accessor</summary>
 		public static Single Instance = new Single(); 
 		#endregion
+		protected override float Operation(float a, float b) => KernelMath.Mod(a, b);
     } 
     #endregion
 
@@ -100,6 +109,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Modulo {
 		/// <summary>Singleton accessor</summary>
 		public static Double Instance = new Double(); 
 		#endregion
+		protected override double Operation(double a, double b) => KernelMath.Mod(a, b);
     } 
     #endregion
 

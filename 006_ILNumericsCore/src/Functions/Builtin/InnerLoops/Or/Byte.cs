@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static Byte Instance = new Byte();
+        protected override bool Operation(byte a, byte b) => a != 0 || b != 0;
 
     }
 }

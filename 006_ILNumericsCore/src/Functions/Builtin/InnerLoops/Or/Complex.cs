@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static Complex Instance = new Complex();
+        protected override bool Operation(complex a, complex b) => a != default(complex) || b != default(complex);
 
     }
 }

@@ -16,5 +16,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or
         /// base class.
         /// </summary>
         internal static Double Instance = new Double();
+        protected override bool Operation(double a, double b) => a != 0 || b != 0;
     }
 }

@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static FComplex Instance = new FComplex();
+        protected override bool Operation(fcomplex a, fcomplex b) => a != default(fcomplex) || b != default(fcomplex);
 
     }
 }

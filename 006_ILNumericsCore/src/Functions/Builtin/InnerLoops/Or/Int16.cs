@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static Int16 Instance = new Int16();
+        protected override bool Operation(short a, short b) => a != 0 || b != 0;
 
     }
 }

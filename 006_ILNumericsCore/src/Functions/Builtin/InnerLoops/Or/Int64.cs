@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static Int64 Instance = new Int64();
+        protected override bool Operation(long a, long b) => a != 0 || b != 0;
 
     }
 }

@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static SByte Instance = new SByte();
+        protected override bool Operation(sbyte a, sbyte b) => a != 0 || b != 0;
 
     }
 }

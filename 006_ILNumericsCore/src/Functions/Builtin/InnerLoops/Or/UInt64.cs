@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Or {
         /// Shared singleton, so it must hold no per-call state.
         /// </summary>
         internal static UInt64 Instance = new UInt64();
+        protected override bool Operation(ulong a, ulong b) => a != 0 || b != 0;
 
     }
 }

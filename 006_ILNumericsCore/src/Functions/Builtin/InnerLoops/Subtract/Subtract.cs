@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
         /// <summary>Singleton accessor</summary>
         public static UInt64Sat Instance = new UInt64Sat(); 
         #endregion
+        protected override ulong Operation(ulong a, ulong b) => ulong.CreateSaturating((System.Int128)a - b);
     } 
     #endregion
 
@@ -20,6 +21,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Int64Sat Instance = new Int64Sat(); 
 		#endregion
+		protected override long Operation(long a, long b) => long.CreateSaturating((System.Int128)a - b);
     } 
     #endregion
 
@@ -30,6 +32,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static UInt32Sat Instance = new UInt32Sat(); 
 		#endregion
+		protected override uint Operation(uint a, uint b) => uint.CreateSaturating((System.Int128)a - b);
     } 
     #endregion
 
@@ -40,6 +43,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Int32Sat Instance = new Int32Sat(); 
 		#endregion
+		protected override int Operation(int a, int b) => int.CreateSaturating((System.Int128)a - b);
     } 
     #endregion
 
@@ -50,6 +54,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static UInt16Sat Instance = new UInt16Sat(); 
 		#endregion
+		protected override ushort Operation(ushort a, ushort b) => ushort.CreateSaturating((System.Int128)a - b);
     } 
     #endregion
 
@@ -60,6 +65,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Int16Sat Instance = new Int16Sat(); 
 		#endregion
+		protected override short Operation(short a, short b) => short.CreateSaturating((System.Int128)a - b);
     } 
     #endregion
 
@@ -70,6 +76,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static ByteSat Instance = new ByteSat(); 
 		#endregion
+		protected override byte Operation(byte a, byte b) => byte.CreateSaturating((System.Int128)a - b);
     } 
     #endregion
 
@@ -80,6 +87,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static SByteSat Instance = new SByteSat(); 
 		#endregion
+		protected override sbyte Operation(sbyte a, sbyte b) => sbyte.CreateSaturating((System.Int128)a - b);
     } 
     #endregion
 
@@ -90,6 +98,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static UInt64 Instance = new UInt64(); 
 		#endregion
+		protected override ulong Operation(ulong a, ulong b) => a - b;
     } 
     #endregion
 
@@ -100,6 +109,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Int64 Instance = new Int64(); 
 		#endregion
+		protected override long Operation(long a, long b) => a - b;
     } 
     #endregion
 
@@ -110,6 +120,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static UInt32 Instance = new UInt32(); 
 		#endregion
+		protected override uint Operation(uint a, uint b) => a - b;
     } 
     #endregion
 
@@ -120,6 +131,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Int32 Instance = new Int32(); 
 		#endregion
+		protected override int Operation(int a, int b) => a - b;
     } 
     #endregion
 
@@ -130,6 +142,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static UInt16 Instance = new UInt16(); 
 		#endregion
+		protected override ushort Operation(ushort a, ushort b) => (ushort)(a - b);
     } 
     #endregion
 
@@ -140,6 +153,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Int16 Instance = new Int16(); 
 		#endregion
+		protected override short Operation(short a, short b) => (short)(a - b);
     } 
     #endregion
 
@@ -150,6 +164,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Byte Instance = new Byte(); 
 		#endregion
+		protected override byte Operation(byte a, byte b) => (byte)(a - b);
     } 
     #endregion
 
@@ -160,6 +175,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static SByte Instance = new SByte(); 
 		#endregion
+		protected override sbyte Operation(sbyte a, sbyte b) => (sbyte)(a - b);
     } 
     #endregion
 
@@ -170,6 +186,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static FComplex Instance = new FComplex(); 
 		#endregion
+		protected override fcomplex Operation(fcomplex a, fcomplex b) => new fcomplex(a.real - b.real, a.imag - b.imag);
     } 
     #endregion
 
@@ -180,6 +197,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Complex Instance = new Complex(); 
 		#endregion
+		protected override complex Operation(complex a, complex b) => new complex(a.real - b.real, a.imag - b.imag);
     } 
     #endregion
 
@@ -190,6 +208,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Single Instance = new Single(); 
 		#endregion
+		protected override float Operation(float a, float b) => a - b;
     } 
     #endregion
 
@@ -200,6 +219,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Subtract {
 		/// <summary>Singleton accessor</summary>
 		public static Double Instance = new Double(); 
 		#endregion
+		protected override double Operation(double a, double b) => a - b;
     } 
     #endregion
 

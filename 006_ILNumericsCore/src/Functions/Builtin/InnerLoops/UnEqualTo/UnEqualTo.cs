@@ -10,6 +10,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
         /// <summary>Singleton accessor</summary>
         internal static UInt64 Instance = new UInt64(); 
         #endregion
+        protected override bool Operation(ulong a, ulong b) => a != b;
     } 
     #endregion
 
@@ -20,6 +21,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static Int64 Instance = new Int64(); 
 		#endregion
+		protected override bool Operation(long a, long b) => a != b;
     } 
     #endregion
 
@@ -30,6 +32,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static UInt32 Instance = new UInt32(); 
 		#endregion
+		protected override bool Operation(uint a, uint b) => a != b;
     } 
     #endregion
 
@@ -40,6 +43,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static Int32 Instance = new Int32(); 
 		#endregion
+		protected override bool Operation(int a, int b) => a != b;
     } 
     #endregion
 
@@ -50,6 +54,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static UInt16 Instance = new UInt16(); 
 		#endregion
+		protected override bool Operation(ushort a, ushort b) => a != b;
     } 
     #endregion
 
@@ -60,6 +65,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static Int16 Instance = new Int16(); 
 		#endregion
+		protected override bool Operation(short a, short b) => a != b;
     } 
     #endregion
 
@@ -70,6 +76,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static Byte Instance = new Byte(); 
 		#endregion
+		protected override bool Operation(byte a, byte b) => a != b;
     } 
     #endregion
 
@@ -80,6 +87,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static SByte Instance = new SByte(); 
 		#endregion
+		protected override bool Operation(sbyte a, sbyte b) => a != b;
     } 
     #endregion
 
@@ -90,6 +98,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static FComplex Instance = new FComplex(); 
 		#endregion
+		protected override bool Operation(fcomplex a, fcomplex b) => a != b;
     } 
     #endregion
 
@@ -100,6 +109,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static Complex Instance = new Complex(); 
 		#endregion
+		protected override bool Operation(complex a, complex b) => a != b;
     } 
     #endregion
 
@@ -110,6 +120,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static Single Instance = new Single(); 
 		#endregion
+		protected override bool Operation(float a, float b) => a != b;
     } 
     #endregion
 
@@ -120,6 +131,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static Double Instance = new Double(); 
 		#endregion
+		protected override bool Operation(double a, double b) => a != b;
     } 
     #endregion
 
@@ -130,6 +142,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.UnEqualTo {
 		/// <summary>Singleton accessor</summary>
 		internal static Bool Instance = new Bool(); 
 		#endregion
+		protected override bool Operation(bool a, bool b) => a != b;
     } 
     #endregion
 

@@ -20,6 +20,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
         /// allocating.
         /// </summary>
         internal static Bool Instance = new Bool();
+        protected override bool Operation(bool a, bool b) => a != b;
       
     }
 }

@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
 {
     /// <summary>
-    /// Shared worker for XOR on complex arrays; all behaviour comes from the broadcasting base.
+    /// Shared worker for XOR on complex arrays; the base broadcasts.
     /// </summary>
     internal class Complex : BroadcastingLogicalBase<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Storage<complex>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         internal static Complex Instance = new Complex();
+        protected override bool Operation(complex a, complex b) => (a != default(complex)) != (b != default(complex));
     }
 }

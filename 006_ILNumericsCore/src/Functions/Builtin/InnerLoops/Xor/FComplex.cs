@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
 {
     /// <summary>
-    /// Shared worker for XOR on fcomplex arrays; all behaviour comes from the broadcasting base.
+    /// Shared worker for XOR on fcomplex arrays; the base broadcasts.
     /// </summary>
     internal class FComplex : BroadcastingLogicalBase<fcomplex, Array<fcomplex>, InArray<fcomplex>, OutArray<fcomplex>, RetArray<fcomplex>, Storage<fcomplex>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         internal static FComplex Instance = new FComplex();
+        protected override bool Operation(fcomplex a, fcomplex b) => (a != default(fcomplex)) != (b != default(fcomplex));
     }
 }

@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
 {
     /// <summary>
-    /// Shared worker for XOR on int arrays; all behaviour comes from the base class.
+    /// Shared worker for XOR on int arrays; the base broadcasts.
     /// </summary>
     internal class Int32 : BroadcastingLogicalBase<int, Array<int>, InArray<int>, OutArray<int>, RetArray<int>, Storage<int>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         internal static Int32 Instance = new Int32();
+        protected override bool Operation(int a, int b) => (a != 0) != (b != 0);
     }
 }

@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
 {
     /// <summary>
-    /// Shared worker for XOR on long arrays; all behaviour comes from the base class.
+    /// Shared worker for XOR on long arrays; the base broadcasts.
     /// </summary>
     internal class Int64 : BroadcastingLogicalBase<long, Array<long>, InArray<long>, OutArray<long>, RetArray<long>, Storage<long>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         internal static Int64 Instance = new Int64();
+        protected override bool Operation(long a, long b) => (a != 0) != (b != 0);
     }
 }

@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
 {
     /// <summary>
-    /// Shared worker for XOR on float arrays; all behaviour comes from the broadcasting base.
+    /// Shared worker for XOR on float arrays; the base broadcasts.
     /// </summary>
     internal class Single : BroadcastingLogicalBase<float, Array<float>, InArray<float>, OutArray<float>, RetArray<float>, Storage<float>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         internal static Single Instance = new Single();
+        protected override bool Operation(float a, float b) => (a != 0) != (b != 0);
     }
 }

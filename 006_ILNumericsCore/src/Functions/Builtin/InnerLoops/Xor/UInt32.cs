@@ -4,7 +4,7 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
 {
     /// <summary>
-    /// Shared worker for XOR on uint arrays; all behaviour comes from the base class.
+    /// Shared worker for XOR on uint arrays; the base broadcasts.
     /// </summary>
     internal class UInt32 : BroadcastingLogicalBase<uint, Array<uint>, InArray<uint>, OutArray<uint>, RetArray<uint>, Storage<uint>>
     {
@@ -14,5 +14,6 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Xor
         /// Single shared instance; this class keeps no state of its own.
         /// </summary>
         internal static UInt32 Instance = new UInt32();
+        protected override bool Operation(uint a, uint b) => (a != 0) != (b != 0);
     }
 }
