@@ -232,7 +232,7 @@ namespace ILNumerics.Toolboxes {
                 if (tol < 0 || Double.IsNaN(tol) || Double.IsInfinity(tol))
                     throw new ArgumentOutOfRangeException("The error tolerance 'tol' " +
                         "must be a non-negative number.");
-                if (tol < 0 || Double.IsNaN(tol) || Double.IsInfinity(tol))
+                if (tolf < 0 || Double.IsNaN(tolf) || Double.IsInfinity(tolf))
                     throw new ArgumentOutOfRangeException("The error tolerance 'tolf' " +
                         "must be a non-negative number.");
 
@@ -319,9 +319,14 @@ namespace ILNumerics.Toolboxes {
                         double* pwa4 = (double*)(IntPtr)wa4.Pointer;
                         int* iPVT = (int*)(IntPtr)IPVT.Pointer;
                         m_callbackObjFunc = objFunc;
-                        d_lmder(lmder_callbackFunc, ref m, ref n, m_posArr, m_FxArr, pfjac, ref ldfjac,
+                        // minpack keeps its current point in x, apart from m_pos where the callbacks
+                        // put each trial point, so that a rejected step leaves x as it was.
+                        double* x = stackalloc double[n];
+                        Buffer.MemoryCopy(m_posArr, x, n * sizeof(double), n * sizeof(double));
+                        d_lmder(lmder_callbackFunc, ref m, ref n, x, m_FxArr, pfjac, ref ldfjac,
                             ref ftol, ref xtol, ref gtol, ref maxFunEval, pdiag,
                             ref mode, ref factor, ref nprint, ref info, ref nfev, ref njev, iPVT, pqtf, pwa1, pwa2, pwa3, pwa4);
+                        Buffer.MemoryCopy(x, m_posArr, n * sizeof(double), n * sizeof(double));
                         // m_pos now holds the last point minpack wrote. The value of info is not
                         // checked, so stopping on the budget and converging both yield a solution.
                         m_solution.a = m_pos;
@@ -386,9 +391,12 @@ namespace ILNumerics.Toolboxes {
                         m_callbackObjFunc = objFunc;
                         // The lmdif argument order differs from lmder: fjac and its leading
                         // dimension come after nfev.
-                        d_lmdif(lmdif_callbackFunc, ref m, ref n, m_posArr, m_FxArr, ref ftol, ref xtol, ref gtol,
+                        double* x = stackalloc double[n];
+                        Buffer.MemoryCopy(m_posArr, x, n * sizeof(double), n * sizeof(double));
+                        d_lmdif(lmdif_callbackFunc, ref m, ref n, x, m_FxArr, ref ftol, ref xtol, ref gtol,
                             ref maxFunEval, ref epsfcn, iwa, ref mode, ref factor, ref nprint, ref info, ref nfev, pfjac,
                             ref fjacRowHght, ipvt, pqtf, pwa1, pwa2, pwa3, pwa4);
+                        Buffer.MemoryCopy(x, m_posArr, n * sizeof(double), n * sizeof(double));
                         m_solution.a = m_pos; // copy result to output
                         m_funcEvalCount = nfev;
                     } finally {   // release all temporary stuff

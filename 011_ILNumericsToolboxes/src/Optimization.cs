@@ -437,7 +437,7 @@ namespace ILNumerics.Toolboxes {
         /// <param name="x">Input x</param>
         /// <param name="fx">Obtain fx</param>
         /// <returns></returns>
-        public delegate RetArray<T> DerivativeFunction<T>(ObjectiveFunction<T> func, InArray<T> x, InArray<T> fx);
+        public delegate RetArray<T> DerivativeFunction<T>(ObjectiveFunction<T> func, InArray<T> x, InArray<T> fx = null);
 
         /// <summary>
         /// Callback function for returning iteration info

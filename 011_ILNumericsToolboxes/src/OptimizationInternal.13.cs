@@ -10,7 +10,6 @@ namespace ILNumerics.Toolboxes {
     /// <summary>
     /// Contains Toolbox internal entry functions
     /// </summary>
-    [SecuritySafeCritical]
     partial class OptimizationInternal {
 
         /// <summary>
@@ -45,7 +44,7 @@ namespace ILNumerics.Toolboxes {
                 // Diagnostics are only requested when iterations, iterationCount or gradientNorm
                 // is asked for. The solver can then skip the per-iteration bookkeeping. nFct and
                 // Fx do not enable it, so they are read regardless of this flag.
-                using (var levmar = new Levmar(objfunc, x0, jacobianFunc, maxIter, computeDiagnostics: !isnull(iterations) || !isnull(iterationCount) || !isnull(gradientNorm), tol: tol, tolf: tolf)) {
+                using (var levmar = new Levmar(objfunc, x0, jacobianFunc, maxIter, trackIterations: !isnull(iterations) || !isnull(iterationCount) || !isnull(gradientNorm), tol: tol, tolf: tolf)) {
                     // Each out parameter is assigned only when the caller supplied it. A null
                     // OutArray means the result is not wanted and must not be written to.
                     if (!isnull(iterations)) iterations.a = levmar.Iterations;

@@ -4,8 +4,7 @@ using static ILNumerics.ILMath;
 using static ILNumerics.Globals;
 
 namespace ILNumerics.Toolboxes {
-    [System.Security.SecuritySafeCritical]
-    class OptimizationInternal {
+    partial class OptimizationInternal {
 
         //##############################################################################################################################
 

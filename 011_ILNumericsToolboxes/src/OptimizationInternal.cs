@@ -8,7 +8,7 @@ using static ILNumerics.Globals;
 
 namespace ILNumerics.Toolboxes {
     [SecuritySafeCritical]
-    internal class OptimizationInternal {
+    internal partial class OptimizationInternal {
         /// <summary>
         /// Rosenbrock function
         /// </summary>

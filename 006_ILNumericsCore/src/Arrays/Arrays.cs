@@ -7,12 +7,12 @@ namespace ILNumerics.Core.Arrays
     /// An array over a storage. The type parameters name the array family: element type, local, input,
     /// output and return array types, and the storage type.
     /// </summary>
-    public abstract partial class ConcreteArray<T, LocalT, InT, OutT, RetT, StorageT> : BaseArray<T>
-        where LocalT : Mutable<T, LocalT, InT, OutT, RetT, StorageT>
-        where InT : Immutable<T, LocalT, InT, OutT, RetT, StorageT>
-        where OutT : Mutable<T, LocalT, InT, OutT, RetT, StorageT>
-        where RetT : ConcreteRetArray<T, LocalT, InT, OutT, RetT, StorageT>
-        where StorageT : BaseStorage<T, LocalT, InT, OutT, RetT, StorageT>, new()
+    public abstract partial class ConcreteArray<ElementT, LocalT, InT, OutT, RetT, StorageT> : BaseArray<ElementT>
+        where LocalT : Mutable<ElementT, LocalT, InT, OutT, RetT, StorageT>
+        where InT : Immutable<ElementT, LocalT, InT, OutT, RetT, StorageT>
+        where OutT : Mutable<ElementT, LocalT, InT, OutT, RetT, StorageT>
+        where RetT : ConcreteRetArray<ElementT, LocalT, InT, OutT, RetT, StorageT>
+        where StorageT : BaseStorage<ElementT, LocalT, InT, OutT, RetT, StorageT>, new()
     {
         internal StorageT m_storage;
 

@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("ILNumerics.Tests")]
+[assembly: InternalsVisibleTo("ILNumerics.Computing")]

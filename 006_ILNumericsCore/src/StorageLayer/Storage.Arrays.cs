@@ -1,0 +1,59 @@
+using System;
+using System.Runtime.CompilerServices;
+using ILNumerics.Core.Arrays;
+using ILNumerics.Core.MemoryLayer;
+
+namespace ILNumerics.Core.StorageLayer
+{
+    // What the arrays need from their storage: element access by absolute offset, copies, and the
+    // mark that lets several arrays share one storage until one of them writes (copy on write).
+    public abstract partial class BaseStorage<T, LocalT, InT, OutT, RetT, StorageT>
+    {
+        /// <summary>True once a second array may refer to this storage: a write must then go to a copy.</summary>
+        internal bool m_shared;
+
+        /// <summary>The element at absolute offset <paramref name="offset"/> (in elements, base offset included).</summary>
+        internal unsafe T ReadAt(long offset)
+        {
+            if (m_handles[0] is ManagedHostHandle<T> managed)
+                return managed.Data[offset];
+            return Unsafe.Read<T>((byte*)m_handles[0].Pointer + offset * SizeOfT);
+        }
+
+        internal unsafe void WriteAt(long offset, T value)
+        {
+            if (m_handles[0] is ManagedHostHandle<T> managed)
+                managed.Data[offset] = value;
+            else
+                Unsafe.Write((byte*)m_handles[0].Pointer + offset * SizeOfT, value);
+        }
+
+        /// <summary>A dense copy of the elements, in the given storage order (column major by default), of the given size.</summary>
+        internal StorageT Copy(Size newSize = null, StorageOrders order = StorageOrders.ColumnMajor)
+        {
+            long n = m_size.NumberOfElements;
+            var dims = new long[m_size.NumberOfDimensions];
+            for (int d = 0; d < dims.Length; d++) dims[d] = m_size[d];
+            var dest = Create(newSize ?? DenseSize(dims, order));
+            long k = 0;
+            var destOffsets = dest.S.Iterate(order).GetEnumerator();
+            foreach (long offset in m_size.Iterate(order))
+            {
+                destOffsets.MoveNext();
+                dest.WriteAt(destOffsets.Current, ReadAt(offset));
+                k++;
+            }
+            return dest;
+        }
+
+        /// <summary>A dense size of the given dimension lengths in the given storage order.</summary>
+        internal static Size DenseSize(long[] dims, StorageOrders order)
+        {
+            if (order != StorageOrders.RowMajor) return new Size(dims);
+            var strides = new long[dims.Length];
+            long s = 1;
+            for (int d = dims.Length - 1; d >= 0; d--) { strides[d] = s; s *= dims[d]; }
+            return new Size(0, dims, strides);
+        }
+    }
+}
