@@ -16,6 +16,9 @@ namespace Examples
                 case "licensing":
                     LicensingExample.Run();
                     return 0;
+                case "optimization":
+                    OptimizationExample.Run();
+                    return 0;
                 default:
                     Console.WriteLine("usage: dotnet run --project examples -- <part>");
                     return part == "" ? 0 : 1;

@@ -17,6 +17,7 @@ namespace ILNumerics
         public static RetArray<double> empty() => empty<double>();
         public static RetArray<double> empty(Size size) => empty<double>(size);
         public static RetArray<double> empty(long d0, long d1) => empty<double>(new Size(d0, d1));
+        public static RetArray<T> empty<T>(long d0, long d1) => empty<T>(new Size(d0, d1));
         /// <summary>An array with 0 x 0 elements.</summary>
         public static RetArray<T> empty<T>() => empty<T>(new Size(0, 0));
         /// <summary>An array of the given size (its elements are zero).</summary>

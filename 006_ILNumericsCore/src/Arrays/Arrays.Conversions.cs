@@ -49,7 +49,7 @@ namespace ILNumerics
         internal override void AssignFrom(Storage<T> storage)
         {
             base.AssignFrom(storage);
-            if (m_target != null) m_target.m_storage = storage;
+            if (m_target is not null) m_target.m_storage = storage;
         }
     }
 
@@ -95,7 +95,7 @@ namespace ILNumerics
         internal override void AssignFrom(LogicalStorage storage)
         {
             base.AssignFrom(storage);
-            if (m_target != null) m_target.m_storage = storage;
+            if (m_target is not null) m_target.m_storage = storage;
         }
     }
 }

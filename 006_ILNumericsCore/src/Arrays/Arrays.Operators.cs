@@ -7,7 +7,8 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics
 {
     // Element-wise operators. Both operands broadcast to a common size; scalars convert to arrays. The
-    // arithmetic and the equality tests run the kernels of the element type (InnerLoops.Add, ...).
+    // arithmetic and the equality tests run the kernels of the element type (InnerLoops.Add, ...); the
+    // ordering tests, for which there are no kernels, compare the elements here.
     public abstract partial class BaseArray<T>
     {
         public static implicit operator BaseArray<T>(T value)
@@ -29,13 +30,16 @@ namespace ILNumerics
             return KernelLookup.Get<Func<Storage<T>, Storage<T>, Storage<T>>>(operation, typeof(T))(StorageOf(A), StorageOf(B)).RetArray;
         }
 
-        static RetLogical logical(string operation, BaseArray<T> A, BaseArray<T> B)
+        /// <summary>The kernel's test of each pair of elements; where the element type has no such kernel, the
+        /// comparison by the element type's ordering.</summary>
+        static RetLogical logical(string operation, BaseArray<T> A, BaseArray<T> B, Func<int, bool> test)
         {
             if (A is null || B is null) throw new ArgumentNullException(A is null ? nameof(A) : nameof(B));
-            return KernelLookup.Get<Func<Storage<T>, Storage<T>, LogicalStorage>>(operation, typeof(T))(StorageOf(A), StorageOf(B)).RetArray;
+            var kernel = KernelLookup.Find<Func<Storage<T>, Storage<T>, LogicalStorage>>(operation, typeof(T));
+            return kernel != null ? kernel(StorageOf(A), StorageOf(B)).RetArray : compare(A, B, test);
         }
 
-        /// <summary>The comparison of each pair of elements, by the element type's ordering (no kernel exists for it).</summary>
+        /// <summary>The comparison of each pair of elements, by the element type's ordering.</summary>
         static RetLogical compare(BaseArray<T> A, BaseArray<T> B, Func<int, bool> test)
         {
             Storage<T> a = StorageOf(A), b = StorageOf(B);
@@ -59,8 +63,8 @@ namespace ILNumerics
         public static RetArray<T> operator /(BaseArray<T> A, BaseArray<T> B) => binary("Divide", A, B);
         public static RetArray<T> operator -(BaseArray<T> A) => binary("Subtract", default(T), A);
 
-        public static RetLogical operator ==(BaseArray<T> A, BaseArray<T> B) => logical("EqualTo", A, B);
-        public static RetLogical operator !=(BaseArray<T> A, BaseArray<T> B) => logical("UnEqualTo", A, B);
+        public static RetLogical operator ==(BaseArray<T> A, BaseArray<T> B) => logical("EqualTo", A, B, c => c == 0);
+        public static RetLogical operator !=(BaseArray<T> A, BaseArray<T> B) => logical("UnEqualTo", A, B, c => c != 0);
         public static RetLogical operator <(BaseArray<T> A, BaseArray<T> B) => compare(A, B, c => c < 0);
         public static RetLogical operator >(BaseArray<T> A, BaseArray<T> B) => compare(A, B, c => c > 0);
         public static RetLogical operator <=(BaseArray<T> A, BaseArray<T> B) => compare(A, B, c => c <= 0);

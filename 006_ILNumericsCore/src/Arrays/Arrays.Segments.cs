@@ -8,7 +8,7 @@ namespace ILNumerics.Core.Arrays
     /// </summary>
     public interface IVolatile : IDisposable { }
 
-    public abstract partial class ConcreteArray<T, LocalT, InT, OutT, RetT, StorageT>
+    public abstract partial class ConcreteArray<ElementT, LocalT, InT, OutT, RetT, StorageT>
     {
         public override IStorage GetIStorage() => m_storage;
     }

@@ -36,6 +36,8 @@ namespace ILNumerics
         internal IndexMarker(BaseArray start, BaseArray end) { Kind = Kinds.Range; StartArray = start; EndArray = end; }
 
         public override Size Size => new Size(1, 1);
+
+        public override Core.StorageLayer.IStorage GetIStorage() => null;
     }
 
     public static partial class Globals
@@ -48,9 +50,6 @@ namespace ILNumerics
 
         /// <summary>The last position of a dimension in an index; end - k counts back from it.</summary>
         public const long end = Indexing.EndMarker;
-
-        /// <summary>Distance from 1.0 to the next larger double.</summary>
-        public static readonly double eps = Math.BitIncrement(1.0) - 1.0;
 
         /// <summary>The positions start to end, both included.</summary>
         public static BaseArray r(long start, long end) => new IndexMarker(start, end);

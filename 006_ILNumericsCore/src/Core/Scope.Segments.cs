@@ -29,6 +29,7 @@ namespace ILNumerics
             if (m_disposed) return;
             m_disposed = true;
             if (ReferenceEquals(s_current, this)) s_current = m_parent;
+            if (m_previousStyle.HasValue) Settings.ArrayStyle = m_previousStyle.Value;
         }
     }
 }

@@ -12,12 +12,22 @@ namespace ILNumerics
 
 namespace ILNumerics
 {
-    public sealed partial class Scope : System.IDisposable
+    public sealed partial class Scope
     {
-        /// <summary>Enters a scope for the given input arrays. Arrays live as long as they are referenced, so
-        /// leaving the scope (Dispose) releases nothing of its own.</summary>
-        public static Scope Enter(params BaseArray[] inputs) => new Scope();
+        /// <summary>Enters a new scope for a function with the given input arrays. Arrays live as long as they
+        /// are referenced, so the inputs need nothing more.</summary>
+        public static Scope Enter(params BaseArray[] inputs) => Enter();
 
-        public void Dispose() { }
+        /// <summary>As <see cref="Enter(BaseArray[])"/>; inside the scope arrays follow <paramref name="style"/>.</summary>
+        public static Scope Enter(BaseArray input, ArrayStyles style)
+        {
+            var scope = Enter();
+            scope.m_previousStyle = Settings.ArrayStyle;
+            Settings.ArrayStyle = style;
+            return scope;
+        }
+
+        /// <summary>The array style to restore when this scope is left, if it set one.</summary>
+        ArrayStyles? m_previousStyle;
     }
 }

@@ -1,0 +1,61 @@
+using System;
+using System.Linq;
+using ILNumerics.Toolboxes;
+using Xunit;
+using static ILNumerics.ILMath;
+
+namespace ILNumerics.Tests.Optimization
+{
+    // The optimization toolbox behind its licence check: OptimizationInternal does the work that the
+    // public class Optimization hands on to it.
+    public class OptimizationTests
+    {
+        static RetArray<double> Rosenbrock(InArray<double> x) => OptimizationInternal.Rosenbrock(x);
+
+        static void Near(double[] expected, InArray<double> actual, double tol)
+        {
+            var a = actual.ToArray();
+            Assert.Equal(expected.Length, a.Length);
+            for (int i = 0; i < a.Length; i++) Assert.True(Math.Abs(expected[i] - a[i]) < tol, $"element {i}: {a[i]} is not {expected[i]}");
+        }
+
+        [Fact]
+        public void PublicClassRefusesWithoutLicence()
+        {
+            var e = Assert.ThrowsAny<Exception>(() => Toolboxes.Optimization.fmin(Rosenbrock, vector(-1.2, 1.0)));
+            Assert.IsType<TypeInitializationException>(e);
+            // fmin and bfgs take their default derivative from the licensed class, so they are refused too.
+            Assert.IsType<TypeInitializationException>(Assert.ThrowsAny<Exception>(() => OptimizationInternal.fmin(Rosenbrock, vector(-1.2, 1.0))));
+        }
+
+        [Fact]
+        public void NewtonAndLbfgsFindTheRosenbrockMinimum()
+        {
+            Toolboxes.Optimization.DerivativeFunction<double> gradient = OptimizationInternal.jacobian_prec;
+            Near(new[] { 1.0, 1.0 }, OptimizationInternal.fminunconst_bfgs_newton(Rosenbrock, vector(-1.2, 1.0), gradientFunc: gradient, hessianfunc: OptimizationInternal.hessian), 1e-4);
+            Near(new[] { 1.0, 1.0 }, OptimizationInternal.fminunconst_lbfgs_int(Rosenbrock, vector(-1.0, -1.0), gradientFunc: gradient), 1e-3);
+        }
+
+        [Fact]
+        public void LeastSquaresFitsAnExponentialModel()
+        {
+            // y = 2.5 exp(-1.3 t) at t = 0, 0.25, ..., 2
+            var t = Enumerable.Range(0, 9).Select(i => i * 0.25).ToArray();
+            Toolboxes.Optimization.ObjectiveFunction<double> residuals = p =>
+                vector(t.Select(ti => p.GetValue(0) * Math.Exp(p.GetValue(1) * ti) - 2.5 * Math.Exp(-1.3 * ti)).ToArray());
+            Near(new[] { 2.5, -1.3 }, OptimizationInternal.leastsq_pdl(residuals, vector(1.0, 0.0), jacobianFunc: OptimizationInternal.jacobian_prec), 1e-5);
+            // leastsq_levm runs Levmar, which checks the licence when it is created.
+            Assert.ThrowsAny<Exception>(() => OptimizationInternal.leastsq_levm(residuals, vector(1.0, 0.0)));
+        }
+
+        [Fact]
+        public void DerivativesOfAKnownFunction()
+        {
+            // f(x) = x0^2 + 3 x0 x1: gradient (2 x0 + 3 x1, 3 x0), hessian [2 3; 3 0].
+            Toolboxes.Optimization.ObjectiveFunction<double> f = x => x[0] * x[0] + 3.0 * x[0] * x[1];
+            Near(new[] { 2 * 1.0 + 3 * 2.0, 3 * 1.0 }, OptimizationInternal.jacobian_prec(f, vector(1.0, 2.0)), 1e-6);
+            Near(new[] { 2 * 1.0 + 3 * 2.0, 3 * 1.0 }, OptimizationInternal.jacobian_fast(f, vector(1.0, 2.0)), 1e-4);
+            Near(new[] { 2.0, 3.0, 3.0, 0.0 }, OptimizationInternal.hessian(f, vector(1.0, 2.0)), 1e-3);
+        }
+    }
+}
