@@ -146,7 +146,8 @@ namespace ILNumerics.Accelerator.Client {
                     // request data. 
                     // creat request object and serialize
                     using (var stream = new MemoryStream()) {
-                        using (XmlWriter xwr = XmlWriter.Create(stream)) {
+                        // UTF-8 without a byte order mark: the body must start with the XML itself.
+                        using (XmlWriter xwr = XmlWriter.Create(stream, new XmlWriterSettings { Encoding = new UTF8Encoding(false) })) {
                             input.ToXml(xwr);
                             xwr.Flush();
 
@@ -241,23 +242,23 @@ namespace ILNumerics.Accelerator.Client {
         /// </summary>
         private SegmentWriterResult SegmentFromLocalFallback(SegmentWriterInput input) {
             // check configuration
-            if (LocalFallbackUri == null || String.IsNullOrEmpty(LocalFallbackVersion)) {
+            if (LocalFallbackURI == null || String.IsNullOrEmpty(LocalFallbackVersion)) {
                 // Location and version are read once per client from the loaded fallback assembly.
                 // If the version stays empty, the lookup repeats on every call.
                 var assm = LocalFallBackService.GetType().Assembly;
-                LocalFallbackUri = new Uri(assm.Location);
+                LocalFallbackURI = new Uri(assm.Location);
                 LocalFallbackVersion = FileVersionInfo.GetVersionInfo(assm.Location).FileVersion;
-                if (LocalFallbackUri == null || String.IsNullOrEmpty(LocalFallbackVersion)) {
+                if (LocalFallbackURI == null || String.IsNullOrEmpty(LocalFallbackVersion)) {
                     Trace.WriteLine("Error requesting info for local fallback service. Either the location or the version is not known.");
                 }
             }
             // The input and the result are both stamped with the local assembly's location and
             // version, so callers can tell locally generated segments from remote ones.
-            input.ServiceUri = LocalFallbackUri.ToString();
+            input.ServiceUri = LocalFallbackURI.ToString();
             input.VersionAPI = LocalFallbackVersion;
             var local = LocalFallBackService.GenerateSegmentCSharp(input);
             local.VersionAPI = LocalFallbackVersion;
-            local.ServiceUri = LocalFallbackUri.ToString();
+            local.ServiceUri = LocalFallbackURI.ToString();
             return local;
         }
 

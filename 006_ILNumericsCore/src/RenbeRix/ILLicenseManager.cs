@@ -197,9 +197,7 @@ namespace RenbeRix {
         }
 
         private static string GetInstallationValue(string name) {
-            using (RegistryKey regKey = RegistryKey.OpenBaseKey(
-                                          RegistryHive.CurrentUser, RegistryView.Registry32))
-            using (RegistryKey drvKey = regKey.OpenSubKey(DefaultRegLicKeyLocationBase)) {
+            using (RegistryKey drvKey = Registry.CurrentUser?.OpenSubKey(DefaultRegLicKeyLocationBase)) {
                 object regValue = drvKey?.GetValue(name);
                 return regValue?.ToString() ?? string.Empty;
             }
@@ -291,18 +289,18 @@ namespace RenbeRix {
         /// </returns>
         private static string GetOSVerionsString() {
 
-            using (RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion")) {
+            using (RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine?.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion")) {
                 if (regKey != null) {
                     object val = regKey.GetValue("CurrentVersion");
                     if (val != null) {
                         return val.ToString();
                     }
-                }
-                var sortedKeys = regKey.GetValueNames().OrderBy(o => o.ToString());
-                foreach (string key in sortedKeys) {
-                    var val = regKey.GetValue(key);
-                    if (val != null)
-                        return val.ToString();
+                    var sortedKeys = regKey.GetValueNames().OrderBy(o => o.ToString());
+                    foreach (string key in sortedKeys) {
+                        var val2 = regKey.GetValue(key);
+                        if (val2 != null)
+                            return val2.ToString();
+                    }
                 }
             }
             return string.Empty;
@@ -315,7 +313,7 @@ namespace RenbeRix {
         private static IEnumerable<string> GetLicensesStringsFromRegistry(string root) {
             try {
                 List<string> codes = new List<string>();
-                using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey(root)) {
+                using (RegistryKey regKey = Registry.CurrentUser?.OpenSubKey(root)) {
                     if (regKey != null) {
                         var keys = regKey.GetValueNames();
                         foreach (string key in keys) {
