@@ -13,6 +13,9 @@ namespace Examples
                 case "dsp":
                     DspExample.Run();
                     return 0;
+                case "core":
+                    CoreExample.Run();
+                    return 0;
                 case "licensing":
                     LicensingExample.Run();
                     return 0;
