@@ -1,4 +1,3 @@
-using ILNumerics.Accelerator.AST.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -216,7 +216,7 @@ namespace ILNumerics.Accelerator.AST
             if (promOutType == typeof(double)) return Vector<double>.Count == tvc;
             if (promOutType == typeof(float)) return Vector<float>.Count == tvc;
             if (promOutType == typeof(uint)) return Vector<uint>.Count == tvc;
-            if (promOutType == typeof(int)) return Vector<double>.Count == tvc;
+            if (promOutType == typeof(int)) return Vector<int>.Count == tvc;
             if (promOutType == typeof(long)) return Vector<long>.Count == tvc;
             if (promOutType == typeof(ulong)) return Vector<ulong>.Count == tvc;
             if (promOutType == typeof(short)) return Vector<short>.Count == tvc;
@@ -235,7 +235,7 @@ namespace ILNumerics.Accelerator.AST
             if (elementType == typeof(double)) return Vector<double>.Count;
             if (elementType == typeof(float)) return Vector<float>.Count;
             if (elementType == typeof(uint)) return Vector<uint>.Count;
-            if (elementType == typeof(int)) return Vector<double>.Count;
+            if (elementType == typeof(int)) return Vector<int>.Count;
             if (elementType == typeof(long)) return Vector<long>.Count;
             if (elementType == typeof(ulong)) return Vector<ulong>.Count;
             if (elementType == typeof(short)) return Vector<short>.Count;

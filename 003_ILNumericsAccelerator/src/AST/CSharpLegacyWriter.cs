@@ -234,7 +234,7 @@ try { Settings.ThreadIgnoreSegmentLocks = true;
             if (node is ReductionNode red)
             {
                 var inner = ExpressionStack.Pop();
-                var result = red.GetOuterReductionExpression<string>(inner, "", Composers.Legacy(context));
+                var result = red.GetOuterReductionExpression<string>(inner, "", Composers.Legacy(context), false, null);
                 ExpressionStack.Push(result ?? "");
                 return;
             }

@@ -23,7 +23,6 @@ using ILNumerics.Core.DeviceManagement;
 using ILNumerics.Core.Comparers;
 
 using ILNumerics.Accelerator.Segmenter;
-using static ILNumerics.ILMath;
 
 namespace ILNumerics.Accelerator.AST {
     public class CSharpSegmentWriter : SegmentWriterBase, IVisitor {

@@ -49,7 +49,7 @@ namespace ILNumerics.Accelerator.AST
         /// Only SetSize produces code; other kernel kinds get an empty string. The buffer layout is
         /// [0]=number of dims, [1]=element count, [2]=0, and [3+i]=length of dim i.
         /// </summary>
-        internal virtual string GetComputationExpression(SegmentKernelKind kind, object[] parameters)
+        internal virtual string GetComputationExpression(SegmentKernelKind kind, params object[] parameters)
         {
             var sb = new StringBuilder();
             switch (kind)

@@ -19,7 +19,7 @@ namespace ILNumerics.Accelerator.AST
 
         public bool ReductionDimIsOne { get; set; }
 
-        public ReductionNode(string name, Type type, BaseNode A, uint axis, OutputArray I, bool reductionDimIsOne, bool isSplit = false) :
+        public ReductionNode(string name, Type type, BaseNode A, uint axis, OutputArray I = null, bool reduceDimIsOne = false, bool isSplit = false) :
             base(name, type, 1, 1)
         {
             Children[0] = A;
@@ -30,7 +30,7 @@ namespace ILNumerics.Accelerator.AST
             }
             Axis = axis;
             A.Parent = this;
-            ReductionDimIsOne = reductionDimIsOne;
+            ReductionDimIsOne = reduceDimIsOne;
         }
 
         /// <summary>
@@ -47,7 +47,10 @@ namespace ILNumerics.Accelerator.AST
         /// </summary>
         public abstract string GetInitValueExpressionString(uint? outputIndex, SegmentKernelKind kernelKind);
 
-        public abstract T GetInnerReductionExpression<T>(T newValue, T oldValue, Composer<T> composer, bool inVectorizedSection, IList<T> auxExpressions) where T : class /*CodeExpression*/;
+        /// <summary>
+        /// The comparison of new and old value for reductions that select (max, min); null for the others.
+        /// </summary>
+        public virtual T GetInnerReductionExpression<T>(T newValue, T oldValue, Composer<T> composer, bool inVectorizedSection, IList<T> auxExpressions) where T : class /*CodeExpression*/ { return default(T); }
         public virtual T GetOuterReductionExpression<T>(T newValueExpr, T oldValueExpr, Composer<T> composer, bool inVectorizedSection, IList<T> auxExpressions) where T : class /*CodeExpression*/
         {
             // Every case except SetSize returns code expressions. SetSize takes the size buffer

@@ -29,7 +29,7 @@ namespace ILNumerics.Accelerator.AST
         /// least one node.
         /// </summary>
         internal ReturnArray(Segmenter.AST.ReturnArray source, params BaseNode[] children) : base(name: source.Name,
-                                                                                                  child: children[0],
+                                                                                                  A: children[0],
                                                                                                   type: source.Type)
         {
             Tag = source.Tag;

@@ -43,6 +43,13 @@ namespace ILNumerics.Accelerator.AST
             Tag = source.Tag;
         }
 
+        /// <inheritdoc />
+        /// <remarks>The root computes nothing itself.</remarks>
+        public override string GetCostExpression(DeviceTypes deviceCategory)
+        {
+            return "0";
+        }
+
         #region WriteExpressions
 
         /// <inheritdoc />

@@ -10,7 +10,7 @@ namespace ILNumerics.Accelerator.AST
         /// Each specifier gives one dimension of the size; the size type is long.
         /// </summary>
         public SizeDefinition(params Parameter[] dimSpecifiers)
-            : base("Size", typeof(long), dimSpecifiers)
+            : base("Size", typeof(long), dimSpecifiers, null)
         { }
 
 
@@ -20,8 +20,8 @@ namespace ILNumerics.Accelerator.AST
         /// The converted node is named "SizeDefinition", while the public constructor uses "Size".
         /// </summary>
         internal SizeDefinition(Segmenter.AST.SizeDefinition source, params BaseNode[] children) : base(name: "SizeDefinition",
-                                                                                                        type: typeof(long), 
-                                                                                                        dimSpecifiers: children)
+                                                                                                        elementType: typeof(long), 
+                                                                                                        children: children, argumentName: null)
         {
             Tag = source.Tag;
         }

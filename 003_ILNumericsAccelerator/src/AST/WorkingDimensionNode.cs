@@ -8,7 +8,7 @@ namespace ILNumerics.Accelerator.AST
     /// </summary>
     /// <remarks>Used for all working dimension reductions (like any, sum, adik). Usuall the working dimension is located
     /// in the output.</remarks>
-    public abstract class WorkingDimensionNode : OperationNode
+    public abstract partial class WorkingDimensionNode : OperationNode
     {
         /// <summary>
         /// Gets the working dimension aggregated by this node.

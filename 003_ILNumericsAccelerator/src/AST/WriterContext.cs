@@ -112,10 +112,11 @@ namespace ILNumerics.Accelerator.AST
 
         /// <summary>
         /// Chains to the base constructor first, so the collections and defaults exist before the
-        /// split and hook settings are applied. The SegmentName argument is not stored here.
+        /// name, split and hook settings are applied.
         /// </summary>
         public WriterContext(IVisitor writer, string SegmentName, int SplitDim, bool GenerateHooks, bool PrintKernelParameters_State2) : this(writer)
         {
+            m_segmentName = SegmentName;
             this.SplitDim = SplitDim;
             this.GenerateHooks = GenerateHooks;
             this.PrintKernelParameters_State2 = PrintKernelParameters_State2;

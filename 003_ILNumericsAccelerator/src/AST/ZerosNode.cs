@@ -114,7 +114,7 @@ namespace ILNumerics.Accelerator.AST {
                         return new ConditionalExpression(
                                 codeline0,
                                 codeline1,
-                                new ILNumerics.Accelerator.Segmenter.IsVectorizingCondition());
+                                new IsVectorizingCondition());
                     }
                 case SegmentKernelKind.CPU:
                 case SegmentKernelKind.GPU: {

@@ -48,7 +48,9 @@ namespace ILNumerics.Accelerator.Segments
                     bw.Write(_ver.FileBuildPart);
                     bw.Write(_ver.FilePrivatePart);
 
-                    bw.Write((ulong)kernel.Flags);
+                    // DynamicKernel.Unpack reads the flags only from packages of this version on.
+                    if (new Version(_ver.FileMajorPart, _ver.FileMinorPart, _ver.FileBuildPart, _ver.FilePrivatePart) >= Version.Parse("6.0.149.3832"))
+                        bw.Write((ulong)kernel.Flags);
                     // The name is stored as UTF-16 with its byte count as Int32 prefix.
                     var nameBytes = Encoding.Unicode.GetBytes(kernel.Name);
                     bw.Write(nameBytes.Length);

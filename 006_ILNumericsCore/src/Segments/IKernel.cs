@@ -73,12 +73,17 @@ namespace ILNumerics.Core.Segments {
     /// <summary>
     /// __global follows the spelling of the OpenCL C address space qualifier.
     /// </summary>
+    [System.Flags]
     public enum ParameterQualifiers  { 
         Input, 
         Output, 
         Scalar, 
         __global, 
-        Const 
+        Const,
+        // Flags, combined by the kernel writers of the accelerator.
+        Global = 1 << 8,
+        Restrict = 1 << 9,
+        Constant = 1 << 10
     };
 
 }

@@ -15,7 +15,7 @@ namespace ILNumerics.Accelerator.Core.Compiler {
     /// as shape, strides, types or the data buffer.  
     /// Hardware Architecture specific operations on the other hand are delegated to sub classes.
     /// </remarks>
-    public abstract class KernelWriterBase : WriterBase  {
+    public abstract partial class KernelWriterBase : WriterBase  {
 
         #region kernel boilerplate 
 
@@ -154,9 +154,9 @@ namespace ILNumerics.Accelerator.Core.Compiler {
                 kernel.Add(new CodeLiteral("// ====== Kernel State 2 Parameters =======")); 
                 kernel.Add(new CodeLiteral($"// SplitDim: {context.SplitDim}"));
                 kernel.Add(new CompoundExpression("// VectorIndex: {0}", new VectorDimIndexLiteral()));
-                kernel.Add(new CompoundExpression("// VectorFactor: {0}", new VectorLiteral("", isIndexVar: false, forceLiteral: true)));
+                kernel.Add(new CompoundExpression("// VectorFactor: {0}", new VectorLiteral("", false, hideOne: false)));
                 kernel.Add(new CompoundExpression("// UnrollIndex: {0}", new UnrollDimIndexLiteral()));
-                kernel.Add(new CompoundExpression("// UnrollFactor: {0}", new UnrollFactorLiteral("", isIndexVar: false)));
+                kernel.Add(new CompoundExpression("// UnrollFactor: {0}", new UnrollFactorLiteral("", false)));
             }
 
             foreach (var wdim in context.WorkingDimensions) {
@@ -201,7 +201,7 @@ namespace ILNumerics.Accelerator.Core.Compiler {
             string globalId = kind != SegmentKernelKind.CLR ? "get_global_id(0)" : "gid0";
             if (context.SplitDim < 0)  // no offset: whole kernel state
                 kernel.Add(new CompoundExpression("long i0 = " + globalId + "; //or: {0};",
-                    new ParallelElementsStrideExpression()
+                    new ParallelElementsStrideExpression(0)
                     ));
 
             var allParams = kernel.Parameters;

@@ -72,6 +72,29 @@ namespace ILNumerics.Accelerator.AST {
     }
 
     /// <summary>
+    /// The properties of a kernel parameter that a <see cref="ParameterPropertyExpression"/> refers to.
+    /// </summary>
+    public enum ParameterPropertyKinds {
+        /// <summary>Number of dimensions.</summary>
+        Dims,
+        /// <summary>Offset of the first element in the data buffer.</summary>
+        Data,
+        /// <summary>Stride along a working dimension.</summary>
+        Stride
+    }
+
+    /// <summary>
+    /// The <see cref="Core.Segments.SpecializeFlags"/> under which the kernel writers put values of the size
+    /// descriptors into the kernel code as constants.
+    /// </summary>
+    public static class KernelSpecialization {
+        /// <summary>The number of dimensions.</summary>
+        public const Core.Segments.SpecializeFlags SpecializeBSDInfo = Core.Segments.SpecializeFlags.BSDsNDims;
+        /// <summary>The offsets of the first elements.</summary>
+        public const Core.Segments.SpecializeFlags SpecializeBSDOffset = Core.Segments.SpecializeFlags.BSDsOffsets;
+    }
+
+    /// <summary>
     /// A working dimension along which a kernel is vectorized or unrolled, and the factor of that.
     /// </summary>
     public class ParallelDim {
@@ -130,9 +153,11 @@ namespace ILNumerics {
             return new Parameter(type, name, (ParameterQualifiers)reader.ReadInt32());
         }
 
+        /// <summary>The parameter as declared in an OpenCL kernel signature, e.g. "__global double* restrict A" or "const long wdim0".</summary>
         public override string ToString() {
-            string prefix = Qualifiers == ParameterQualifiers.__global ? "__global " : Qualifiers == ParameterQualifiers.Const ? "const " : "";
-            return prefix + Type + " " + Name;
+            string prefix = Qualifiers == ParameterQualifiers.__global || (Qualifiers & ParameterQualifiers.Global) != 0 ? "__global " 
+                : Qualifiers == ParameterQualifiers.Const || (Qualifiers & ParameterQualifiers.Constant) != 0 ? "const " : "";
+            return prefix + Type + ((Qualifiers & ParameterQualifiers.Restrict) != 0 ? " restrict " : " ") + Name;
         }
     }
 }

@@ -29,6 +29,30 @@ namespace ILNumerics.Accelerator.AST
 
         protected ParameterPropertyExpression() { }
 
+        /// <summary>
+        /// The property for the kernel's context: the number of dimensions (<see cref="Core.Segments.ExecutionContext.NDims"/>),
+        /// the offset of the parameter's first element (read from the size descriptor of the parameter in the
+        /// context, or else from its BSD in the kernel), or the name of its stride along the vector (-1) or unroll
+        /// (-2) dimension.
+        /// </summary>
+        public override unsafe string ToString()
+        {
+            string var = "v" + BaseNodeID;
+            switch (Kind)
+            {
+                case ParameterPropertyKinds.Dims:
+                    return Kernel?.Context != null ? Kernel.Context.NDims.ToString() : NDIMS;
+                case ParameterPropertyKinds.Data:
+                    var bsds = Kernel?.Context?.BSDs;
+                    if (bsds != null && bsds[Parameter + 1] != null)
+                        return bsds[Parameter + 1][2].ToString();
+                    return "bsd" + var + "[2]";
+                default:
+                    uint dim = RedDimensionIndex == -2 ? Kernel.UnrollDim.Index : Kernel.VectorDim.Index;
+                    return var + STR + dim;
+            }
+        }
+
         internal override void FromBytes(BinaryReader reader)
         {
             base.FromBytes(reader);

@@ -25,6 +25,13 @@ namespace ILNumerics.Accelerator.AST
 
         protected internal VectorLiteral() { }
 
+        /// <summary>The vector width appended to <paramref name="value"/>, empty for a width of 1.</summary>
+        public VectorLiteral(string value) : this(value, false) { }
+
+        /// <summary>The vector width alone, as the suffix of an OpenCL vector type; with <paramref name="ignoreForSimd"/>
+        /// a width of 1 renders empty ("double", not "double1").</summary>
+        public VectorLiteral(bool ignoreForSimd) : this("", false, ignoreForSimd, false) { }
+
 
         /// <summary>
         /// Both flags come before the base fields, which matches the write order in ToBytes.
