@@ -340,7 +340,7 @@ namespace ILNumerics {
     /// <summary>
     /// A segment of a given API: its compiled run method is a delegate of type <typeparamref name="ApiT"/>.
     /// </summary>
-    public abstract class Segment<ApiT> : Segment {
+    public abstract partial class Segment<ApiT> : Segment {
 
         protected Segment(IList<(int offset, int size, Type ktype)> kernelParamOffsetsCLR, int nInputParameters, int nOutputParameters, int nScalarVariables)
             : base(kernelParamOffsetsCLR, nInputParameters, nOutputParameters, nScalarVariables) { }
