@@ -26,7 +26,11 @@ namespace ILNumerics.Accelerator.AST
             get { return m_segmentName; }
             set { m_segmentName = value; }
         }
-        public string SegmentBaseNamespace { get; set; } = "ILNumerics.Accelerator.Segments";
+        /// <summary>
+        /// The segments are written into namespace ILNumerics.&lt;SegmentBaseNamespace&gt;.S&lt;n&gt;; a base starting
+        /// with "ILNumerics." would make "ILNumerics" inside it name ILNumerics.ILNumerics.
+        /// </summary>
+        public string SegmentBaseNamespace { get; set; } = "Segments";
         /// <summary>
         /// List of working dimension keys in the AST. first entry is the global working dimension. Dynamic
         /// working dimensions are registered on demand. Dynamic reduction dimensions (index 1,...)
