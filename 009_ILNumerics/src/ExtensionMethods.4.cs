@@ -13,7 +13,7 @@ namespace ILNumerics
     /// element type needs all three, or calls on it bind to a different overload or fail to
     /// compile.
     /// </summary>
-    public static class ExtensionMethods
+    public static partial class ExtensionMethods
     {
         /// <summary>
         /// The axes can be of any struct, IConvertible index type. A null axes argument selects the

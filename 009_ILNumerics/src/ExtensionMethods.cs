@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using static ILNumerics.BuiltIn;
 using ILNumerics.Core;
 using ILNumerics.Core.Arrays;
 using ILNumerics.Core.Functions.Builtin;

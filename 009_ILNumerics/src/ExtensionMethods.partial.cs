@@ -384,7 +384,7 @@ namespace ILNumerics {
         /// </remarks>
         public static void put<T1,LocalT,InT,OutT,RetT,StorageT, IndT>(
             this Mutable<T1,LocalT,InT,OutT,RetT,StorageT> A, BaseArray<IndT> indices,
-            InArray<T1> values, PutModes mode = PutModes.Throw) 
+            InArray<T1> values, PutModes mode = PutModes.Raise) 
             where T1 : struct
             where LocalT : Mutable<T1,LocalT,InT,OutT,RetT,StorageT> 
                 where InT : Immutable<T1,LocalT,InT,OutT,RetT,StorageT> 

@@ -2,3 +2,4 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("ILNumerics.Tests")]
 [assembly: InternalsVisibleTo("ILNumerics.Computing")]
+[assembly: InternalsVisibleTo("ILNumerics.numpy")]
