@@ -19,6 +19,9 @@ namespace Examples
                 case "optimization":
                     OptimizationExample.Run();
                     return 0;
+                case "numpy":
+                    NumpyExample.Run();
+                    return 0;
                 default:
                     Console.WriteLine("usage: dotnet run --project examples -- <part>");
                     return part == "" ? 0 : 1;

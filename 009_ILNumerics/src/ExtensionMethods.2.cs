@@ -44,9 +44,9 @@ namespace ILNumerics
             {
                 // Each element type has its own descending and ascending inner loop. The loop
                 // sorts A along the normalised axis, and A itself is the result.
-                InnerLoops.SortDesc.UInt64.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.UInt64.Instance.operate(A, axis);
             } else {
-                InnerLoops.SortAsc.UInt64.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.UInt64.Instance.operate(A, axis);
             }
         }
 
@@ -79,9 +79,9 @@ namespace ILNumerics
             // The axis here is already non-negative. With 2 dimensions, -1 becomes 1.
             if (descending)
             {
-                InnerLoops.SortDesc.Int32.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.Int32.Instance.operate(A, axis);
             } else {
-                InnerLoops.SortAsc.Int32.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.Int32.Instance.operate(A, axis);
             }
         }
 
@@ -114,9 +114,9 @@ namespace ILNumerics
             // dimension.
             if (descending)
             {
-                InnerLoops.SortDesc.UInt32.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.UInt32.Instance.operate(A, axis);
             } else {
-                InnerLoops.SortAsc.UInt32.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.UInt32.Instance.operate(A, axis);
             }
         }
 
@@ -148,9 +148,9 @@ namespace ILNumerics
             // The axis is wrapped by the loop above. With 2 dimensions, -3 becomes 1.
             if (descending)
             {
-                InnerLoops.SortDesc.Int16.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.Int16.Instance.operate(A, axis);
             } else {
-                InnerLoops.SortAsc.Int16.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.Int16.Instance.operate(A, axis);
             }
         }
 
@@ -182,9 +182,9 @@ namespace ILNumerics
             // The axis is already non-negative when it is passed to the inner loop.
             if (descending)
             {
-                InnerLoops.SortDesc.UInt16.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.UInt16.Instance.operate(A, axis);
             } else {
-                InnerLoops.SortAsc.UInt16.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.UInt16.Instance.operate(A, axis);
             }
         }
 
@@ -216,9 +216,9 @@ namespace ILNumerics
             // The axis is already non-negative when it is passed to the inner loop.
             if (descending)
             {
-                InnerLoops.SortDesc.SByte.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.SByte.Instance.operate(A, axis);
             } else {
-                InnerLoops.SortAsc.SByte.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.SByte.Instance.operate(A, axis);
             }
         }
 
@@ -250,9 +250,9 @@ namespace ILNumerics
             // The axis is already non-negative when it is passed to the inner loop.
             if (descending)
             {
-                InnerLoops.SortDesc.Byte.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.Byte.Instance.operate(A, axis);
             } else {
-                InnerLoops.SortAsc.Byte.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.Byte.Instance.operate(A, axis);
             }
         }
 

@@ -150,7 +150,7 @@ namespace ILNumerics {
                                                     IndT axis) where IndT : struct, IConvertible {
             // IndT is inferred from the axis argument, so an int, long or other integral value can
             // be passed directly.
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         /// <summary>
@@ -169,7 +169,7 @@ namespace ILNumerics {
         /// </summary>
         public static RetArray<ulong> cumsum<IndT>(this ConcreteArray<ulong, Array<ulong>, InArray<ulong>, OutArray<ulong>, RetArray<ulong>, Storage<ulong>> A, 
                                                    IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<ulong> cumsum(this ConcreteArray<ulong, Array<ulong>, InArray<ulong>, OutArray<ulong>, RetArray<ulong>, Storage<ulong>> A) {
@@ -178,7 +178,7 @@ namespace ILNumerics {
         
         public static RetArray<long> cumsum<IndT>(this ConcreteArray<long, Array<long>, InArray<long>, OutArray<long>, RetArray<long>, Storage<long>> A, 
                                                   IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<long> cumsum(this ConcreteArray<long, Array<long>, InArray<long>, OutArray<long>, RetArray<long>, Storage<long>> A) {
@@ -191,7 +191,7 @@ namespace ILNumerics {
         /// </summary>
         public static RetArray<uint> cumsum<IndT>(this ConcreteArray<uint, Array<uint>, InArray<uint>, OutArray<uint>, RetArray<uint>, Storage<uint>> A, 
                                                   IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<uint> cumsum(this ConcreteArray<uint, Array<uint>, InArray<uint>, OutArray<uint>, RetArray<uint>, Storage<uint>> A) {
@@ -200,7 +200,7 @@ namespace ILNumerics {
         
         public static RetArray<int> cumsum<IndT>(this ConcreteArray<int, Array<int>, InArray<int>, OutArray<int>, RetArray<int>, Storage<int>> A, 
                                                  IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<int> cumsum(this ConcreteArray<int, Array<int>, InArray<int>, OutArray<int>, RetArray<int>, Storage<int>> A) {
@@ -214,7 +214,7 @@ namespace ILNumerics {
         /// </summary>
         public static RetArray<ushort> cumsum<IndT>(this ConcreteArray<ushort, Array<ushort>, InArray<ushort>, OutArray<ushort>, RetArray<ushort>, Storage<ushort>> A, 
                                                     IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<ushort> cumsum(this ConcreteArray<ushort, Array<ushort>, InArray<ushort>, OutArray<ushort>, RetArray<ushort>, Storage<ushort>> A) {
@@ -223,7 +223,7 @@ namespace ILNumerics {
         
         public static RetArray<short> cumsum<IndT>(this ConcreteArray<short, Array<short>, InArray<short>, OutArray<short>, RetArray<short>, Storage<short>> A, 
                                                    IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<short> cumsum(this ConcreteArray<short, Array<short>, InArray<short>, OutArray<short>, RetArray<short>, Storage<short>> A) {
@@ -232,7 +232,7 @@ namespace ILNumerics {
         
         public static RetArray<byte> cumsum<IndT>(this ConcreteArray<byte, Array<byte>, InArray<byte>, OutArray<byte>, RetArray<byte>, Storage<byte>> A, 
                                                   IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<byte> cumsum(this ConcreteArray<byte, Array<byte>, InArray<byte>, OutArray<byte>, RetArray<byte>, Storage<byte>> A) {
@@ -241,7 +241,7 @@ namespace ILNumerics {
         
         public static RetArray<sbyte> cumsum<IndT>(this ConcreteArray<sbyte, Array<sbyte>, InArray<sbyte>, OutArray<sbyte>, RetArray<sbyte>, Storage<sbyte>> A, 
                                                    IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<sbyte> cumsum(this ConcreteArray<sbyte, Array<sbyte>, InArray<sbyte>, OutArray<sbyte>, RetArray<sbyte>, Storage<sbyte>> A) {
@@ -253,7 +253,7 @@ namespace ILNumerics {
         /// </summary>
         public static RetArray<fcomplex> cumsum<IndT>(this ConcreteArray<fcomplex, Array<fcomplex>, InArray<fcomplex>, OutArray<fcomplex>, RetArray<fcomplex>, Storage<fcomplex>> A, 
                                                       IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<fcomplex> cumsum(this ConcreteArray<fcomplex, Array<fcomplex>, InArray<fcomplex>, OutArray<fcomplex>, RetArray<fcomplex>, Storage<fcomplex>> A) {
@@ -262,7 +262,7 @@ namespace ILNumerics {
         
         public static RetArray<complex> cumsum<IndT>(this ConcreteArray<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Storage<complex>> A, 
                                                      IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<complex> cumsum(this ConcreteArray<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Storage<complex>> A) {
@@ -275,7 +275,7 @@ namespace ILNumerics {
         /// </summary>
         public static RetArray<float> cumsum<IndT>(this ConcreteArray<float, Array<float>, InArray<float>, OutArray<float>, RetArray<float>, Storage<float>> A, 
                                                    IndT axis) where IndT : struct, IConvertible {
-            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum(A, axis);      
+            return ILNumerics.Core.Functions.Builtin.numpyInternal.cumsum<IndT>(A, axis);      
         }
         
         public static RetArray<float> cumsum(this ConcreteArray<float, Array<float>, InArray<float>, OutArray<float>, RetArray<float>, Storage<float>> A) {

@@ -213,10 +213,8 @@ namespace ILNumerics {
             // Only d1 is wrapped from the end. With S[1] = 4, d1 = -1 writes column 3, and d1 = 4
             // throws instead of growing the array.
             if (d1 < 0) d1 += s.S[1]; if (d1 < 0 || d1 >= s.S[1]) throw new IndexOutOfRangeException("Index into dimension 0 exceeds the range of existing elements. Consider using SetValue() instead, which supports expansion of the array.");
-            // SetValueSeq receives the sequence index scaled by Storage<Tin>.SizeOfT. For an
-            // element size of 8, sequence index 5 becomes 40. Changing either factor changes which
-            // element is written.
-            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1) * Storage<Tin>.SizeOfT);
+            // SetValueSeq takes the sequential index of the element.
+            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1));
         }
         /// <summary>
         /// Set the single element of a 7-d array at the specified position.
@@ -236,8 +234,7 @@ namespace ILNumerics {
             // The last index is shifted once by S[6] and must then lie in 0..S[6]-1, otherwise
             // nothing is written.
             if (d6 < 0) d6 += s.S[6]; if (d6 < 0 || d6 >= s.S[6]) throw new IndexOutOfRangeException("Index into dimension 0 exceeds the range of existing elements. Consider using SetValue() instead, which supports expansion of the array.");
-            // The sequence index is scaled by element size, as in the 2-d form.
-            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2, d3, d4, d5, d6) * Storage<Tin>.SizeOfT);
+            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2, d3, d4, d5, d6));
         }
         /// <summary>
         /// Set the single element of a 6-d array at the specified position.
@@ -256,9 +253,7 @@ namespace ILNumerics {
             // A negative d5 counts from the end of dimension 5. Out-of-range values throw before
             // any write.
             if (d5 < 0) d5 += s.S[5]; if (d5 < 0 || d5 >= s.S[5]) throw new IndexOutOfRangeException("Index into dimension 0 exceeds the range of existing elements. Consider using SetValue() instead, which supports expansion of the array.");
-            // The offset is scaled by SizeOfT before the write, the same as every itemset
-            // overload.
-            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2, d3, d4, d5) * Storage<Tin>.SizeOfT);
+            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2, d3, d4, d5));
         }
         /// <summary>
         /// Set the single element of a 5-d array at the specified position.
@@ -275,8 +270,7 @@ namespace ILNumerics {
             var s = ((ConcreteArray<Tin, Array<Tin>, InArray<Tin>, OutArray<Tin>, RetArray<Tin>, Storage<Tin>>)A).Storage;
             // A negative d4 is shifted by S[4]. With S[4] = 3, -3 maps to 0 and -4 throws.
             if (d4 < 0) d4 += s.S[4]; if (d4 < 0 || d4 >= s.S[4]) throw new IndexOutOfRangeException("Index into dimension 0 exceeds the range of existing elements. Consider using SetValue() instead, which supports expansion of the array.");
-            // The sequence index is multiplied by SizeOfT; with size 4, index 7 becomes 28.
-            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2, d3, d4) * Storage<Tin>.SizeOfT);
+            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2, d3, d4));
         }
         /// <summary>
         /// Set the single element of a 4-d array at the specified position.
@@ -293,9 +287,8 @@ namespace ILNumerics {
             // The last index is wrapped and checked; the leading indices go to GetSeqIndex as
             // given.
             if (d3 < 0) d3 += s.S[3]; if (d3 < 0 || d3 >= s.S[3]) throw new IndexOutOfRangeException("Index into dimension 0 exceeds the range of existing elements. Consider using SetValue() instead, which supports expansion of the array.");
-            // The write uses the scaled offset, so the array keeps its size. Out-of-range targets
-            // are not added.
-            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2, d3) * Storage<Tin>.SizeOfT);
+            // The array keeps its size: out-of-range targets are not added.
+            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2, d3));
         }
         /// <summary>
         /// Set the single element of a 3-d array at the specified position.
@@ -310,8 +303,7 @@ namespace ILNumerics {
             var s = ((ConcreteArray<Tin, Array<Tin>, InArray<Tin>, OutArray<Tin>, RetArray<Tin>, Storage<Tin>>)A).Storage;
             // A negative d2 is shifted once by S[2], then bounds-checked before the write.
             if (d2 < 0) d2 += s.S[2]; if (d2 < 0 || d2 >= s.S[2]) throw new IndexOutOfRangeException("Index into dimension 0 exceeds the range of existing elements. Consider using SetValue() instead, which supports expansion of the array.");
-            // The sequence index is scaled by element size before SetValueSeq.
-            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2) * Storage<Tin>.SizeOfT);
+            s.SetValueSeq(value, s.Size.GetSeqIndex(d0, d1, d2));
         }
         /// <summary>
         /// Set the single element of a 1-d array at the specified position.
@@ -324,8 +316,7 @@ namespace ILNumerics {
             // The one-index form writes by sequence index through GetSeqIndex_NP, matching how
             // item reads with one index.
             var s = ((ConcreteArray<Tin, Array<Tin>, InArray<Tin>, OutArray<Tin>, RetArray<Tin>, Storage<Tin>>)A).Storage;
-            // The sequence position is scaled by SizeOfT. With size 8, position 2 becomes 16.
-            s.SetValueSeq(value, s.Size.GetSeqIndex_NP(d0) * Storage<Tin>.SizeOfT);
+            s.SetValueSeq(value, s.Size.GetSeqIndex_NP(d0));
         }
         #endregion
 

@@ -518,10 +518,10 @@ namespace ILNumerics {
             // passed on without a range check.
             if (descending) { 
                 // outer loop operation: sort each line along DimX 
-                SortDesc.Double.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.Double.Instance.operate(A, axis);
             } else { 
                 // outer loop operation: sort each line along DimX 
-                SortAsc.Double.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.Double.Instance.operate(A, axis);
             }
         }
         /// <summary>
@@ -546,10 +546,10 @@ namespace ILNumerics {
             // The axis was normalized above to a non-negative value before it reaches the kernel.
             if (descending) { 
                 // outer loop operation: sort each line along DimX 
-                SortDesc.FComplex.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.FComplex.Instance.operate(A, axis);
             } else { 
                 // outer loop operation: sort each line along DimX 
-                 SortAsc.FComplex.Instance.operate(A, axis);
+                 Core.Functions.Builtin.InnerLoops.SortAsc.FComplex.Instance.operate(A, axis);
             }
         }
         /// <summary>
@@ -574,10 +574,10 @@ namespace ILNumerics {
             // The axis was normalized above to a non-negative value before it reaches the kernel.
             if (descending) { 
                 // outer loop operation: sort each line along DimX 
-                SortDesc.Complex.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.Complex.Instance.operate(A, axis);
             } else { 
                 // outer loop operation: sort each line along DimX 
-                SortAsc.Complex.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.Complex.Instance.operate(A, axis);
             }
         }
         /// <summary>
@@ -602,10 +602,10 @@ namespace ILNumerics {
             // The axis was normalized above to a non-negative value before it reaches the kernel.
             if (descending) { 
                 // outer loop operation: sort each line along DimX 
-                SortDesc.Single.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.Single.Instance.operate(A, axis);
             } else { 
                 // outer loop operation: sort each line along DimX 
-                SortAsc.Single.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortAsc.Single.Instance.operate(A, axis);
             }
         }
         /// <summary>
@@ -630,10 +630,10 @@ namespace ILNumerics {
             // The axis was normalized above to a non-negative value before it reaches the kernel.
             if (descending) { 
                 // outer loop operation: sort each line along DimX 
-                SortDesc.Int64.Instance.operate(A, axis);
+                Core.Functions.Builtin.InnerLoops.SortDesc.Int64.Instance.operate(A, axis);
             } else { 
                 // outer loop operation: sort each line along DimX 
-                 SortAsc.Int64.Instance.operate(A, axis);
+                 Core.Functions.Builtin.InnerLoops.SortAsc.Int64.Instance.operate(A, axis);
             }
         }
         #endregion

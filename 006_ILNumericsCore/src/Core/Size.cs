@@ -8,8 +8,8 @@ namespace ILNumerics
     /// </summary>
     public sealed partial class Size
     {
-        readonly long[] m_dims;
-        readonly long[] m_strides;
+        long[] m_dims;
+        long[] m_strides;
 
         /// <summary>Dense column-major size of the given dimension lengths (at least two dimensions).</summary>
         public Size(params long[] dims) : this(0, dims, null) { }
