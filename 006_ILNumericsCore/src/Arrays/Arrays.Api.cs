@@ -66,20 +66,15 @@ namespace ILNumerics.Core.Arrays
 
         internal override ElementT GetSeq(long i) => m_storage.GetValue(i);
 
-        /// <summary>A storage of this array that this array alone refers to, so that it may be written.</summary>
+        /// <summary>The storage of this array, with buffers of its own, so that it may be written.</summary>
         internal StorageT WritableStorage()
         {
-            if (m_storage.m_shared)
-                m_storage = m_storage.Copy();
+            m_storage.DetachBufferSetInplace(0);
             return m_storage;
         }
 
-        /// <summary>Shares this array's storage with another array.</summary>
-        internal StorageT Share()
-        {
-            m_storage.m_shared = true;
-            return m_storage;
-        }
+        /// <summary>A new storage for another array, sharing this array's buffers until one of them writes.</summary>
+        internal StorageT Share() => BaseStorage<ElementT, LocalT, InT, OutT, RetT, StorageT>.Create(m_storage);
 
         internal static A Create<A>(StorageT storage) where A : ConcreteArray<ElementT, LocalT, InT, OutT, RetT, StorageT>
         {
@@ -141,9 +136,9 @@ namespace ILNumerics.Core.Arrays
         /// this array holds its storage. Writing through it changes this array.</summary>
         public IntPtr GetHostPointerForWrite(StorageOrders order = StorageOrders.ColumnMajor)
         {
-            if (S.StorageOrder != order || S.BaseOffset != 0 || m_storage.m_shared)
+            if (S.StorageOrder != order || S.BaseOffset != 0)
                 m_storage = m_storage.Copy(order: order);
-            return m_storage.Handles[0].Pointer;
+            return WritableStorage().Handles[0].Pointer;
         }
 
         /// <summary>A pointer to the elements in host memory, dense in the given order.</summary>
