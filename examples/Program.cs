@@ -13,6 +13,9 @@ namespace Examples
                 case "dsp":
                     DspExample.Run();
                     return 0;
+                case "client":
+                    ClientExample.Run(args.Length > 1 ? args[1] : null);
+                    return 0;
                 case "core":
                     CoreExample.Run();
                     return 0;

@@ -36,5 +36,14 @@ namespace ILNumerics.Tests.Core
             Assert.Same(s, ret.Storage);
             Assert.Equal(StorageOrders.RowMajor, ret.StorageOrder);
         }
+
+        [Fact]
+        public void DebuggerViewListsTheRows()
+        {
+            var s = Storage<double>.Create(new Size(2, 3));
+            for (int i = 0; i < 6; i++) s.SetValueSeq(i, i);
+            var proxy = new ILNumerics.Core.Global.ArrayDebuggerProxy<double, Array<double>, InArray<double>, OutArray<double>, RetArray<double>, Storage<double>>(s.GetLocalArray());
+            Assert.Equal(new[] { "<Double> [2x3]", " 0 2 4", " 1 3 5", "" }, proxy.Rows.Select(r => r.Text));
+        }
     }
 }

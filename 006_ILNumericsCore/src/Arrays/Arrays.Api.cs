@@ -150,16 +150,7 @@ namespace ILNumerics.Core.Arrays
         }
 
         public override string ToString()
-        {
-            var sb = new System.Text.StringBuilder();
-            sb.Append('<').Append(typeof(ElementT).Name).Append("> ").Append(S).AppendLine();
-            for (long r = 0; r < (S.NumberOfDimensions == 2 ? S[0] : 0); r++)
-            {
-                for (long c = 0; c < S[1]; c++) sb.Append(' ').Append(GetValue(r, c));
-                sb.AppendLine();
-            }
-            return sb.ToString();
-        }
+            => m_storage.ToString(ILNumerics.Settings.ToStringMaxNumberElementsPerDimension, ILNumerics.Settings.ToStringMaxNumberElements, ILNumerics.Settings.DefaultStorageOrder).ToString();
     }
 
     public abstract partial class Mutable<T, LocalT, InT, OutT, RetT, StorageT>

@@ -7,6 +7,7 @@ namespace ILNumerics.Core.Arrays
     /// An array over a storage. The type parameters name the array family: element type, local, input,
     /// output and return array types, and the storage type.
     /// </summary>
+    [System.Diagnostics.DebuggerTypeProxy(typeof(Global.ArrayDebuggerProxy<,,,,,>))]
     public abstract partial class ConcreteArray<ElementT, LocalT, InT, OutT, RetT, StorageT> : BaseArray<ElementT>
         where LocalT : Mutable<ElementT, LocalT, InT, OutT, RetT, StorageT>
         where InT : Immutable<ElementT, LocalT, InT, OutT, RetT, StorageT>

@@ -23,3 +23,15 @@ namespace ILNumerics
         public static uint MaxNumberThreads { get; set; } = (uint)System.Environment.ProcessorCount;
     }
 }
+
+namespace ILNumerics
+{
+    public static partial class Settings
+    {
+        /// <summary>Most rows and columns that the text of an array shows.</summary>
+        public static uint ToStringMaxNumberElementsPerDimension { get; set; } = 20;
+
+        /// <summary>Most elements that the text of an array shows.</summary>
+        public static ulong ToStringMaxNumberElements { get; set; } = 1000;
+    }
+}

@@ -4,6 +4,8 @@ using System;
 using System.Diagnostics;
 
 namespace ILNumerics.Core.Global {
+    using Settings = ILNumerics.Settings;
+
     /// <summary>
     /// Debugger view that lists the array's formatted text one row per line, with the storage
     /// itself hidden.

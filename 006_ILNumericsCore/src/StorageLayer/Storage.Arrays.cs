@@ -51,5 +51,29 @@ namespace ILNumerics.Core.StorageLayer
             for (int d = dims.Length - 1; d >= 0; d--) { strides[d] = s; s *= dims[d]; }
             return new Size(0, dims, strides);
         }
+
+        /// <summary>The elements as text: a header with the element type and size, then the rows of each
+        /// matrix (the first two dimensions; one block per higher index), at most <paramref name="maxPerDimension"/>
+        /// rows and columns and <paramref name="maxElements"/> elements.</summary>
+        public System.Text.StringBuilder ToString(uint maxPerDimension, ulong maxElements, StorageOrders order)
+        {
+            var sb = new System.Text.StringBuilder();
+            sb.Append('<').Append(typeof(T).Name).Append("> ").Append(m_size).AppendLine();
+            long rows = m_size[0], cols = m_size[1], blocks = m_size.NumberOfElements / Math.Max(rows * cols, 1);
+            ulong shown = 0;
+            for (long b = 0; b < blocks && m_size.NumberOfElements > 0; b++)
+            {
+                if (blocks > 1) sb.Append("(:,:,").Append(b).AppendLine(")");
+                for (long r = 0; r < Math.Min(rows, maxPerDimension); r++)
+                {
+                    for (long c = 0; c < Math.Min(cols, maxPerDimension) && shown < maxElements; c++, shown++)
+                        sb.Append(' ').Append(GetValue(r + c * rows + b * rows * cols));
+                    if (cols > maxPerDimension) sb.Append(" ...");
+                    sb.AppendLine();
+                }
+                if (rows > maxPerDimension) sb.AppendLine(" ...");
+            }
+            return sb;
+        }
     }
 }
