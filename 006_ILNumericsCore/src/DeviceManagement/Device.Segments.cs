@@ -136,8 +136,13 @@ namespace ILNumerics.Core.DeviceManagement
             if (!array.IsOnDevice(Index))
             {
                 var source = array[(uint)array.CurrentDeviceIdx];
-                var host = MemoryPool.New(source.Size);
-                DeviceManager.GetDevice((uint)array.CurrentDeviceIdx).CopyToHost(source, host, IntPtr.Zero, (IntPtr)(long)source.Size);
+                // a buffer of an OpenCL device over host memory hands over its host memory
+                MemoryHandle host = (source as Segments.OpenCL.SVMBuffer)?.HostHandle;
+                if (host == null)
+                {
+                    host = MemoryPool.New(source.Size);
+                    DeviceManager.GetDevice((uint)array.CurrentDeviceIdx).CopyToHost(source, host, IntPtr.Zero, (IntPtr)(long)source.Size);
+                }
                 array.SetOrReplace(Index, host);
             }
             array.CurrentDeviceIdx = Index;

@@ -40,7 +40,7 @@ namespace ILNumerics.Core.DeviceManagement
     /// </summary>
     public static partial class DeviceManager
     {
-        static readonly Device[] s_devices = { new HostDevice() };
+        static readonly Device[] s_devices = CreateDevices();
 
         /// <summary>The device whose memory stays put (pinned) while native code works on it.</summary>
         public const uint PinnedDeviceID = 0;

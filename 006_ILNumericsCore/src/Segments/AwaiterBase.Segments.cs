@@ -118,18 +118,28 @@ namespace ILNumerics.Core.Segments.Awaiter {
     unsafe internal partial class CopyAwaiter {
 
         /// <summary>
-        /// Copies the source buffer into the target buffer, once both are ready. Buffers on the host are
-        /// copied here; copies from and to OpenCL buffers are enqueued by the OpenCL devices.
+        /// Copies the source buffer into the target buffer, once both are ready: between host buffers here, from and
+        /// to OpenCL buffers by a blocking command in the queue of the OpenCL device.
         /// </summary>
         protected void PerformCopy() {
             var from = m_FromBuffer.Handle;
             var to = m_ToBuffer.Handle;
+            ulong n = Math.Min(from.Length.ToUInt64(), to.Length.ToUInt64());
             if (from is NativeHostHandle && to is NativeHostHandle) {
-                ulong n = Math.Min(from.Length.ToUInt64(), to.Length.ToUInt64());
                 System.Buffer.MemoryCopy((void*)from.Pointer, (void*)to.Pointer, n, n);
                 return;
             }
-            throw new NotSupportedException($"Copying from device {m_fromDevId} to device {m_toDevId} needs the OpenCL device classes.");
+            IntPtr evnt;
+            if (from is OpenCL.Buffer source && to is NativeHostHandle) {
+                evnt = ((OpenCL.CLDevice)source.Device).CommandQueue.EnqueueReadBuffer(source, to.Pointer, 0, (uint)n, true, null);
+            } else if (from is NativeHostHandle && to is OpenCL.Buffer target) {
+                evnt = ((OpenCL.CLDevice)target.Device).CommandQueue.EnqueueWriteBuffer(target, from.Pointer, 0, (uint)n, true, null);
+            } else if (from is OpenCL.Buffer src && to is OpenCL.Buffer dst && src.Context == dst.Context) {
+                evnt = ((OpenCL.CLDevice)dst.Device).CommandQueue.EnqueueCopyBuffer(src, dst, n, true);
+            } else {
+                throw new NotSupportedException($"Copying from device {m_fromDevId} to device {m_toDevId} is not supported.");
+            }
+            OpenCL.Buffer.ReleaseState(evnt);
         }
     }
 }

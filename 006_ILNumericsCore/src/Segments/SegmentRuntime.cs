@@ -71,7 +71,7 @@ namespace ILNumerics.Core.Segments {
         public long ID { get; }
 
         /// <summary>Source code of the kernel, kept for the log.</summary>
-        public string KernelSource { get; protected set; }
+        public string KernelSource { get; protected internal set; }
 
         public CostState CostState { get; set; }
 

@@ -134,7 +134,7 @@ namespace ILNumerics.Core.StorageLayer
     /// </summary>
     public sealed partial class CountableArray
     {
-        readonly MemoryHandle[] m_handles = new MemoryHandle[1];
+        readonly MemoryHandle[] m_handles = new MemoryHandle[DeviceManager.GetDeviceCount()];
 
         public MemoryHandle this[int device]
         {

@@ -115,7 +115,9 @@ namespace ILNumerics.Core.Segments.OpenCL {
             AwaiterBase srcAwaiter = sourceHandle.GetStateRetained();
             CopyAwaiter waitingState = CopyAwaiter.Create(sourceHandle.Device.Index, destHandle.Device.Index);
             waitingState.StoreHandle(sourceHandle, srcAwaiter, false);
-            waitingState.StoreHandle(destHandle, srcAwaiter, true);
+            waitingState.StoreHandle(destHandle, dstAwaiter, true);
+            // Starts the copy, which runs once the source's writer (if any) has completed.
+            waitingState.ReleasePendingSize();
         }
         #endregion
 

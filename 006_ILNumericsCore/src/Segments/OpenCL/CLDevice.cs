@@ -23,6 +23,7 @@ using ILNumerics.Core.MemoryLayer.Internal;
 using ILNumerics.Misc;
 
 namespace ILNumerics.Core.Segments.OpenCL {
+    using Settings = ILNumerics.Settings;
 
     /// <summary>
     /// This base type serves CPU and GPU OpenCL devices. Most device properties are read from the
@@ -31,7 +32,7 @@ namespace ILNumerics.Core.Segments.OpenCL {
     /// </summary>
     [DebuggerDisplay("{Name}, Version: {Version}")]
     [SecuritySafeCritical]
-    public abstract class CLDevice : Device  {
+    public abstract partial class CLDevice : Device  {
         #region members
         readonly IntPtr m_id;
         long m_eta;
@@ -179,9 +180,8 @@ namespace ILNumerics.Core.Segments.OpenCL {
         
         private bool getIsProfilingSupported () {
             CommandQueueProperties queues = GetDeviceInfo<CommandQueueProperties> (
-                DeviceInfos.QUEUE_ON_DEVICE_PROPERTIES, 
+                DeviceInfos.QUEUE_ON_HOST_PROPERTIES, 
                 (p,l) => (CommandQueueProperties)Marshal.ReadInt64(p));
-            // This reads the on-device queue properties and tests only the profiling bit.
             return (queues & CommandQueueProperties.PROFILING_ENABLE) != 0;
         }
 
@@ -378,7 +378,7 @@ namespace ILNumerics.Core.Segments.OpenCL {
                 // Any error except code -30 propagates to the caller.
                 SVMCapabilities caps = GetDeviceInfo<SVMCapabilities> (DeviceInfos.SVM_CAPABILITIES, 
                     (p,i) => (SVMCapabilities) Marshal.ReadInt64(p));
-                return caps != 0;
+                return (caps & capability) != 0;
             }
             catch (ArgumentException ex) when(ex.Message?.StartsWith("-30") ?? false) {
                 // legacy 1.1 & 1.2 devices

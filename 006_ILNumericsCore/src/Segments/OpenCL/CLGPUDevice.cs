@@ -60,6 +60,8 @@ namespace ILNumerics.Core.Segments.OpenCL {
             CopyAwaiter waitingState = CopyAwaiter.Create(0, Index);
             waitingState.StoreHandle(hostLockHandle, destAwaiter, false);
             waitingState.StoreHandle(deviceHandle, sourceAwaiter, true);
+            // Starts the copy, which runs once the source's writer (if any) has completed.
+            waitingState.ReleasePendingSize();
         }
 
         [SecuritySafeCritical]
@@ -80,8 +82,10 @@ namespace ILNumerics.Core.Segments.OpenCL {
             AwaiterBase hostSourceAwaiter = hostHandle.GetStateRetained();
             // This records a copy from this device to host index 0.
             CopyAwaiter waitingState = CopyAwaiter.Create(Index, 0);
-            waitingState.StoreHandle(deviceHandle, hostSourceAwaiter, false);
-            waitingState.StoreHandle(hostLockHandle, deviceSourceAwaiter, true);
+            waitingState.StoreHandle(deviceHandle, deviceSourceAwaiter, false);
+            waitingState.StoreHandle(hostLockHandle, hostSourceAwaiter, true);
+            // Starts the copy, which runs once the source's writer (if any) has completed.
+            waitingState.ReleasePendingSize();
         }
 
         [SecuritySafeCritical]
@@ -94,14 +98,17 @@ namespace ILNumerics.Core.Segments.OpenCL {
                 throw new ArgumentException ("A copy operation could not be completed, because the destination handle was invalid (CLGPU device).");
 
             // The destination is retained as the written side and the source as the read side.
-            // Each is stored with the other's awaiter, so each waits on its counterpart.
+            // Each is stored with its own awaiter: the copy waits for the source's writer and
+            // replaces the destination's state.
             sourceHandleCL.Retain (false);
             destHandleCL.Retain (true);
             AwaiterBase sourceAwaiter = sourceHandleCL.GetStateRetained ();
             AwaiterBase destAwaiter = destHandleCL.GetStateRetained ();
             CopyAwaiter waitingState = CopyAwaiter.Create (sourceHandle.Device.Index, destHandle.Device.Index);
-            waitingState.StoreHandle (sourceHandleCL, destAwaiter, false);
-            waitingState.StoreHandle (destHandleCL, sourceAwaiter, true);
+            waitingState.StoreHandle (sourceHandleCL, sourceAwaiter, false);
+            waitingState.StoreHandle (destHandleCL, destAwaiter, true);
+            // Starts the copy, which runs once the source's writer (if any) has completed.
+            waitingState.ReleasePendingSize();
         }
 
         [SecuritySafeCritical]
@@ -138,7 +145,7 @@ namespace ILNumerics.Core.Segments.OpenCL {
                 targetHandle.Retain(false);
                 CopyFromHost (sourceHandle, targetHandle, IntPtr.Zero, (IntPtr)(long)targetHandle.Length);
                 // ilnumerics will take care to 'collect' this handle after the copier has finished.
-                array [(uint)Index] = targetHandle;
+                array [Index] = targetHandle;
             }
             // This device now becomes the current holder of the array's data.
             array.CurrentDeviceIdx = Index; // ensure this hold

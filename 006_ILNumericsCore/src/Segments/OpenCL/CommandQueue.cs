@@ -325,9 +325,8 @@ namespace ILNumerics.Core.Segments.OpenCL {
         /// </remarks>
         [SecuritySafeCritical]
         public IntPtr EnqueueReadBuffer<T>(Buffer buffer, T[] destArray, uint offset = 0, uint size = uint.MaxValue, bool blocking = true, IntPtr? startWait = null) {
-            // size is a byte count; with the default uint.MaxValue and T of 4 bytes the array must
-            // hold about one billion elements, so callers reading a part of a buffer must pass an
-            // explicit size.
+            // size is a byte count; the default uint.MaxValue reads up to the end of the buffer.
+            if(size == uint.MaxValue) size = (uint)(buffer.Size - offset);
             if(destArray == null || destArray.Length < size / Marshal.SizeOf<T>()) {
                 throw new IndexOutOfRangeException(String.Format("The destination array must be large enough to hold the data copied from the buffer. Expected: {0} Found: {1}.",
                     size / Marshal.SizeOf<T>(), destArray == null ? 0 : destArray.Length));
@@ -370,9 +369,8 @@ namespace ILNumerics.Core.Segments.OpenCL {
             // reading host memory that the garbage collector may then move.
             GCHandle handle = GCHandle.Alloc(array, GCHandleType.Pinned);
             try {
-                // Unlike the read overload, offset and size here are element counts and are scaled
-                // to bytes; for example offset 3 and size 10 with double become 24 and 80 bytes.
-                return EnqueueWriteBuffer(buffer, handle.AddrOfPinnedObject(), (uint)(offset * Marshal.SizeOf<T>()), (uint)(size * Marshal.SizeOf<T>()), blocking, startWait);
+                // As in the read overload, offset and size are byte counts; the default size writes the whole array.
+                return EnqueueWriteBuffer(buffer, handle.AddrOfPinnedObject(), offset, size == uint.MaxValue ? (uint)(array.Length * Marshal.SizeOf<T>()) : size, blocking, startWait);
             } finally {
                 if(handle.IsAllocated) {
                     handle.Free();

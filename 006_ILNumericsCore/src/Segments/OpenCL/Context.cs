@@ -261,8 +261,7 @@ namespace ILNumerics.Core.Segments.OpenCL {
         /// </remarks>
         [SecuritySafeCritical]
         public static Context Create(DeviceTypes devicetype, Platform platform, bool interopUserSync = false, ContextNotify callback = null, byte[] userData = null) {
-            // devicetype is not applied; every device on the platform is used.
-            Context ctx = new Context(platform.GetDevices(DeviceTypes.ALL), platform, interopUserSync, callback, userData);
+            Context ctx = new Context(platform.GetDevices(devicetype), platform, interopUserSync, callback, userData);
             return ctx;
         }
 

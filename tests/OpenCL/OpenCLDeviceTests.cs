@@ -1,0 +1,148 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using ILNumerics.Core.DeviceManagement;
+using ILNumerics.Core.MemoryLayer;
+using ILNumerics.Core.Segments;
+using ILNumerics.Core.Segments.Awaiter;
+using ILNumerics.Core.Segments.OpenCL;
+using ILNumerics.Core.StorageLayer;
+using Xunit;
+using Buffer = ILNumerics.Core.Segments.OpenCL.Buffer;
+using ExecutionContext = ILNumerics.Core.Segments.ExecutionContext;
+
+namespace ILNumerics.Tests.OpenCL
+{
+    /// <summary>
+    /// pocl compiles kernels with LLVM inside the process. LLVM's signal handlers delete the compiler's temporary files
+    /// when another thread raises a NullReferenceException (a SIGSEGV that the runtime handles), which fails the build:
+    /// the OpenCL tests run apart from the others.
+    /// </summary>
+    [CollectionDefinition(nameof(OpenCLDeviceTests), DisableParallelization = true)]
+    public class OpenCLCollection { }
+
+    /// <summary>
+    /// The OpenCL devices on pocl's CPU platform (Debian's pocl-opencl-icd, which .ci/run installs).
+    /// </summary>
+    [Collection(nameof(OpenCLDeviceTests))]
+    public class OpenCLDeviceTests
+    {
+        const string Source = @"
+            __kernel void twiceplusone(__global const double* A, __global double* B, double c) {
+                size_t i = get_global_id(0);
+                B[i] = 2 * A[i] + c;
+            }";
+
+        static CLCPUDevice PoclCpu() =>
+            DeviceManager.GetDevices().OfType<CLCPUDevice>().FirstOrDefault(d => d.Platform.Name.StartsWith("Portable Computing Language"))
+            ?? throw new InvalidOperationException("pocl's CPU platform was not found: .ci/run installs ocl-icd-libopencl1 and pocl-opencl-icd.");
+
+        [Fact]
+        public void DeviceManagerListsThePoclCpuDeviceAfterTheHostWithItsProperties()
+        {
+            var devices = DeviceManager.GetDevices();
+            Assert.IsType<HostDevice>(devices[0]);
+            var cpu = PoclCpu();
+            Assert.Equal(cpu, devices[cpu.Index]);
+            Assert.Contains(Platform.GetPlatforms(), p => p.ID == cpu.Platform.ID);
+            Assert.Equal(DeviceTypes.CPU, cpu.DeviceType & DeviceTypes.CPU);
+            Assert.True(cpu.IsTypeOf(DeviceTypes.CPU));
+            Assert.False(cpu.IsTypeOf(DeviceTypes.GPU));
+            Assert.True(cpu.IsAvailable);
+            Assert.True(cpu.MaxComputeUnits > 0);
+            Assert.True(cpu.Version >= 120, cpu.ToString());
+            Assert.Contains(cpu.Name, cpu.ToString());
+            Assert.Contains(cpu, cpu.Context.Devices);
+            Assert.Equal(cpu.Platform.ID, cpu.Context.Platform.ID);
+            // pocl profiles host queues (the property of host queues, not of on-device queues)
+            Assert.True(cpu.IsProfilingSupported);
+            // SVM: only the capability asked for counts
+            var caps = cpu.GetDeviceInfo(DeviceInfos.SVM_CAPABILITIES, (p, i) => (SVMCapabilities)Marshal.ReadInt64(p));
+            foreach (SVMCapabilities c in Enum.GetValues<SVMCapabilities>())
+                Assert.Equal((caps & c) != 0, cpu.SupportsSVM(c));
+        }
+
+        [Fact]
+        public void ContextCreateTakesOnlyTheDevicesOfTheKindAskedFor()
+        {
+            var platform = PoclCpu().Platform;
+            using (var context = Context.Create(DeviceTypes.CPU, platform))
+                Assert.All(context.Devices, d => Assert.True(d.IsTypeOf(DeviceTypes.CPU)));
+            Assert.Throws<ArgumentException>(() => Context.Create(DeviceTypes.GPU, platform));
+        }
+
+        [Fact]
+        public unsafe void KernelBuiltFromSourceRunsOverABufferCopiedFromHostMemory()
+        {
+            var cpu = PoclCpu();
+            var program = new Program(cpu.Context, new[] { Source }, "twiceplusone");
+            program.Build("", new CLDevice[] { cpu });
+            var kernel = program.GetKernel();
+            var A = (Buffer)cpu.New<double>(5);
+            A.Retain();
+            var handlesB = CountableArray.Create();
+            var B = (Buffer)cpu.New<double>(5, handlesB, PoolSizePolicy.Regular);
+            var queue = cpu.CommandQueue;
+            Buffer.ReleaseState(queue.EnqueueWriteBuffer(A, new double[] { 0, 1, 2, 3, 4 }));
+            kernel.SetArgument(0, A);
+            kernel.SetArgument(1, B);
+            double c = 0.5;
+            kernel.SetArgument(2, (IntPtr)(&c), sizeof(double));
+
+            // the awaiter completes from OpenCL's event callback
+            var awaiter = SegmentAwaiter.Create<byte, Func<byte>>(null, ExecutionContext.Default);
+            awaiter.Retain(); // keeps the completed awaiter out of the cache while the test looks at it
+            IntPtr evnt;
+            queue.Enqueue1DRangeKernel(kernel, 5, 0, null, 0, &evnt);
+            awaiter.Site(evnt, false);
+            Assert.True(SpinWait.SpinUntil(() => awaiter.Completed, 10000));
+            awaiter.Release();
+
+            // the host takes the memory that the CPU device wrote into
+            DeviceManager.GetDevice(0).EnsureBuffer(handlesB);
+            Assert.Equal(new[] { 0.5, 2.5, 4.5, 6.5, 8.5 }, new Span<double>((void*)handlesB[0].Pointer, 5).ToArray());
+            kernel.Release();
+            program.Dispose();
+            A.Release(); handlesB.Release();
+        }
+
+        [Fact]
+        public void AKernelThatFailsToBuildRaisesTheArgumentExceptionWithTheCompilerLog()
+        {
+            var cpu = PoclCpu();
+            var program = new Program(cpu.Context, new[] { Source.Replace("2 * A[i]", "2 * X[i]") }, "twiceplusone");
+            var ex = Assert.Throws<ArgumentException>(() => program.Build("", new CLDevice[] { cpu }));
+            Assert.StartsWith("-11:", ex.Message); // CL_BUILD_PROGRAM_FAILURE
+            Assert.Contains("X", program.GetDeviceLog(cpu));
+            Assert.Throws<ArgumentException>(() => program.GetKernel());
+            program.Dispose();
+        }
+
+        [Fact]
+        public void CopyOnTheCpuDeviceCopiesAtOnceOrAfterThePendingWriterOfTheTarget()
+        {
+            var cpu = PoclCpu();
+            var src = (Buffer)cpu.New<double>(3);
+            var dst = (Buffer)cpu.New<double>(3);
+            src.Retain(); dst.Retain();
+            var result = new double[3];
+            Buffer.ReleaseState(cpu.CommandQueue.EnqueueWriteBuffer(src, new double[] { 1, 2, 3 }));
+            cpu.Copy(src, dst, IntPtr.Zero, (IntPtr)24);
+            Buffer.ReleaseState(cpu.CommandQueue.EnqueueReadBuffer(dst, result));
+            Assert.Equal(new double[] { 1, 2, 3 }, result);
+
+            // a writer of the target that has not completed yet: the copy takes over the target's state and waits for it
+            Buffer.ReleaseState(cpu.CommandQueue.EnqueueWriteBuffer(src, new double[] { 4, 5, 6 }));
+            var writer = SegmentAwaiter.Create<byte, Func<byte>>(null, ExecutionContext.Default);
+            dst.SetEvent(writer, null);
+            cpu.Copy(src, dst, IntPtr.Zero, (IntPtr)24);
+            Assert.IsType<CopyAwaiter>(dst.State);
+            writer.SetComplete();
+            Assert.True(SpinWait.SpinUntil(() => dst.State == null, 10000));
+            Buffer.ReleaseState(cpu.CommandQueue.EnqueueReadBuffer(dst, result));
+            Assert.Equal(new double[] { 4, 5, 6 }, result);
+            src.Release(); dst.Release();
+        }
+    }
+}
