@@ -169,10 +169,9 @@ namespace ILNumerics.Accelerator.Segmenter
 
                 if (result.Errors != null && result.Errors.Count > 0)
                 {
-                    foreach (var error in result.Errors)
-                        Errors.Add(segment.SyntaxTreeRoot.Span, error);
-                    // On any service error the original expression is kept, and each error is
-                    // recorded against the segment span.
+                    Errors[segment.SyntaxTreeRoot.Span] = string.Join(Environment.NewLine, result.Errors);
+                    // On any service error the original expression is kept, and the errors are
+                    // recorded together against the segment span.
                     return segment.SyntaxTreeRoot; //normal csharp assumed
                 }
 
@@ -278,10 +277,6 @@ namespace ILNumerics.Accelerator.Segmenter
                         case SyntaxKind.StringLiteralExpression:
                             break;
                         case SyntaxKind.Utf8StringLiteralExpression:
-                            break;
-                        case SyntaxKind.MultiLineRawStringLiteralExpression:
-                            break;
-                        case SyntaxKind.Utf8MultiLineRawStringLiteralExpression:
                             break;
                         case SyntaxKind.NumericLiteralExpression:
                             break;

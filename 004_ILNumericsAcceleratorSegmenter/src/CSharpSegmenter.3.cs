@@ -25,7 +25,7 @@ namespace ILNumerics.Accelerator.Segmenter {
                         var argNode = ch.ChildNodes().ElementAt(1);
                         var res = constructor(p, node, argNode, model, context);
                         // Results that came from a named argument remember their name.
-                        if (res is Parameter param) param.ArgumentName = p;
+                        if (res is AST.Parameter param) param.ArgumentName = p;
                         return res;
                     }
                 }

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 
 using ILNumerics.Accelerator.Segmenter.AST;
 using ILNumerics.Accelerator.CodePreparation;
-using ILNumerics.Accelerator.Compilation;
 using ILNumerics.Accelerator.Defaults;
 using ILNumerics.Accelerator.Disposal;
 using ILNumerics.Accelerator.Exceptions;

@@ -9,15 +9,18 @@ using Microsoft.CodeAnalysis.CSharp.Syntax;
 using System.Diagnostics;
 using System.Reflection;
 using System.IO;
-using IO = System.IO;
 using ILNumerics.Accelerator.Segmenter.CodeAnalysis;
 using ILNumerics.Accelerator.Client;
 using RegExp = System.Text.RegularExpressions;
 using ILNumerics.Accelerator.Segmenter.Kernels;
 using System.Collections.Concurrent;
 using System.Collections.Immutable;
+using ILNumerics.Accelerator.Segmenter.AST;
 
 namespace ILNumerics.Accelerator.Segmenter {
+    // Inside the namespace, so that the alias is found before the namespace ILNumerics.IO.
+    using IO = System.IO;
+
     public partial class CSharpSegmenter : Segmenter { 
 
         public string BaseDir { get; private set; }
@@ -65,7 +68,7 @@ namespace ILNumerics.Accelerator.Segmenter {
             // BaseDir is never reached, the walk ends at the drive root and the prefix holds every
             // folder name on the way.
             DirectoryInfo intermediateOut = new DirectoryInfo(IntermediateOutDir).Parent.Parent;
-            var root = new DirectoryInfo(BaseDir).FullName;
+            var root = IO.Path.TrimEndingDirectorySeparator(new DirectoryInfo(BaseDir).FullName);
             var elements = new Stack<string>();
             while (intermediateOut != null && intermediateOut.FullName != root) {
                 elements.Push(intermediateOut.Name);
@@ -276,7 +279,7 @@ namespace ILNumerics.Accelerator.Segmenter {
             // Transformers run on the rewritten tree, after segment rewriting.
             codeSegmented = context.Transformer.Transform(codeSegmented);
             result.Optimized = FormFinalCode(tree, serviceUri, codeSegmented);
-            result.IsModified = context.Transformer.Modified;
+            result.IsModified = context.Transformer.Modified || context.Segments.Values.Any(s => s.SyntaxOptimized != null);
 
             result.Errors = errors??"";
             // This overwrites the null-coalesced value above; the result always starts with the

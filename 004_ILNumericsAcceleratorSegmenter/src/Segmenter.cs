@@ -20,6 +20,8 @@ namespace ILNumerics.Accelerator.Segmenter
         #endregion Fields
         public abstract IEnumerable<OutputDescription> Process(string serviceURI = null);
 
+        public abstract List<AST.BaseNode> AnalyseMethod(IMethodSymbol method);
+
 
         #region Private Fields
 

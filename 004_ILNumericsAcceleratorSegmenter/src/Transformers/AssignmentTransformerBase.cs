@@ -17,7 +17,8 @@ namespace ILNumerics.Accelerator.Segmenter.Transformers
 
         /// <summary>
         /// Builds "SegmentTypeExtensions.Assign(ref ident, rightSide)". Scalar right sides are cast
-        /// to the return array type of the left element type first.
+        /// to the left element type and then to its return array type first (a cast of an int
+        /// straight to RetArray&lt;double&gt; is ambiguous, since BaseArray&lt;double&gt; converts from double, too).
         /// </summary>
         protected StatementSyntax createAssignNode(IdentifierNameSyntax ident, ExpressionSyntax rightSide, int index = 0)
         {
@@ -27,7 +28,7 @@ namespace ILNumerics.Accelerator.Segmenter.Transformers
                 if (LeftElementType.ToString() == "bool")
                     rightSide = SyntaxFactory.CastExpression(SyntaxFactory.ParseTypeName("ILNumerics.RetLogical"), SyntaxFactory.ParenthesizedExpression(rightSide));
                 else
-                    rightSide = SyntaxFactory.CastExpression(SyntaxFactory.ParseTypeName($"ILNumerics.RetArray<{LeftElementType}>"), SyntaxFactory.ParenthesizedExpression(rightSide));
+                    rightSide = SyntaxFactory.CastExpression(SyntaxFactory.ParseTypeName($"ILNumerics.RetArray<{LeftElementType}>"), SyntaxFactory.ParenthesizedExpression(SyntaxFactory.CastExpression(SyntaxFactory.ParseTypeName(LeftElementType.ToString()), SyntaxFactory.ParenthesizedExpression(rightSide))));
             else
                 if (rightSide.ToString() == "default")
                 if (LeftElementType.ToString() == "bool")

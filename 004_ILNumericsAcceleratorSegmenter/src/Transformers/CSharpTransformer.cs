@@ -173,8 +173,8 @@ namespace ILNumerics.Accelerator.Segmenter.Transformers {
             var expression = e.Expression;
             var info = ctx.Model.GetTypeInfo(expression);
             var type = info.Type;
-            // Only int32 (checked without regard to case), int64 and uint32 type names pass.
-            if (type == null|| !type.IsValueType || (!(type.Name?.ToLower() == "int32") && type.Name != "int64" && type.Name != "uint32")) return false;
+            // Only the Int32, Int64 and UInt32 types pass.
+            if (type == null|| !type.IsValueType || (!(type.Name?.ToLower() == "int32") && type.Name != "Int64" && type.Name != "UInt32")) return false;
             return true;
         }
 

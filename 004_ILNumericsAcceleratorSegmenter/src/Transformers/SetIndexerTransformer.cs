@@ -107,9 +107,13 @@ namespace ILNumerics.Accelerator.Segmenter.Transformers
                 }
                 else
                 {
+                    // through the element type: a cast of an int straight to RetArray<double> is
+                    // ambiguous, since BaseArray<double> converts from double, too
                     rightExpression =
                         SyntaxFactory.CastExpression(SyntaxFactory.ParseTypeName(string.Format("ILNumerics.RetArray<{0}>", ElementType)),
-                                                     SyntaxFactory.ParenthesizedExpression(rightExpression));
+                                                     SyntaxFactory.ParenthesizedExpression(
+                                                         SyntaxFactory.CastExpression(SyntaxFactory.ParseTypeName(ElementType.ToString()),
+                                                                                      SyntaxFactory.ParenthesizedExpression(rightExpression))));
                 }
             }
 

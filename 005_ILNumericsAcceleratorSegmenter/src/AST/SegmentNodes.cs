@@ -214,6 +214,12 @@ namespace ILNumerics.Accelerator.Segmenter.AST
         [DataMember()]
         public MethodInfo Origin { get; set; }
 
+        /// <summary>
+        /// The node that holds this one, while the segmenter analyses a method. Not serialized.
+        /// </summary>
+        [IgnoreDataMember]
+        public BaseNode Parent { get; set; }
+
         protected void AddChild(BaseNode node)
         {
             // Null children are ignored, so the number of children can be smaller than the number

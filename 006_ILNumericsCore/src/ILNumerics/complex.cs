@@ -12,7 +12,7 @@ namespace ILNumerics
     /// Every comparison involving NaN is false.
     /// </remarks>
     [Serializable]
-    public struct complex
+    public partial struct complex
     {
         /// <summary>Real part.</summary>
         public double real;

@@ -12,7 +12,7 @@ namespace ILNumerics
     /// Every comparison involving NaN is false.
     /// </remarks>
     [Serializable]
-    public struct fcomplex
+    public partial struct fcomplex
     {
         /// <summary>Real part.</summary>
         public float real;

@@ -7,7 +7,7 @@ namespace ILNumerics.Core.Internal
     /// Storage helpers that the awaiters and the generated segment code call. Each accepts a null receiver
     /// (an optional parameter not given).
     /// </summary>
-    public static class SegmentTypeExtensions
+    public static partial class SegmentTypeExtensions
     {
         /// <summary>
         /// The storage that an awaiter fills: <paramref name="storage"/> itself, or a new empty one if it is null.
