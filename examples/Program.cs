@@ -13,11 +13,17 @@ namespace Examples
                 case "dsp":
                     DspExample.Run();
                     return 0;
+                case "core":
+                    CoreExample.Run();
+                    return 0;
                 case "licensing":
                     LicensingExample.Run();
                     return 0;
                 case "optimization":
                     OptimizationExample.Run();
+                    return 0;
+                case "numpy":
+                    NumpyExample.Run();
                     return 0;
                 default:
                     Console.WriteLine("usage: dotnet run --project examples -- <part>");

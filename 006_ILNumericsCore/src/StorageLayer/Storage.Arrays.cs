@@ -5,13 +5,9 @@ using ILNumerics.Core.MemoryLayer;
 
 namespace ILNumerics.Core.StorageLayer
 {
-    // What the arrays need from their storage: element access by absolute offset, copies, and the
-    // mark that lets several arrays share one storage until one of them writes (copy on write).
+    // What the arrays need from their storage: element access by absolute offset and copies.
     public abstract partial class BaseStorage<T, LocalT, InT, OutT, RetT, StorageT>
     {
-        /// <summary>True once a second array may refer to this storage: a write must then go to a copy.</summary>
-        internal bool m_shared;
-
         /// <summary>The element at absolute offset <paramref name="offset"/> (in elements, base offset included).</summary>
         internal unsafe T ReadAt(long offset)
         {
