@@ -2,77 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using ILNumerics.Accelerator.Segmenter;
 using ILNumerics.Accelerator.Segmenter.AST;
+using ILNumerics.Accelerator.WCF;
+using Microsoft.Build.Framework;
+using Microsoft.Build.Utilities;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
+using SegmentService;
 using Xunit;
 
 namespace ILNumerics.Tests.Segmenter
 {
-    /// <summary>
-    /// For these tests only: an HTTP service on 127.0.0.1 that takes the client's requests as the segment
-    /// creation service does and answers each segment with a class whose Run method has the segment's
-    /// arguments (in the order of their tags) and returns an array of the segment's element type.
-    /// </summary>
-    sealed class FakeSegmentService : IDisposable
+    /// <summary>For these tests only: a segment creation service that answers every segment with two errors.</summary>
+    sealed class RefusingService : ISegmentCreationService
     {
-        readonly HttpListener m_listener = new HttpListener();
-        public readonly List<SegmentWriterInput> Requests = new List<SegmentWriterInput>();
-        public Func<SegmentWriterInput, SegmentWriterResult> Answer;
-        public readonly string Uri;
-
-        public FakeSegmentService()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Uri = "http://127.0.0.1:" + port + "/ilac/api/";
-            Answer = Generate;
-            m_listener.Prefixes.Add(Uri);
-            m_listener.Start();
-            Task.Run(async () =>
-            {
-                while (m_listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try { context = await m_listener.GetContextAsync(); } catch (Exception) { return; }
-                    string answer;
-                    try
-                    {
-                        var input = SegmentWriterInput.Deserialize(new StreamReader(context.Request.InputStream).ReadToEnd());
-                        lock (Requests) { Requests.Add(input); answer = Answer(input).Serialize(); }
-                    }
-                    catch (Exception e) { answer = "ERROR: " + e; }
-                    var bytes = Encoding.UTF8.GetBytes(answer);
-                    context.Response.OutputStream.Write(bytes);
-                    context.Response.Close();
-                }
-            });
-        }
-
-        SegmentWriterResult Generate(SegmentWriterInput input)
-        {
-            var args = input.SegmentAST.FindMany<BaseNode>().Where(n => n is InputArray || n is ScalarVariable).ToList();
-            string ns = "ILNumerics." + input.SegmentNamespace + ".Fake", name = "Seg" + Requests.Count;
-            string parameters = string.Concat(args.Select((a, i) => (a is InputArray ? $"ILNumerics.InArray<{a.Type.FullName}>" : a.Type.FullName) + " a" + i + ", "));
-            return new SegmentWriterResult
-            {
-                SegmentId = input.SegmentAST.Serialize(),
-                SegmentRunFunctionFullyQualifiedName = ns + "." + name + ".Run",
-                InvocationSyntaxArgumentListTags = args.Select(a => (string)a.Tag).ToList(),
-                InvocationArgumentConversions = args.Select(a => "").ToList(),
-                ClassDefinition = $"namespace {ns} {{ static class {name} {{ public static ILNumerics.RetArray<{input.SegmentAST.Type.FullName}> Run({parameters}ulong invocation, object reuse) => throw new System.NotImplementedException(); }} }}",
-                SubsegmentDefinitions = "",
-            };
-        }
-
-        public void Dispose() => m_listener.Close();
+        public SegmentWriterResult GenerateSegmentCSharp(SegmentWriterInput input) =>
+            new SegmentWriterResult { Errors = new List<string> { "first error", "second error" } };
     }
 
     public class SegmenterTests
@@ -98,8 +44,8 @@ namespace Demo {
 
         static readonly string[] s_references = ((string)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES")).Split(Path.PathSeparator);
 
-        /// <summary>Writes the files to a new project folder and segments them through the service.</summary>
-        static List<OutputDescription> Segment(FakeSegmentService service, string baseDirSuffix, params (string path, string code)[] files)
+        /// <summary>Writes the files to a new project folder and segments them through the service stand-in.</summary>
+        static List<OutputDescription> Segment(ISegmentCreationService service, string baseDirSuffix, params (string path, string code)[] files)
         {
             string dir = Path.Combine(Path.GetTempPath(), "segmenter-" + Guid.NewGuid().ToString("N"));
             foreach (var (path, code) in files)
@@ -109,7 +55,8 @@ namespace Demo {
             }
             var segmenter = new CSharpSegmenter(s_references, files.Select(f => f.path).ToList(), dir + baseDirSuffix, new[] { "NET" },
                 Path.Combine(dir, "obj", "Debug", "net10.0"), assemblyName: "Demo");
-            return segmenter.Process(service.Uri).OrderBy(o => o.InputFilePath).ToList();
+            using var host = new SegmentServiceHost(0, service);
+            return segmenter.Process(host.Uri.ToString()).OrderBy(o => o.InputFilePath).ToList();
         }
 
         /// <summary>The segment tree below its root and return nodes, e.g. "Add(A,Multiply(2,Cos(B)))".</summary>
@@ -132,18 +79,15 @@ namespace Demo {
         [Fact]
         public void ProcessReplacesArrayExpressionsByTheGeneratedSegments()
         {
-            using var service = new FakeSegmentService();
             // The base folder ends in a separator; the file under obj/ is one that the build writes and is left alone.
-            var outputs = Segment(service, "/", ("Compute.cs", Compute), ("Plain.cs", Plain), ("obj/Debug/net10.0/Gen.cs", Compute.Replace("Demo", "Gen")));
+            var outputs = Segment(null, "/", ("Compute.cs", Compute), ("Plain.cs", Plain), ("obj/Debug/net10.0/Gen.cs", Compute.Replace("Demo", "Gen")));
             var compute = outputs.Single(o => o.InputFilePath == "Compute.cs");
 
             Assert.Equal(new[] { "Add(A,Multiply(2,Cos(B)))", "Subtract(Multiply(C,B),A)" }, compute.Segments.Select(s => Shape(s.SegmentAST)).OrderBy(s => s));
-            Assert.Equal(2, service.Requests.Count);
-            Assert.Equal(new[] { "0", "1", "2" }, service.Requests[0].SegmentAST.FindMany<InputArray>().Select(a => (string)a.Tag));
             string code = compute.Optimized.Replace(" ", "");
-            Assert.Contains("ILNumerics.Core.Internal.SegmentTypeExtensions.Assign(refC,ILNumerics.@_Demo.Fake.Seg", code);
-            Assert.Contains(".Run(A,2,B,ILNumerics.@_Demo1.AssemblyFile.Ident|1,null));", code);
-            Assert.Matches(@"returnILNumerics\.@_Demo\.Fake\.Seg\d\.Run\(C,B,A,ILNumerics\.@_Demo1\.AssemblyFile\.Ident\|2,null\);", code);
+            Assert.Matches(@"SegmentTypeExtensions\.Assign\(refC,ILNumerics\.@_Demo\.S\d+\.Segment\.Instance\.Run\(A,2,B,ILNumerics\.@_Demo1\.AssemblyFile\.Ident\|1,null\)\);", code);
+            Assert.Matches(@"returnILNumerics\.@_Demo\.S\d+\.Segment\.Instance\.Run\(C,B,A,ILNumerics\.@_Demo1\.AssemblyFile\.Ident\|2,null\);", code);
+            Assert.Contains("class Segment", compute.SegmentsDefinitions);
             Assert.True(compute.IsModified);
             Assert.EndsWith(Path.Combine("obj", "Debug", "net10.0", "Compute.i.cs"), compute.OutputFilePath);
 
@@ -164,18 +108,17 @@ namespace Demo {
         [InlineData("s * s + 1", null)]
         public void OperatorsAndLibraryFunctionsBecomeSegmentNodes(string expression, string shape)
         {
-            using var service = new FakeSegmentService();
-            var output = Segment(service, "", ("F.cs", "using ILNumerics; using static ILNumerics.ILMath; static class F { " +
+            var output = Segment(null, "", ("F.cs", "using ILNumerics; using static ILNumerics.ILMath; static class F { " +
                 "static object Run(InArray<double> A, InArray<double> B, double s) { return " + expression + "; } }")).Single();
 
             Assert.Equal(shape, output.Segments.Select(s => Shape(s.SegmentAST)).SingleOrDefault());
+            Assert.Empty(output.Errors.Trim());
         }
 
         [Fact]
         public void IndexingAndSetValueRunThroughTheBuiltInSegments()
         {
-            using var service = new FakeSegmentService();
-            var outputs = Segment(service, "", ("Index.cs", @"using ILNumerics;
+            var outputs = Segment(null, "", ("Index.cs", @"using ILNumerics;
 static class Index {
     public static double[] Run() {
         Array<double> A = ILMath.zeros(3, 1), B = 1;
@@ -203,9 +146,7 @@ static class Index {
         [Fact]
         public void ServiceErrorsLeaveTheExpressionAsItIs()
         {
-            using var service = new FakeSegmentService();
-            service.Answer = input => new SegmentWriterResult { Errors = new List<string> { "first error", "second error" } };
-            var output = Segment(service, "", ("F.cs", "using ILNumerics; static class F { static RetArray<double> Run(InArray<double> A) { return A + A; } }")).Single();
+            var output = Segment(new RefusingService(), "", ("F.cs", "using ILNumerics; static class F { static RetArray<double> Run(InArray<double> A) { return A + A; } }")).Single();
 
             Assert.Contains("return A + A;", output.Optimized);
             Assert.False(output.IsModified);
@@ -226,6 +167,50 @@ static class Index {
             var a = Assert.IsType<OpaqueNode>(add.Children[1].Children.Single());
             Assert.Equal("a", a.Tag.ToString());
             Assert.Same(add, a.Parent.Parent);
+        }
+
+        [Fact]
+        public void TheBuildTaskWritesTheRewrittenFilesAndNamesThem()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "segmenter-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "Compute.cs"), Compute);
+            File.WriteAllText(Path.Combine(dir, "Plain.cs"), Plain);
+            using var host = new SegmentServiceHost();
+            var task = new SegmenterTask
+            {
+                BuildEngine = new BuildEngine(),
+                CodeFiles = new[] { new TaskItem("Compute.cs"), new TaskItem("Plain.cs") },
+                References = s_references.Select(r => new TaskItem(r)).ToArray(),
+                BaseDir = dir,
+                IntermediateOutDir = Path.Combine(dir, "obj", "Debug", "net10.0") + "/",
+                ServiceUri = host.Uri.ToString(),
+                DefinedConstants = "TRACE;DEBUG;NET",
+                AssemblyName = "Demo",
+                OutputType = "Library",
+                Nullable = "disable",
+            };
+
+            Assert.True(task.Execute());
+            Assert.Equal("Compute.cs", Assert.Single(task.Replaced).ItemSpec);
+            string generated = Assert.Single(task.Generated).ItemSpec;
+            Assert.Equal(Path.Combine(dir, "obj", "Debug", "net10.0", "Compute.i.cs"), generated);
+            Assert.Contains("ILNumerics.@_Demo.S", File.ReadAllText(generated));
+            Assert.Contains("class Segment", File.ReadAllText(generated));
+        }
+
+        /// <summary>The least that a task needs of MSBuild: somewhere to log to.</summary>
+        sealed class BuildEngine : IBuildEngine
+        {
+            public bool ContinueOnError => false;
+            public int LineNumberOfTaskNode => 0;
+            public int ColumnNumberOfTaskNode => 0;
+            public string ProjectFileOfTaskNode => "";
+            public bool BuildProjectFile(string projectFileName, string[] targetNames, System.Collections.IDictionary globalProperties, System.Collections.IDictionary targetOutputs) => false;
+            public void LogCustomEvent(CustomBuildEventArgs e) { }
+            public void LogErrorEvent(BuildErrorEventArgs e) { }
+            public void LogMessageEvent(BuildMessageEventArgs e) { }
+            public void LogWarningEvent(BuildWarningEventArgs e) { }
         }
     }
 }

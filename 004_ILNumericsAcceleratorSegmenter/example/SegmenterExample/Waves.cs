@@ -1,3 +1,4 @@
+using System;
 using ILNumerics;
 using static ILNumerics.ILMath;
 
@@ -5,11 +6,11 @@ namespace SegmenterExample
 {
     public static class Waves
     {
-        /// <summary>A damped wave over the points t: A * exp(-t) * cos(t) + offset.</summary>
-        public static RetArray<double> Damped(InArray<double> t, InArray<double> A, double offset)
+        /// <summary>A cosine wave over the points t: amplitude A, frequency f, shifted by offset.</summary>
+        public static RetArray<double> Wave(InArray<double> t, InArray<double> A, double f, double offset)
         {
-            Array<double> envelope = A * exp(-t);
-            return envelope * cos(t) + offset;
+            Array<double> phase = 2 * Math.PI * f * t;
+            return A * cos(phase) + offset;
         }
     }
 }
