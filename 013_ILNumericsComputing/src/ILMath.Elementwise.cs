@@ -5,6 +5,9 @@ using ILNumerics.Core.StorageLayer;
 namespace ILNumerics
 {
     // Element-wise functions and reductions: they run the kernels of 006 (InnerLoops.<Operation>.<Type>).
+    // The functions have no overloads for double (nor isnan/isinf, max/min of two doubles): a returned
+    // array converts to double, and such an overload would be taken for it, computing with the first
+    // element only. A double argument converts to an array instead.
     public static partial class ILMath
     {
         delegate Storage<T> ReduceWithIndices<T>(Storage<T> A, int dim, out Storage<long> indices);
@@ -20,11 +23,8 @@ namespace ILNumerics
         public static RetArray<double> abs(InArray<double> A) => unary("Abs", A);
         public static RetArray<float> abs(InArray<float> A) => unary("Abs", A);
         public static RetArray<double> sqrt(InArray<double> A) => unary("SquareRoot", A);
-        public static double sqrt(double value) => Math.Sqrt(value);
         public static RetArray<double> log(InArray<double> A) => unary("Log", A);
-        public static double log(double value) => Math.Log(value);
         public static RetArray<double> exp(InArray<double> A) => unary("Exp", A);
-        public static double exp(double value) => Math.Exp(value);
         public static RetArray<double> cos(InArray<double> A) => unary("Cos", A);
         public static RetArray<float> cos(InArray<float> A) => unary("Cos", A);
         public static double round(double value) => Math.Round(value);
@@ -32,7 +32,6 @@ namespace ILNumerics
         /// <summary>Each element of A raised to the power of the matching element of B (broadcasting).</summary>
         public static RetArray<double> pow(InArray<double> A, InArray<double> B)
             => KernelLookup.Get<Func<Storage<double>, Storage<double>, Storage<double>>>("Pow", typeof(double))(storage(A), storage(B)).RetArray;
-        public static double pow(double a, double b) => Math.Pow(a, b);
 
         public static RetLogical isnan(InArray<double> A) => test("IsNaN", A);
         public static RetLogical isinf(InArray<double> A) => test("IsInfinity", A);
@@ -41,8 +40,6 @@ namespace ILNumerics
         /// or NaN if <paramref name="propagateNaN"/> is true.</summary>
         public static RetArray<double> max(InArray<double> A, InArray<double> B, bool propagateNaN = false) => pick(A, B, propagateNaN, (a, b) => a >= b);
         public static RetArray<double> min(InArray<double> A, InArray<double> B, bool propagateNaN = false) => pick(A, B, propagateNaN, (a, b) => a <= b);
-        public static double max(double a, double b) => Math.Max(a, b);
-        public static double min(double a, double b) => Math.Min(a, b);
 
         static RetArray<double> pick(InArray<double> A, InArray<double> B, bool propagateNaN, Func<double, double, bool> first)
         {

@@ -100,8 +100,6 @@ namespace ILNumerics
         /// <summary>True if <paramref name="A"/> is null or has no elements.</summary>
         public static bool isempty(BaseArray A) => A is null || A.IsEmpty;
 
-        public static bool isnan(double value) => double.IsNaN(value);
-        public static bool isinf(double value) => double.IsInfinity(value);
 
         /// <summary>True if any element of <paramref name="A"/> is true.</summary>
         public static RetLogical anyall(BaseArray<bool> A)

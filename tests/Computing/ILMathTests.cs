@@ -19,6 +19,7 @@ namespace ILNumerics.Tests.Computing
             Assert.Equal(new[] { false, false, false, true, true, true }, A > 3.0);
             Assert.Equal(new[] { false, false, false, false }, vector(double.NaN, 1.0, 2.0, 3.0) == double.NaN);
             Assert.Throws<ArgumentException>(() => A + vector(1.0, 2.0, 3.0));
+            Assert.Equal(new[] { Math.Exp(-1), Math.Exp(-2) }, exp(-vector(1.0, 2.0)));   // a returned array stays an array
         }
 
         [Fact]
