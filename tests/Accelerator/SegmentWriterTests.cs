@@ -36,7 +36,7 @@ namespace ILNumerics.Tests.Accelerator
 
         static SegmentWriterResult Generate(S.BaseNode tree) =>
             new SegmentWriterService().GenerateSegmentCSharp(new SegmentWriterInput {
-                SegmentAST = tree, CompilerSettings = new CompilerSettings(), TFM = "net10.0" });
+                SegmentAST = tree, CompilerSettings = CompilerSettings.Default, TFM = "net10.0" });   // with the legacy fallback
 
         /// <summary>Compiles C# with Roslyn against the assemblies of the project; null if there are errors.</summary>
         static byte[] Compile(string code, out string errors)
