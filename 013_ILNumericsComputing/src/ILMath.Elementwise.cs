@@ -10,23 +10,18 @@ namespace ILNumerics
     // element only. A double argument converts to an array instead.
     public static partial class ILMath
     {
-        delegate Storage<T> ReduceWithIndices<T>(Storage<T> A, int dim, out Storage<long> indices);
-
         static Storage<T> storage<T>(InArray<T> A) => A?.Storage ?? throw new ArgumentNullException(nameof(A));
-
-        static RetArray<T> unary<T>(string operation, InArray<T> A)
-            => KernelLookup.Get<Func<Storage<T>, bool, Storage<T>>>(operation, typeof(T))(storage(A), false).RetArray;
 
         static RetLogical test<T>(string operation, InArray<T> A)
             => KernelLookup.Get<Func<Storage<T>, LogicalStorage>>(operation, typeof(T))(storage(A)).RetArray;
 
-        public static RetArray<double> abs(InArray<double> A) => unary("Abs", A);
-        public static RetArray<float> abs(InArray<float> A) => unary("Abs", A);
-        public static RetArray<double> sqrt(InArray<double> A) => unary("SquareRoot", A);
-        public static RetArray<double> log(InArray<double> A) => unary("Log", A);
-        public static RetArray<double> exp(InArray<double> A) => unary("Exp", A);
-        public static RetArray<double> cos(InArray<double> A) => unary("Cos", A);
-        public static RetArray<float> cos(InArray<float> A) => unary("Cos", A);
+        public static RetArray<double> abs(InArray<double> A) => map("Abs", A);
+        public static RetArray<float> abs(InArray<float> A) => map("Abs", A);
+        public static RetArray<double> sqrt(InArray<double> A) => map("SquareRoot", A);
+        public static RetArray<double> log(InArray<double> A) => map("Log", A);
+        public static RetArray<double> exp(InArray<double> A) => map("Exp", A);
+        public static RetArray<double> cos(InArray<double> A) => map("Cos", A);
+        public static RetArray<float> cos(InArray<float> A) => map("Cos", A);
         public static double round(double value) => Math.Round(value);
 
         /// <summary>Each element of A raised to the power of the matching element of B (broadcasting).</summary>
@@ -65,7 +60,7 @@ namespace ILNumerics
 
         /// <summary>The sums along dimension <paramref name="dimension"/> (by default the first one longer than 1).</summary>
         public static RetArray<double> sum(InArray<double> A, int dimension = -1)
-            => KernelLookup.Get<Func<Storage<double>, int, Storage<double>>>("Sum", typeof(double))(storage(A), workDim(A.S, dimension)).RetArray;
+            => reduce("Sum", A, workDim(A.S, dimension));
 
         /// <summary>The largest elements along dimension <paramref name="dim"/> (by default the first one longer than 1);
         /// <paramref name="I"/> receives their positions along that dimension. A NaN is the largest element.</summary>
@@ -76,7 +71,7 @@ namespace ILNumerics
 
         static RetArray<double> reduce(string operation, InArray<double> A, OutArray<long> I, int dim)
         {
-            var result = KernelLookup.Get<ReduceWithIndices<double>>(operation, typeof(double))(storage(A), workDim(A.S, dim), out var indices);
+            var result = KernelLookup.Get<MathInternal.ReduceWithIndices<double>>(operation, typeof(double))(storage(A), workDim(A.S, dim), out var indices);
             if (!isnull(I)) I.a = indices.RetArray;
             return result.RetArray;
         }

@@ -83,7 +83,7 @@ namespace ILNumerics
         public static RetArray<double> checknull(InArray<double> A, Func<RetArray<double>> create) => isnull(A) ? create() : A.C;
 
         static RetArray<T> create<T>(long[] dims, StorageOrders order = StorageOrders.ColumnMajor)
-            => Storage<T>.Create(Storage<T>.DenseSize(dims, order)).RetArray;
+            => Storage<T>.Create(Size.Dense(dims, order)).RetArray;
 
         static long[] dims(Size size)
         {

@@ -81,14 +81,6 @@ namespace ILNumerics.Core.Arrays
             return storage.CreateArray<A>();
         }
 
-        /// <summary>A scalar array holding <paramref name="value"/>.</summary>
-        internal static StorageT ScalarStorage(ElementT value)
-        {
-            var s = BaseStorage<ElementT, LocalT, InT, OutT, RetT, StorageT>.Create(new Size(1, 1));
-            s.SetValueSeq(value);
-            return s;
-        }
-
         /// <summary>The transpose (dimensions 0 and 1 swapped) of a matrix.</summary>
         public RetT T
         {

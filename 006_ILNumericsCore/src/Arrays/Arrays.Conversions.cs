@@ -8,7 +8,7 @@ namespace ILNumerics
 
     public partial class Array<T>
     {
-        public static implicit operator Array<T>(T value) => Create<Array<T>>(ScalarStorage(value));
+        public static implicit operator Array<T>(T value) => Create<Array<T>>(Storage<T>.Create(value));
         public static implicit operator Array<T>(RetArray<T> A) => A is null ? null : Create<Array<T>>(A.Share());
         public static explicit operator Array<T>(OutArray<T> A) => A is null ? null : Create<Array<T>>(A.Share());
         public static implicit operator Array<T>(InArray<T> A) => A is null ? null : Create<Array<T>>(A.Share());
@@ -16,7 +16,7 @@ namespace ILNumerics
 
     public partial class RetArray<T>
     {
-        public static implicit operator RetArray<T>(T value) => Create<RetArray<T>>(ScalarStorage(value));
+        public static implicit operator RetArray<T>(T value) => Create<RetArray<T>>(Storage<T>.Create(value));
         public static implicit operator RetArray<T>(Array<T> A) => A is null ? null : Create<RetArray<T>>(A.Share());
         public static explicit operator RetArray<T>(OutArray<T> A) => A is null ? null : Create<RetArray<T>>(A.Share());
         public static implicit operator RetArray<T>(InArray<T> A) => A is null ? null : Create<RetArray<T>>(A.Share());
@@ -27,7 +27,7 @@ namespace ILNumerics
 
     public partial class InArray<T>
     {
-        public static implicit operator InArray<T>(T value) => Create<InArray<T>>(ScalarStorage(value));
+        public static implicit operator InArray<T>(T value) => Create<InArray<T>>(Storage<T>.Create(value));
         public static implicit operator InArray<T>(Array<T> A) => A is null ? null : Create<InArray<T>>(A.Share());
         public static implicit operator InArray<T>(RetArray<T> A) => A is null ? null : Create<InArray<T>>(A.Share());
         public static implicit operator InArray<T>(OutArray<T> A) => A is null ? null : Create<InArray<T>>(A.Share());
@@ -55,13 +55,13 @@ namespace ILNumerics
 
     public partial class Logical
     {
-        public static implicit operator Logical(bool value) => Create<Logical>(ScalarStorage(value));
+        public static implicit operator Logical(bool value) => Create<Logical>(LogicalStorage.Create(value));
         public static implicit operator Logical(RetLogical A) => A is null ? null : Create<Logical>(A.Share());
     }
 
     public partial class RetLogical
     {
-        public static implicit operator RetLogical(bool value) => Create<RetLogical>(ScalarStorage(value));
+        public static implicit operator RetLogical(bool value) => Create<RetLogical>(LogicalStorage.Create(value));
         public static implicit operator RetLogical(Logical A) => A is null ? null : Create<RetLogical>(A.Share());
 
         /// <summary>True if all elements are true (and there is at least one).</summary>
@@ -75,7 +75,7 @@ namespace ILNumerics
 
     public partial class InLogical
     {
-        public static implicit operator InLogical(bool value) => Create<InLogical>(ScalarStorage(value));
+        public static implicit operator InLogical(bool value) => Create<InLogical>(LogicalStorage.Create(value));
         public static implicit operator InLogical(Logical A) => A is null ? null : Create<InLogical>(A.Share());
         public static implicit operator InLogical(RetLogical A) => A is null ? null : Create<InLogical>(A.Share());
     }

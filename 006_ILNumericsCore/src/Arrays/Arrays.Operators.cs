@@ -11,12 +11,7 @@ namespace ILNumerics
     // ordering tests, for which there are no kernels, compare the elements here.
     public abstract partial class BaseArray<T>
     {
-        public static implicit operator BaseArray<T>(T value)
-        {
-            var s = Storage<T>.Create(new Size(1, 1));
-            s.SetValueSeq(value);
-            return s.RetArray;
-        }
+        public static implicit operator BaseArray<T>(T value) => Storage<T>.Create(value).RetArray;
 
         internal static Storage<T> StorageOf(BaseArray<T> A)
         {

@@ -1,3 +1,5 @@
+using ILNumerics.Core.StorageLayer;
+
 namespace ILNumerics.Core.Arrays
 {
     public abstract partial class ConcreteArray<ElementT, LocalT, InT, OutT, RetT, StorageT>
@@ -7,6 +9,6 @@ namespace ILNumerics.Core.Arrays
         /// through an implicit conversion (2 in 2 * A) as arrays to the segment's Run function, whose
         /// parameters are of this type.
         /// </summary>
-        public static implicit operator ConcreteArray<ElementT, LocalT, InT, OutT, RetT, StorageT>(ElementT value) => Create<RetT>(ScalarStorage(value));
+        public static implicit operator ConcreteArray<ElementT, LocalT, InT, OutT, RetT, StorageT>(ElementT value) => Create<RetT>(BaseStorage<ElementT, LocalT, InT, OutT, RetT, StorageT>.Create(value));
     }
 }

@@ -41,7 +41,7 @@ namespace ILNumerics
         /// <summary>Gives this size the dimension lengths <paramref name="dims"/>, dense in the given order; the base offset stays.</summary>
         public void SetAll(InArray<long> dims, StorageOrders order)
         {
-            var dense = Storage<long>.DenseSize(dims.ToArray(), order);
+            var dense = Dense(dims.ToArray(), order);
             set(new Size(BaseOffset, dense.m_dims, dense.m_strides));
         }
 

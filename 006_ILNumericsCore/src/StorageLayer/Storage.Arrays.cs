@@ -27,29 +27,16 @@ namespace ILNumerics.Core.StorageLayer
         /// <summary>A dense copy of the elements, in the given storage order (column major by default), of the given size.</summary>
         internal StorageT Copy(Size newSize = null, StorageOrders order = StorageOrders.ColumnMajor)
         {
-            long n = m_size.NumberOfElements;
             var dims = new long[m_size.NumberOfDimensions];
             for (int d = 0; d < dims.Length; d++) dims[d] = m_size[d];
-            var dest = Create(newSize ?? DenseSize(dims, order));
-            long k = 0;
+            var dest = Create(newSize ?? Size.Dense(dims, order));
             var destOffsets = dest.S.Iterate(order).GetEnumerator();
             foreach (long offset in m_size.Iterate(order))
             {
                 destOffsets.MoveNext();
                 dest.WriteAt(destOffsets.Current, ReadAt(offset));
-                k++;
             }
             return dest;
-        }
-
-        /// <summary>A dense size of the given dimension lengths in the given storage order.</summary>
-        internal static Size DenseSize(long[] dims, StorageOrders order)
-        {
-            if (order != StorageOrders.RowMajor) return new Size(dims);
-            var strides = new long[dims.Length];
-            long s = 1;
-            for (int d = dims.Length - 1; d >= 0; d--) { strides[d] = s; s *= dims[d]; }
-            return new Size(0, dims, strides);
         }
 
         /// <summary>The elements as text: a header with the element type and size, then the rows of each

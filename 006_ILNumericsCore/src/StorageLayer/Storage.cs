@@ -51,36 +51,13 @@ namespace ILNumerics.Core.StorageLayer
         }
 
         /// <summary>Offset in elements of the element at sequential (column-major) index <paramref name="idx"/>.</summary>
-        internal long SeqOffset(long idx)
-        {
-            long offset = m_size.BaseOffset;
-            for (int d = 0; d < m_size.NumberOfDimensions && idx > 0; d++)
-            {
-                long len = m_size[d];
-                offset += (idx % len) * m_size.GetStride(d);
-                idx /= len;
-            }
-            return offset;
-        }
+        internal long SeqOffset(long idx) => m_size.BaseOffset + Indexing.SeqOffset(m_size, idx);
 
         /// <summary>The element at sequential (column-major) index <paramref name="idx"/>.</summary>
-        public unsafe T GetValue(long idx)
-        {
-            long offset = SeqOffset(idx);
-            if (m_handles[0] is ManagedHostHandle<T> managed)
-                return managed.Data[offset];
-            return Unsafe.Read<T>((byte*)m_handles[0].Pointer + offset * SizeOfT);
-        }
+        public T GetValue(long idx) => ReadAt(SeqOffset(idx));
 
         /// <summary>Sets the element at sequential (column-major) index <paramref name="idx"/>.</summary>
-        public unsafe void SetValueSeq(T value, long idx = 0)
-        {
-            long offset = SeqOffset(idx);
-            if (m_handles[0] is ManagedHostHandle<T> managed)
-                managed.Data[offset] = value;
-            else
-                Unsafe.Write((byte*)m_handles[0].Pointer + offset * SizeOfT, value);
-        }
+        public void SetValueSeq(T value, long idx = 0) => WriteAt(SeqOffset(idx), value);
 
         /// <summary>A new return array over this storage.</summary>
         public RetT RetArray => CreateArray<RetT>();

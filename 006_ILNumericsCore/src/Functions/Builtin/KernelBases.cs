@@ -759,18 +759,7 @@ namespace ILNumerics.Core.Functions.Builtin
 
         /// <summary>A dense size of s's lengths: row-major if s is, column-major otherwise.</summary>
         internal static Size Dense(Size s)
-        {
-            var dims = Dims(s, (int)s.NumberOfDimensions);
-            if (s.StorageOrder != StorageOrders.RowMajor) return new Size(dims);
-            var strides = new long[dims.Length];
-            long stride = 1;
-            for (int d = dims.Length - 1; d >= 0; d--)
-            {
-                strides[d] = stride;
-                stride *= dims[d];
-            }
-            return new Size(0, dims, strides);
-        }
+            => Size.Dense(Dims(s, (int)s.NumberOfDimensions), s.StorageOrder == StorageOrders.RowMajor ? StorageOrders.RowMajor : StorageOrders.ColumnMajor);
 
         /// <summary>The size that a and b broadcast to: dimensions of length 1 stretch to the other's length.</summary>
         internal static Size Broadcast(Size a, Size b)

@@ -12,7 +12,7 @@ namespace ILNumerics.Core.Functions.Builtin
     // A negative dim means the first dimension longer than 1, as in ILMath.
     public static partial class MathInternal
     {
-        delegate Storage<T> ReduceWithIndices<T>(Storage<T> A, int dim, out Storage<long> indices);
+        internal delegate Storage<T> ReduceWithIndices<T>(Storage<T> A, int dim, out Storage<long> indices);
 
         /// <summary>A column vector of the given elements.</summary>
         public static RetArray<T> vector<T>(params T[] values)
