@@ -174,8 +174,10 @@ namespace ILNumerics.Accelerator.Segmenter {
                 case "1":
                     return LanguageVersion.CSharp1;
                 default:
-                    // Only the values listed above are accepted, compared case-insensitively;
-                    // anything else stops setup.
+                    // The values listed above are accepted, compared case-insensitively; a newer
+                    // version number is parsed as the newest listed; anything else stops setup.
+                    if (decimal.TryParse(langversion, System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.InvariantCulture, out decimal newer) && newer > 13)
+                        return LanguageVersion.CSharp13;
                     throw new NotSupportedException("Supported language version: 1...13.0!");
             }
         }

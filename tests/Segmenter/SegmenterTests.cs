@@ -188,6 +188,7 @@ static class Index {
                 DefinedConstants = "TRACE;DEBUG;NET",
                 AssemblyName = "Demo",
                 OutputType = "Library",
+                LangVersion = "14.0",
                 Nullable = "disable",
             };
 
@@ -197,6 +198,9 @@ static class Index {
             Assert.Equal(Path.Combine(dir, "obj", "Debug", "net10.0", "Compute.i.cs"), generated);
             Assert.Contains("ILNumerics.@_Demo.S", File.ReadAllText(generated));
             Assert.Contains("class Segment", File.ReadAllText(generated));
+
+            task.LangVersion = "fourteen";
+            Assert.Throws<NotSupportedException>(() => task.Execute());
         }
 
         /// <summary>The least that a task needs of MSBuild: somewhere to log to.</summary>
