@@ -77,19 +77,49 @@ namespace ILNumerics.Tests.Segments
             var awaiter = CompletedAwaiter.Create();
             logger.Log(new CompletedAwaiterCreatedEvent(awaiter, "plus", Profiler.GetTimestamp()));
             logger.Log(new AwaiterScalarArgumentSetEvent(awaiter) { KernelArgumentIndex = 1, TypeName = "fcomplex", Value = new fcomplex(1, 2) });
+            // generated segments name a scalar's type as typeof(T).Name
+            logger.Log(new AwaiterScalarArgumentSetEvent(awaiter) { KernelArgumentIndex = 2, TypeName = typeof(float).Name, Value = 2.5f });
             logger.Log(new AwaiterCachedEvent(awaiter));
             logger.Flush();
 
             var events = Logger.Read(new MemoryStream(stream.ToArray()));
             Assert.IsType<HeaderEvent>(events.First());
             Assert.IsType<EndOfFileEvent>(events.Last());
-            Assert.Equal(new fcomplex(1, 2), events.OfType<AwaiterScalarArgumentSetEvent>().Single().Value);
+            var scalars = events.OfType<AwaiterScalarArgumentSetEvent>().OrderBy(e => e.KernelArgumentIndex).ToList();
+            Assert.Equal(new fcomplex(1, 2), scalars[0].Value);
+            Assert.Equal(2.5f, scalars[1].Value);
 
             var report = new SegmentsBuilder(events);
             Assert.Equal(DeviceManagerNames(), report.DeviceNames);
             var run = Assert.Single(report.Awaiters[awaiter.ID]);
             Assert.Equal("plus", run.Operation);
             Assert.True(run.EndMs >= run.StartMs);
+        }
+
+        [Fact]
+        public void ReportListsTheRunsOfEachSegmentWithTheSignalsTheyGot()
+        {
+            long T(double ms) => (long)((ms + 1) * Profiler.FrequencyMS);
+            var a1 = CompletedAwaiter.Create();
+            var a2 = CompletedAwaiter.Create();
+            var logger = new Logger();
+            var stream = new MemoryStream();
+            logger.AddListener(new BinaryWriter(stream));
+            logger.Log(new CompletedAwaiterCreatedEvent(a1, "abs", T(0)) { Ticks = T(0.5) });
+            logger.Log(new SegmentInstantiatedEvent { SegmentID = 5, SegmentName = "S5_plus", Ticks = T(2) });
+            logger.Log(new SegmentAwaiterCreatedEvent(a2, T(2.5)) { SegmentID = 5, Ticks = T(3) });
+            logger.Log(new SignalingEvent(a1, a2.ID, SignalStates.Completed) { Ticks = T(4) });
+            logger.Log(new AwaiterCachedEvent(a1) { Ticks = T(6) });
+            logger.Log(new AwaiterCachedEvent(a2) { Ticks = T(8) });
+            logger.Flush();
+
+            var report = new SegmentsBuilder(Logger.Read(new MemoryStream(stream.ToArray())));
+            Assert.DoesNotContain(int.MinValue, report.Segments.Keys);
+            var run = Assert.Single(report.Segments[5].Runs);
+            Assert.Equal((a2.ID, "S5_plus"), (run.ID, run.Operation));
+            Assert.Equal(2.5, run.StartMs, 2);
+            Assert.Equal(8, run.EndMs, 2);
+            Assert.Contains(run.Events, e => e is SignalingEvent s && s.AwaiterID == a1.ID);
         }
 
         static string[] DeviceManagerNames() => ILNumerics.Core.DeviceManagement.DeviceManager.GetDevices().Select(d => d.Name).ToArray();

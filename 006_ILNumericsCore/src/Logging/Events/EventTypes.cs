@@ -63,7 +63,7 @@ namespace ILNumerics.Core.Logging.Events {
         public static void WriteNumericValue(System.IO.BinaryWriter writer, object value, string typeName) {
             switch (typeName) {
                 case "Double": writer.Write(System.Convert.ToDouble(value)); break;
-                case "Float": writer.Write(System.Convert.ToSingle(value)); break;
+                case "Single": writer.Write(System.Convert.ToSingle(value)); break;
                 case "complex": {
                         var c = (complex)value;
                         writer.Write(c.real); writer.Write(c.imag);

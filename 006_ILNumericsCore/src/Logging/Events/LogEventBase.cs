@@ -231,12 +231,12 @@ namespace ILNumerics.Core.Logging.Events {
         public static object ReadNumericValue(BinaryReader reader, string typeName)
         {
             // The case names must match the TypeName strings written by the events, and matching
-            // is case-sensitive. Sizes: Double 8, Float 4, complex 16, fcomplex 8, Boolean 1 byte.
+            // is case-sensitive. Sizes: Double 8, Single 4, complex 16, fcomplex 8, Boolean 1 byte.
             switch (typeName)
             {
                 case "Double":
                     return reader.ReadDouble();
-                case "Float":
+                case "Single":
                     return reader.ReadSingle();
                 case "complex":
                     {

@@ -98,7 +98,7 @@ namespace ILNumerics.Core.Logging.Reporting
 
 
         /// <summary>
-        /// search all segments for a run with given awaiter ID.
+        /// search all awaiters' runs, with or without a segment, for a run with given awaiter ID.
         /// </summary>
         /// <remarks>This can be improved in terms of performance.</remarks>
         /// <param name="awID">The awaiter ID.</param>
@@ -106,11 +106,10 @@ namespace ILNumerics.Core.Logging.Reporting
         private AwaiterRun searchRun(int awID)
         {
             // Only open runs count: a run whose EndMs is still float.MaxValue has not yet been
-            // ended by a cached or split event. The first open run found for the ID is returned,
-            // scanning segments in dictionary order.
-            foreach (var s in m_segments)
+            // ended by a cached or split event. The first open run found for the ID is returned.
+            foreach (var s in m_awaiters)
             {
-                foreach (var awR in s.Value.Runs)
+                foreach (var awR in s.Value)
                 {
                     if (awR.EndMs == float.MaxValue && awR.ID == awID)
                     {
@@ -118,7 +117,7 @@ namespace ILNumerics.Core.Logging.Reporting
                     }
                 }
             }
-            // No open run for this ID exists in any segment; callers decide whether to drop the
+            // No open run for this ID exists; callers decide whether to drop the
             // event or create a placeholder run.
             return null;
         }
@@ -620,11 +619,12 @@ namespace ILNumerics.Core.Logging.Reporting
                 m_awaiters[awaiterID].Add(run);
             }
             run = m_awaiters[awaiterID].Last();
-            // The first segment seen for a run sticks; later events for other segments do not
-            // reassign it.
+            // The first segment seen for a run sticks and lists the run; later events for other
+            // segments do not reassign it.
             if (run.Segment == null)
             {
                 run.Segment = seg;
+                seg?.Runs.Add(run);
             }
             // Keeps each event at most once per run even when several code paths add the same
             // event.
