@@ -34,7 +34,7 @@ namespace ILNumerics.Tests.Accelerator
                 new S.AddNode<double>(new S.SumNode<double>(new S.InputArray("A", typeof(double), 0), 0),
                     new S.InputArray("B", typeof(double), 1))));
 
-        static SegmentWriterResult Generate(S.BaseNode tree) =>
+        internal static SegmentWriterResult Generate(S.BaseNode tree) =>
             new SegmentWriterService().GenerateSegmentCSharp(new SegmentWriterInput {
                 SegmentAST = tree, CompilerSettings = CompilerSettings.Default, TFM = "net10.0" });   // with the legacy fallback
 
@@ -60,7 +60,7 @@ namespace ILNumerics.Tests.Accelerator
             return assembly;
         }
 
-        static uint SegmentID(SegmentWriterResult result) =>
+        internal static uint SegmentID(SegmentWriterResult result) =>
             uint.Parse(System.Text.RegularExpressions.Regex.Match(result.SegmentRunFunctionFullyQualifiedName, @"\.S(\d+)\.Segment\.").Groups[1].Value);
 
         static ExecutionContext Context(int splitDim)

@@ -2,15 +2,18 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
+using ILNumerics.Accelerator.AST;
 using ILNumerics.Core.DeviceManagement;
 using ILNumerics.Core.MemoryLayer;
 using ILNumerics.Core.Segments;
 using ILNumerics.Core.Segments.Awaiter;
 using ILNumerics.Core.Segments.OpenCL;
 using ILNumerics.Core.StorageLayer;
+using ILNumerics.Tests.Accelerator;
 using Xunit;
 using Buffer = ILNumerics.Core.Segments.OpenCL.Buffer;
 using ExecutionContext = ILNumerics.Core.Segments.ExecutionContext;
+using S = ILNumerics.Accelerator.Segmenter.AST;
 
 namespace ILNumerics.Tests.OpenCL
 {
@@ -105,6 +108,73 @@ namespace ILNumerics.Tests.OpenCL
             kernel.Release();
             program.Dispose();
             A.Release(); handlesB.Release();
+        }
+
+        /// <summary>
+        /// The segment generator's OpenCL CPU kernels of float A.*B + s (s = 0.5) and double abs(A) - B*2 on 3x4, 2x2x3 and 7x1
+        /// arrays one after the other through one kernel cache, as the runtime runs them: the context as the segment's SetSize
+        /// fills it, the ranges of the device selection, the kernel built as prepareDevice builds it, the arguments as CLExecPath
+        /// sets them.
+        /// </summary>
+        [Fact]
+        public void SegmentKernelsRunWithTheRangesOfTheRuntimeOnArraysOfEachShape()
+        {
+            var a = new[] { 1, -2, 3, 1.5, 4, -1, 2, 2.5, -3, 10, 0, -0.25 };
+            var b = new[] { 2, 3, -1, 4, 0.25, 7, -5, 1, 1.5, 0.75, 7, 8 };
+            RunSegment(new S.AddNode<float>(new S.MultiplyNode<float>(new S.InputArray("A", typeof(float), 0), new S.InputArray("B", typeof(float), 1)),
+                    new S.ScalarVariable("s", typeof(float), typeof(float), 2)),
+                a.Select(x => (float)x).ToArray(), b.Select(x => (float)x).ToArray(), 0.5f, new[] { 2.5f, -5.5f, -2.5f, 6.5f, 1.5f, -6.5f, -9.5f, 3, -4, 8, 0.5f, -1.5f });
+            RunSegment(new S.SubtractNode<double>(new S.AbsNode<double>(new S.InputArray("A", typeof(double), 0)),
+                    new S.MultiplyNode<double>(new S.InputArray("B", typeof(double), 1), new S.ScalarConstant(typeof(double), typeof(double), 2))),
+                a, b, null, new[] { -3, -4, 5, -6.5, 3.5, -13, 12, 0.5, 0, 8.5, -14, -15.75 });
+        }
+
+        static unsafe void RunSegment<T>(S.BaseNode expression, T[] a, T[] b, T? s, T[] expected) where T : unmanaged
+        {
+            var cpu = PoclCpu();
+            var result = SegmentWriterTests.Generate(new S.RootNode(new S.ReturnArray(typeof(T), expression)));
+            var cache = new PreparedDeviceCache();
+            foreach (var dims in new[] { new long[] { 3, 4 }, new long[] { 2, 2, 3 }, new long[] { 7, 1 } })
+            {
+                var size = new Size(dims);
+                int n = (int)size.NumberOfElements, arg = 0;
+                var context = ExecutionContext.Create(null);
+                context.NDims = (uint)dims.Length; context.WDim0 = 0; context.DeviceID = (uint)cpu.Index;
+                context.SplitDimNode = new ExecutionContext.Node { WorkSize = dims[0], GRange = n / dims[0] };
+                context.SplitDim = dims.Count(d => d != 1) == 1 ? 0 : -1;
+                cpu.DetermineExecutionParameters<T, Action>(null, context);
+                long chunk = Segment<Action>.SetRanges(context);
+
+                var node = cache.Get(0, context, cpu, null, create: true);
+                if (!node.IsReady)
+                {
+                    var kernel = new StaticKernel(DynamicKernel.Unpack(result.DynamicKernels[
+                        Segment.MakeKernelKey(SegmentWriterTests.SegmentID(result), cpu.DeviceType, context.SplitDim.Value)]), context);
+                    var program = new Program(cpu.Context, new[] { kernel.GetCode(null) }, kernel.GetName());
+                    program.Build("", new CLDevice[] { cpu });
+                    node.SetValue(new CLExecPath(cpu, null, cpu.CommandQueue, program, context));
+                }
+                var path = node.GetValueRetained();
+                var k = path.GetKernel<Kernel>();
+                var buffers = new[] { (Buffer)cpu.New<T>((ulong)n), (Buffer)cpu.New<T>((ulong)n), (Buffer)cpu.New<T>((ulong)n) };
+                foreach (var (buffer, values) in new[] { (buffers[0], a), (buffers[1], b) })
+                    Buffer.ReleaseState(cpu.CommandQueue.EnqueueWriteBuffer(buffer, values, size: (uint)(n * sizeof(T))));
+                foreach (var buffer in buffers)
+                {
+                    buffer.Retain();
+                    k.SetArgument((uint)arg++, buffer);
+                    k.SetArgument((uint)arg++, (IntPtr)size.GetBSD(false), (3 + dims.Length * 2) * sizeof(long));
+                }
+                void Set<U>(U value) where U : unmanaged => k.SetArgument((uint)arg++, (IntPtr)(&value), sizeof(U));
+                if (s.HasValue) Set(s.Value);
+                Set(0L); Set(dims[0]); Set(chunk); // wdim0, its length, the chunk length
+                cpu.CommandQueue.Enqueue1DRangeKernel(k, context.SplitDimNode.GRange, context.SplitDimNode.LRange, null, 0, null);
+                var c = new T[n];
+                Buffer.ReleaseState(cpu.CommandQueue.EnqueueReadBuffer(buffers[2], c, size: (uint)(n * sizeof(T))));
+                Assert.Equal(expected.Take(n), c);
+                k.Release(); path.Release();
+                foreach (var buffer in buffers) buffer.Release();
+            }
         }
 
         [Fact]

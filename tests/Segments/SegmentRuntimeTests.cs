@@ -143,6 +143,23 @@ namespace ILNumerics.Tests.Segments
         }
 
         [Fact]
+        public void KernelCacheKeepsTheKernelsOfEachNumberOfDimensionsApart()
+        {
+            // the kernels are specialised on the number of dimensions (the size descriptors they take)
+            var cache = new PreparedDeviceCache();
+            var device = ILNumerics.Core.DeviceManagement.DeviceManager.GetDevice(0);
+            ExecutionContext Context(uint nDims)
+            {
+                var context = ExecutionContext.Create(null);
+                context.SplitDim = -1; context.WDim0 = 0; context.NDims = nDims;
+                return context;
+            }
+            var twoDims = cache.Get(0, Context(2), device, null, create: true);
+            Assert.Same(twoDims, cache.Get(0, Context(2), device, null));
+            Assert.NotSame(twoDims, cache.Get(0, Context(3), device, null, create: true));
+        }
+
+        [Fact]
         public unsafe void SizeDescriptorKeepsBroadcastStridesUntilStridesAreUpdated()
         {
             var size = new Size(4, 1, 3);

@@ -6,6 +6,7 @@ using ILNumerics.Accelerator.AST;
 using ILNumerics.Core.DeviceManagement;
 using ILNumerics.Core.Segments;
 using ILNumerics.Core.Segments.Awaiter;
+using ILNumerics.Core.Segments.OpenCL;
 using ILNumerics.Core.StorageLayer;
 
 namespace ILNumerics {
@@ -60,14 +61,7 @@ namespace ILNumerics {
                 if (context.DeviceCosts[i] < context.DeviceCosts[best]) best = i;
             context.DeviceID = (uint)best;
             m_determineExecutionParameters?.Invoke(DeviceManager.GetDevice((uint)best), context);
-            long chunk = context.WDim0ExecChunkLength ?? MinThreadingChunkSize;
-            var node = context.SplitDimNode;
-            if (context.SplitDim == 0) {
-                node.GRange = (node.WorkSize + chunk - 1) / chunk;
-                node.LRange = 1;
-            } else {
-                node.LRange = Math.Max(1, MinThreadingChunkSize / Math.Max(1, node.WorkSize));
-            }
+            long chunk = SetRanges(context);
             var awaiter = context.Awaiter as SegmentAwaiter;
             int k = 2 * (NInputParameters + NOutputParameters) + NScalarVariables;
             if (awaiter == null || awaiter.SegmParamsBuffer == 0 || KernelParamsOffsetsCLR.Count < k + WDimsCount + 2)
@@ -77,6 +71,26 @@ namespace ILNumerics {
             for (int i = 0; i < WDimsCount; i++)
                 *(long*)(buffer + KernelParamsOffsetsCLR[k++].offset) = context.Nodes[context.Nodes.Count - 1 - i].WorkSize;
             *(long*)(buffer + KernelParamsOffsetsCLR[k].offset) = chunk;
+        }
+
+        /// <summary>
+        /// Sets the work items of the split dimension of <paramref name="context"/> for its device: chunks of wdim0 for
+        /// split dimension 0, else one item per run along wdim0, in groups of about <see cref="Segment.MinThreadingChunkSize"/>
+        /// elements, which on OpenCL devices divide the items. Returns the chunk length.
+        /// </summary>
+        internal static long SetRanges(ExecutionContext context) {
+            long chunk = context.WDim0ExecChunkLength ?? MinThreadingChunkSize;
+            var node = context.SplitDimNode;
+            if (context.SplitDim == 0) {
+                node.GRange = (node.WorkSize + chunk - 1) / chunk;
+                node.LRange = 1;
+            } else {
+                node.LRange = Math.Max(1, MinThreadingChunkSize / Math.Max(1, node.WorkSize));
+                // OpenCL devices take only work groups that divide the work items (kernels of OpenCL C 1.2)
+                while (DeviceManager.GetDevice(context.DeviceID.Value) is CLDevice && node.GRange % node.LRange != 0)
+                    node.LRange--;
+            }
+            return chunk;
         }
 
         /// <summary>

@@ -187,8 +187,8 @@ namespace ILNumerics.Core.Segments {
 
         static long s_lastIdentifier;
 
-        readonly ConcurrentDictionary<(int level, int device, uint? vdim, uint? vlen, uint? udim, uint? ulen, int? split, int? wdim0, ArrayStyles style, SpecializeFlags? flags), Level1Node<long>> m_nodes
-            = new ConcurrentDictionary<(int, int, uint?, uint?, uint?, uint?, int?, int?, ArrayStyles, SpecializeFlags?), Level1Node<long>>();
+        readonly ConcurrentDictionary<(int level, int device, uint? vdim, uint? vlen, uint? udim, uint? ulen, int? split, int? wdim0, ArrayStyles style, SpecializeFlags? flags, uint ndims), Level1Node<long>> m_nodes
+            = new ConcurrentDictionary<(int, int, uint?, uint?, uint?, uint?, int?, int?, ArrayStyles, SpecializeFlags?, uint), Level1Node<long>>();
 
         /// <summary>
         /// The node for the kernel of <paramref name="segment"/> on <paramref name="device"/> with the execution
@@ -196,7 +196,7 @@ namespace ILNumerics.Core.Segments {
         /// if there is none yet. Sets the context's <see cref="ExecutionContext.LastKernelIdentifier"/>.
         /// </summary>
         public KernelCacheNode<PreparedExecutionPath> Get(int level, ExecutionContext context, Device device, Segment segment, bool create = false) {
-            var key = (level, device.Index, context.VDim, context.VLen, context.UDim, context.ULen, context.SplitDim, context.WDim0, context.ArrayStyle, context.SpecializeFlags);
+            var key = (level, device.Index, context.VDim, context.VLen, context.UDim, context.ULen, context.SplitDim, context.WDim0, context.ArrayStyle, context.SpecializeFlags, context.NDims);
             Level1Node<long> node;
             if (create) {
                 node = m_nodes.GetOrAdd(key, k => new Level1Node<long>(segment, Interlocked.Increment(ref s_lastIdentifier)));
