@@ -77,5 +77,44 @@ namespace ILNumerics.Tests.Core
             Assert.Equal(orig.OrderByDescending(v => v), vec);
             Assert.Equal(vec, idx.Select(i => orig[i]));
         }
+
+        [Theory]
+        [InlineData(60, false)]
+        [InlineData(3000, false)]
+        [InlineData(3000, true)]
+        public void EveryILQuickSortOrdersLikeAnOrderedCopy_WithIndices(int n, bool threaded)
+        {
+            // A lower threshold lets the run of a few thousand hand parts to worker threads.
+            int minParallel = Settings.MinParallelElement2Count;
+            Settings.MinParallelElement2Count = threaded ? 100 : minParallel;
+            try
+            {
+                Check(n, r => (uint)r.Next(), ILQuickSort.QuickSortAscMT, ILQuickSort.QuickSortDescMT, ILQuickSort.QuickSortAscIDXMT, ILQuickSort.QuickSortDescIDXMT);
+                Check(n, r => (ushort)r.Next(), ILQuickSort.QuickSortAscMT, ILQuickSort.QuickSortDescMT, ILQuickSort.QuickSortAscIDXMT, ILQuickSort.QuickSortDescIDXMT);
+                Check(n, r => (long)r.Next() - r.Next(), ILQuickSort.QuickSortAscMT, ILQuickSort.QuickSortDescMT, ILQuickSort.QuickSortAscIDXMT, ILQuickSort.QuickSortDescIDXMT);
+                Check(n, r => r.Next() - r.Next(), ILQuickSort.QuickSortAscMT, ILQuickSort.QuickSortDescMT, ILQuickSort.QuickSortAscIDXMT, ILQuickSort.QuickSortDescIDXMT);
+                Check(n, r => (short)r.Next(), ILQuickSort.QuickSortAscMT, ILQuickSort.QuickSortDescMT, ILQuickSort.QuickSortAscIDXMT, ILQuickSort.QuickSortDescIDXMT);
+            }
+            finally { Settings.MinParallelElement2Count = minParallel; }
+        }
+
+        static void Check<T>(int n, Func<Random, T> next, Action<T[], int, int, int> asc, Action<T[], int, int, int> desc,
+            Action<T[], int[], int, int, int> ascIdx, Action<T[], int[], int, int, int> descIdx)
+        {
+            var orig = Enumerable.Range(0, n).Select(_ => next(Rnd)).ToArray();
+            foreach (bool descending in new[] { false, true })
+            {
+                var expected = descending ? orig.OrderByDescending(v => v).ToArray() : orig.OrderBy(v => v).ToArray();
+                var vec = (T[])orig.Clone();
+                (descending ? desc : asc)(vec, 0, n - 1, 1);
+                Assert.True(expected.SequenceEqual(vec), $"{typeof(T).Name} {(descending ? "desc" : "asc")}");
+                vec = (T[])orig.Clone();
+                var idx = Enumerable.Range(0, n).ToArray();
+                (descending ? descIdx : ascIdx)(vec, idx, 0, n - 1, 1);
+                Assert.True(expected.SequenceEqual(vec), $"{typeof(T).Name} {(descending ? "desc" : "asc")} with indices");
+                Assert.Equal(vec, idx.Select(i => orig[i]));
+                Assert.Equal(Enumerable.Range(0, n), idx.OrderBy(i => i));
+            }
+        }
     }
 }

@@ -12,6 +12,9 @@ namespace ILNumerics.Misc {
     /// </summary>
     public partial class ILQuickSort {
 
+        // The uint sorts below (descending, ascending and descending with indices) repeat those in
+        // ILQuickSort.cs and stay out of the build.
+#if false
         /// <summary>
         /// This fast quicksort implementation uses no idx array and assumes the vector to be sorted contains no NaN values
         /// </summary>
@@ -545,6 +548,7 @@ namespace ILNumerics.Misc {
                     break;
             }
         }
+#endif
 
 
 
@@ -797,6 +801,7 @@ namespace ILNumerics.Misc {
                         hi = hi0 - inc;
                     }
                 }
+                continue;
 
             nextrange:
                 if (s_quickSortStackMT != null) {
@@ -948,6 +953,7 @@ namespace ILNumerics.Misc {
                         hi = hi0 - inc;
                     }
                 }
+                continue;
 
             nextrange:
                 if (s_quickSortStackMT != null) {

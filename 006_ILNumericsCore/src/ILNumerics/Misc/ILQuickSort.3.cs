@@ -229,6 +229,7 @@ namespace ILNumerics.Misc {
                                 Interlocked.Decrement(ref s_threadCount);
                             }, q1);
                         hi = lhi - inc;
+                        lo = llo;
                     } else {
                         if (s_quickSortStackMT == null) {
                             // The stack is created on first need. The capacity is only an initial
@@ -262,6 +263,7 @@ namespace ILNumerics.Misc {
                         }
                         s_quickSortStackMT.Push(new ILQuickSortQueueItemData() { lo = lo, hi = hi });
                         hi = lhi - inc;
+                        lo = llo;
                     }
                 }
             }
@@ -444,6 +446,7 @@ namespace ILNumerics.Misc {
                                 Interlocked.Decrement(ref s_threadCount);
                             }, q1);
                         hi = lhi - inc;
+                        lo = llo;
                     } else {
                         if (s_quickSortStackMT == null) {
                             s_quickSortStackMT = new Stack<ILQuickSortQueueItemData>(Settings.MaxSafeQuicksortRecursionDepth);
@@ -470,6 +473,7 @@ namespace ILNumerics.Misc {
                         }
                         s_quickSortStackMT.Push(new ILQuickSortQueueItemData() { lo = lo, hi = hi });
                         hi = lhi - inc;
+                        lo = llo;
                     }
                 }
             }
@@ -682,6 +686,7 @@ namespace ILNumerics.Misc {
                                 Interlocked.Decrement(ref s_threadCount);
                             }, q1);
                         hi = lhi - inc;
+                        lo = llo;
                     } else {
                         if (s_quickSortStackMT == null) {
                             s_quickSortStackMT = new Stack<ILQuickSortQueueItemData>(Settings.MaxSafeQuicksortRecursionDepth);
@@ -708,6 +713,7 @@ namespace ILNumerics.Misc {
                         }
                         s_quickSortStackMT.Push(new ILQuickSortQueueItemData() { lo = lo, hi = hi });
                         hi = lhi - inc;
+                        lo = llo;
                     }
                 }
             }
@@ -842,6 +848,7 @@ namespace ILNumerics.Misc {
                                 Interlocked.Decrement(ref s_threadCount);
                             }, q1);
                         hi = lhi - inc;
+                        lo = llo;
                     } else {
                         if (s_quickSortStackMT == null) {
                             s_quickSortStackMT = new Stack<ILQuickSortQueueItemData>(Settings.MaxSafeQuicksortRecursionDepth);
@@ -868,6 +875,7 @@ namespace ILNumerics.Misc {
                         }
                         s_quickSortStackMT.Push(new ILQuickSortQueueItemData() { lo = lo, hi = hi });
                         hi = lhi - inc;
+                        lo = llo;
                     }
                 }
             }
@@ -1043,6 +1051,7 @@ namespace ILNumerics.Misc {
                                 Interlocked.Decrement(ref s_threadCount);
                             }, q1);
                         hi = lhi - inc;
+                        lo = llo;
                     } else {
                         if (s_quickSortStackMT == null) {
                             s_quickSortStackMT = new Stack<ILQuickSortQueueItemData>(Settings.MaxSafeQuicksortRecursionDepth);
@@ -1069,6 +1078,7 @@ namespace ILNumerics.Misc {
                         }
                         s_quickSortStackMT.Push(new ILQuickSortQueueItemData() { lo = lo, hi = hi });
                         hi = lhi - inc;
+                        lo = llo;
                     }
                 }
             }
