@@ -69,6 +69,10 @@ namespace ILNumerics
         /// <summary>The smallest elements along dimension <paramref name="dim"/>; see <see cref="max(InArray{double}, OutArray{long}, int, bool)"/>.</summary>
         public static RetArray<double> min(InArray<double> A, OutArray<long> I = null, int dim = -1, bool keepdim = true) => reduce("Min_npNaN", A, I, dim);
 
+        /// <summary>The largest elements along dimension <paramref name="dim"/>, as <see cref="max(InArray{double}, OutArray{long}, int, bool)"/>
+        /// without their positions. keepdim has no default, so that max(A, 0) stays the element-wise one.</summary>
+        public static RetArray<double> max(InArray<double> A, int dim, bool keepdim) => reduce("Max_npNaN", A, null, dim);
+
         static RetArray<double> reduce(string operation, InArray<double> A, OutArray<long> I, int dim)
         {
             var result = KernelLookup.Get<MathInternal.ReduceWithIndices<double>>(operation, typeof(double))(storage(A), workDim(A.S, dim), out var indices);

@@ -54,5 +54,8 @@ namespace ILNumerics
         /// <summary>True where any element along dimension <paramref name="dim"/> is not zero.</summary>
         public static RetLogical any<T>(BaseArray<T> A, int dim)
             => KernelLookup.Get<Func<Storage<T>, int, LogicalStorage>>("Any", typeof(T))(BaseArray<T>.StorageOf(A), dim).RetArray;
+        /// <summary>True where any element along dimension <paramref name="dim"/> is true.</summary>
+        public static RetLogical any(InLogical A, int dim)
+            => KernelLookup.Get<Func<LogicalStorage, int, LogicalStorage>>("Any", typeof(bool))(A.Storage, dim).RetArray;
     }
 }

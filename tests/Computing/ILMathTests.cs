@@ -34,6 +34,7 @@ namespace ILNumerics.Tests.Computing
             Assert.Equal(1.0, (double)minall(A));
             Assert.Equal(17.0, (double)sumall(A));
             Assert.Equal(9.0, (double)max(vector(3.0, 9.0, 1.0)));            // a row or column vector reduces to a scalar
+            Assert.Equal(new[] { false, true }, any(A > 3.0, 1));                // logical arrays reach their own kernels
         }
 
         [Fact]

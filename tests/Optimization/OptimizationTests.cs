@@ -37,6 +37,19 @@ namespace ILNumerics.Tests.Optimization
         }
 
         [Fact]
+        public void LbfgsGoesOnWhileOneCoordinateStillMoves()
+        {
+            // f = u^2 + 2 v^2 + u^2 v^2 + cosh(w) - 1 with u = x0 - 1, v = x1 + 2, w = x2 - 0.5; x1 starts at its optimum.
+            Toolboxes.Optimization.ObjectiveFunction<double> f = x =>
+            {
+                double u = x.GetValue(0) - 1, v = x.GetValue(1) + 2, w = x.GetValue(2) - 0.5;
+                return vector(u * u + 2 * v * v + u * u * v * v + Math.Cosh(w) - 1);
+            };
+            Toolboxes.Optimization.DerivativeFunction<double> gradient = OptimizationInternal.jacobian_prec;
+            Near(new[] { 1.0, -2.0, 0.5 }, OptimizationInternal.fminunconst_lbfgs_int(f, vector(2.5, -2.0, 1.5), gradientFunc: gradient), 1e-4);
+        }
+
+        [Fact]
         public void LeastSquaresFitsAnExponentialModel()
         {
             // y = 2.5 exp(-1.3 t) at t = 0, 0.25, ..., 2

@@ -19,7 +19,7 @@ namespace ILNumerics.Core.Functions.Builtin
         {
             return (D)s_cache.GetOrAdd((operation, elementType, method, typeof(D)), key =>
             {
-                string name = key.Item2 == typeof(complex) ? "Complex" : key.Item2 == typeof(fcomplex) ? "FComplex" : key.Item2.Name;
+                string name = key.Item2 == typeof(complex) ? "Complex" : key.Item2 == typeof(fcomplex) ? "FComplex" : key.Item2 == typeof(bool) ? "Bool" : key.Item2.Name;
                 var kernel = typeof(KernelLookup).Assembly.GetType($"{typeof(KernelLookup).Namespace}.InnerLoops.{operation}.{name}", false, true);
                 var instance = kernel?.GetField("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null);
                 if (instance == null) return null;
