@@ -87,8 +87,8 @@ namespace ILNumerics {
             } else {
                 node.LRange = Math.Max(1, MinThreadingChunkSize / Math.Max(1, node.WorkSize));
                 // OpenCL devices take only work groups that divide the work items (kernels of OpenCL C 1.2)
-                while (DeviceManager.GetDevice(context.DeviceID.Value) is CLDevice && node.GRange % node.LRange != 0)
-                    node.LRange--;
+                if (DeviceManager.GetDevice(context.DeviceID.Value) is CLDevice)
+                    while (node.GRange % node.LRange != 0) node.LRange--;
             }
             return chunk;
         }

@@ -98,20 +98,19 @@ namespace ILNumerics.Core.Logging.Reporting
 
 
         /// <summary>
-        /// search all awaiters' runs, with or without a segment, for a run with given awaiter ID.
+        /// search the awaiter's runs, with or without a segment, for an open run with given awaiter ID.
         /// </summary>
-        /// <remarks>This can be improved in terms of performance.</remarks>
         /// <param name="awID">The awaiter ID.</param>
         /// <returns>The run else <c>null</c>.</returns>
         private AwaiterRun searchRun(int awID)
         {
             // Only open runs count: a run whose EndMs is still float.MaxValue has not yet been
             // ended by a cached or split event. The first open run found for the ID is returned.
-            foreach (var s in m_awaiters)
+            if (m_awaiters.TryGetValue(awID, out var runs))
             {
-                foreach (var awR in s.Value)
+                foreach (var awR in runs)
                 {
-                    if (awR.EndMs == float.MaxValue && awR.ID == awID)
+                    if (awR.EndMs == float.MaxValue)
                     {
                         return awR;
                     }
