@@ -54,7 +54,7 @@ namespace ILNumerics.Accelerator.AST
         public override string GetInitValueExpressionString(uint? outputIndex, ILNumerics.SegmentKernelKind kernelKind)
         {
             // A missing output index means the accumulator itself. Only Double and Int64 on CLR,
-            // GPU and CPU get a limit value; every other combination falls through to an empty
+            // GPU and CPU get a zero start value; every other combination falls through to an empty
             // string.
             if (!outputIndex.HasValue)
             {
@@ -62,8 +62,8 @@ namespace ILNumerics.Accelerator.AST
                 switch (kernelKind) {
                     case SegmentKernelKind.CLR: case SegmentKernelKind.GPU: case SegmentKernelKind.CPU:
                         switch (ty) {
-                            case "Double": return "DBL_MAX";
-                            case "Int64": return "INT_MAX";
+                            case "Double": return "0.0";
+                            case "Int64": return "0";
                         }
                     // This break leaves both the inner switch, when the type is not matched, and
                     // the outer case.
