@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -41,9 +42,9 @@ namespace ILNumerics.Accelerator.AST {
         public static bool HasIntegerValue(this ScalarConstant node, int testValue) {
             object val = node.Value;
             if (val != null) {
-                // Convert.ToInt32 rounds floating values, so 2.6 compares equal to 3; a value that
+                // The value is compared as a double, so 2.6 does not compare equal to 3; a value that
                 // cannot convert throws instead of returning false.
-                if (Convert.ToInt32(val) == testValue)
+                if (Convert.ToDouble(val) == testValue)
                     return true;
             }
             return false;
@@ -152,13 +153,13 @@ namespace ILNumerics.Accelerator.AST {
             double tmp;
             // special / constant tags: Inf, Pi, e ... 
             if (scalar.Tag != null &&
-                double.TryParse(scalar.Tag.ToString(), out tmp) &&
+                double.TryParse(scalar.Tag.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out tmp) &&
                 !double.IsNaN(tmp)) {
                     return scalar.Tag.ToString();
             }
-            // The result looks like "(Double)(1.5)", but the value is formatted using the current
+            // The result looks like "(Double)(1.5)", and the value is formatted using the invariant
             // culture.
-            return string.Format("({0})({1})",scalar.Type.Name, scalar.Value);
+            return string.Format(CultureInfo.InvariantCulture, "({0})({1})",scalar.Type.Name, scalar.Value);
         }
     }
 
