@@ -45,10 +45,10 @@ namespace ILNumerics.Accelerator.AST {
                 // The vector form needs one shift count for all lanes, so the right operand must
                 // be scalar or constant.
                 if ((Children[1].IsScalar || Children[1].IsConstant)) {
-                    // The vector form divides by 2^n, reading n from element 0 of the right
-                    // operand; for example 40 >> 2 becomes 40 / 4 = 10.
+                    // The vector form clears the low n bits and divides by 2^n, reading n from element 0
+                    // of the right operand; for example 40 >> 2 becomes (40 - 0) / 4 = 10.
                     cecheck = new CompoundExpression(
-                        "{{0}} / new Vector<{0}>(({1})1 << (int)({{1}}[0]))"
+                        "({{0}} - ({{0}} & new Vector<{0}>((({1})1 << (int)({{1}}[0])) - 1))) / new Vector<{0}>(({1})1 << (int)({{1}}[0]))"
                         .Build(Children[0].Type, Children[0].Type)
                         , varInNameL as CodeExpression, varInNameR as CodeExpression);
                 } else {
