@@ -13,11 +13,11 @@ namespace ILNumerics.Accelerator.AST {
     public class BitXOrNode<T> : BinaryNode {
 
         /// <summary>
-        /// The name passed to the base here is "BitOr", while the segmenter constructor passes
+        /// The name passed to the base here is "BitXOr", as the segmenter constructor passes
         /// "BitXOr".
         /// </summary>
         public BitXOrNode(BaseNode A, BaseNode B)
-            : base("BitOr", typeof(T), A, B) { }
+            : base("BitXOr", typeof(T), A, B) { }
 
         BitXOrNode(BitXOrNode<T> source) : base(source) {}
         
