@@ -52,7 +52,7 @@ namespace ILNumerics.Accelerator.AST {
                                                 varInName);
                     case SegmentKernelKind.CLR:
                         CodeExpression cecheck =
-                            new CompoundExpression(@"{0}.Cosh()", varInName as CodeExpression);
+                            new CompoundExpression(@"({0}).Cosh()", varInName as CodeExpression);
                         CodeExpression cenative =
                             new CompoundExpression(@"({0})System.Math.Cosh({{0}})".Build(typeof(T).Name),
                                 varInName as CodeExpression);
