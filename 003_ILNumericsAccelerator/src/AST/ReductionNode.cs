@@ -229,7 +229,7 @@ namespace ILNumerics.Accelerator.AST
 
         /// <summary>
         /// Maps the element type to the integer type OpenCL select needs for its mask. 8-bit types
-        /// also map to short.
+        /// map to char.
         /// </summary>
         private string typeNameForSelectValueOpenCL()
         {
@@ -253,7 +253,7 @@ namespace ILNumerics.Accelerator.AST
                     return $"short";
                 case "byte":
                 case "sbyte":
-                    return $"short";
+                    return $"char";
 
                 default:
                     throw new NotSupportedException($"Element type '{Type.Name}' is not supported in this context yet.");
