@@ -64,9 +64,9 @@ namespace ILNumerics.Accelerator.AST
                         // Legacy kernels are not supported for this conversion and throw.
                         throw new NotImplementedException("Core.ToFloatNode.GetComputationExpression|Legacy is not implemented.");
                     case SegmentKernelKind.CLR:
-                        // Both CLR branches convert to ulong, whatever T is.
-                        CodeExpression defAction = new CompoundExpression("Vector.ConvertToUInt64({0})", varInName as CodeExpression);
-                        CodeExpression elseAction = new CompoundExpression("(ulong)({0})", varInName as CodeExpression);
+                        // Both CLR branches convert to float or double, matching T.
+                        CodeExpression defAction = new CompoundExpression(typeof(T) == typeof(double) ? "Vector.ConvertToDouble({0})" : "Vector.ConvertToSingle({0})", varInName as CodeExpression);
+                        CodeExpression elseAction = new CompoundExpression(typeof(T) == typeof(double) ? "(double)({0})" : "(float)({0})", varInName as CodeExpression);
                         ConditionalExpression ifelse = new ConditionalExpression(defAction, elseAction, new IsVectorLenUnequalCondition(1));
 
                         return composer.Compose("{0}", ifelse as T1);
@@ -77,8 +77,8 @@ namespace ILNumerics.Accelerator.AST
 
                         // The vector literal adds the vector width suffix to the OpenCL convert
                         // call for vector lengths other than 1.
-                        CodeExpression defActionc = new CompoundExpression("convert_ulong{1}({0})", varInName as CodeExpression, new VectorLiteral("", false, true));
-                        CodeExpression elseActionc = new CompoundExpression("convert_ulong({0})", varInName as CodeExpression);
+                        CodeExpression defActionc = new CompoundExpression((typeof(T) == typeof(double) ? "convert_double" : "convert_float") + "{1}({0})", varInName as CodeExpression, new VectorLiteral("", false, true));
+                        CodeExpression elseActionc = new CompoundExpression((typeof(T) == typeof(double) ? "convert_double" : "convert_float") + "({0})", varInName as CodeExpression);
                         ConditionalExpression ifelsec = new ConditionalExpression(defActionc, elseActionc, new IsVectorLenUnequalCondition(1));
 
                         return composer.Compose("{0}", ifelsec as T1);
