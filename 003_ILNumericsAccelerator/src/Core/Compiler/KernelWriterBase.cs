@@ -185,9 +185,8 @@ namespace ILNumerics.Accelerator.Core.Compiler {
         }
 
         public virtual void WriteFunctionSignature(DynamicKernel kernel, SegmentKernelKind kind, WriterContext context) {
-            // The list is built only when present but empty; a null Parameters list is not filled
-            // here and String.Join below then receives null.
-            if (kernel.Parameters != null && Enumerable.Count(kernel.Parameters).Equals(0)) 
+            // The list is built when it is missing or empty.
+            if (kernel.Parameters == null || Enumerable.Count(kernel.Parameters).Equals(0)) 
                 CreateKernelParameterList(context, kernel);
 
             kernel.Add(new CodeLiteral("__kernel __attribute__((vec_type_hint(double4))) void " + kernel.Name + "(\r\n" +
