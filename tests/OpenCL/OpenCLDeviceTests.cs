@@ -129,6 +129,16 @@ namespace ILNumerics.Tests.OpenCL
                 a, b, null, new[] { -3, -4, 5, -6.5, 3.5, -13, 12, 0.5, 0, 8.5, -14, -15.75 });
         }
 
+        /// <summary>The OpenCL CPU kernel of A + B on byte arrays takes the elements as OpenCL's uchar.</summary>
+        [Fact]
+        public void SegmentKernelsRunOnByteArrays()
+        {
+            var a = Enumerable.Range(0, 12).Select(i => (byte)(i * 20)).ToArray();
+            var b = Enumerable.Range(0, 12).Select(i => (byte)(i + 1)).ToArray();
+            RunSegment(new S.AddNode<byte>(new S.InputArray("A", typeof(byte), 0), new S.InputArray("B", typeof(byte), 1)),
+                a, b, null, a.Zip(b, (x, y) => (byte)Math.Min(x + y, 255)).ToArray());
+        }
+
         static unsafe void RunSegment<T>(S.BaseNode expression, T[] a, T[] b, T? s, T[] expected) where T : unmanaged
         {
             var cpu = PoclCpu();

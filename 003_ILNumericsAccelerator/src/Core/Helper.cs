@@ -22,6 +22,14 @@ namespace ILNumerics.Accelerator.Core {
                     return "uint";
                 case "Single":
                     return "float";
+                case "Int16":
+                    return "short";
+                case "UInt16":
+                    return "ushort";
+                case "SByte":
+                    return "char";
+                case "Byte":
+                    return "uchar";
                 default:
                     return name.ToLower();
             }
