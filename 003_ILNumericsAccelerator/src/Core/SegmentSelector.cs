@@ -36,7 +36,9 @@ namespace ILNumerics.Accelerator.Core {
         public override void VisitBinaryExpression(BinaryExpressionSyntax node) {
             if (isArrayOperationNode (node, m_semanticModel)) {
                 new SegmentASTBuilder(m_semanticModel, m_segments).Visit(node);
-            } 
+            } else {
+                base.VisitBinaryExpression(node);
+            }
         }
 
 
