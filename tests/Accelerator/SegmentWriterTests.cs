@@ -183,3 +183,20 @@ namespace ILNumerics.Tests.Accelerator
         }
     }
 }
+
+namespace ILNumerics.Tests.Accelerator
+{
+    using ILNumerics.Accelerator.Segments;
+
+    public class CodeRunnerTests
+    {
+        /// <summary>Snippet functions are declared as in the examples of the runner's methods: static, without access modifier.</summary>
+        [Fact]
+        public void SnippetFunctionsDeclaredAsInTheExamplesRun()
+        {
+            const string twice = "static int Twice(int x) { return 2 * x; }";
+            Assert.Equal(42, CodeRunner.RunFunctionSnippet(twice, "Twice", new object[] { 21 }));
+            Assert.Equal(42, new CodeRunner().RunSetSizeFunction(twice, "Twice", new object[] { 21 }));
+        }
+    }
+}

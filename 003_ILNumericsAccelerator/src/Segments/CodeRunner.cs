@@ -138,11 +138,10 @@ namespace ILNumerics.Accelerator.Segments
                     while (i-- > args.Length - nrRefParams)
                         pm[i] = refParam;
 
-                    // Invoking with BindingFlags.InvokeMethod alone gives no Static or Public
-                    // flag, so which members bind depends on reflection defaults for the snippet's
-                    // method.
+                    // Public and non-public, static and instance methods of the snippet are
+                    // considered.
                     return type.InvokeMember(functionName,
-                        BindingFlags.InvokeMethod, null, obj, args, pm, null, null);
+                        BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance, null, obj, args, pm, null, null);
                 }
             }
         }
@@ -422,9 +421,9 @@ namespace ILNumerics.Accelerator.Segments
                     while (i-- > args.Length - nrRefParams)
                         pm[i] = refParam;
 
-                    // Only private or internal instance methods are found; a snippet declared
-                    // static or public leaves Method null and Invoke throws.
-                    Method = type.GetMethod(functionName, BindingFlags.Instance | BindingFlags.NonPublic);
+                    // Only private or internal methods are found; a snippet declared
+                    // public leaves Method null and Invoke throws.
+                    Method = type.GetMethod(functionName, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic);
                     return Method.Invoke(obj, args);
                 }
             }
