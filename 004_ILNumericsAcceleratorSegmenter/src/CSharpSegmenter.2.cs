@@ -199,7 +199,7 @@ namespace ILNumerics.Accelerator.Segmenter
             }
             // Non-generic value types such as double or int. Value types that ConvertToCLRType
             // does not support (bool, decimal, other structs) fall through and return false.
-            if (namedTypeSymbol.Arity == 0 && namedTypeSymbol.IsValueType) {
+            if (namedTypeSymbol != null && namedTypeSymbol.Arity == 0 && namedTypeSymbol.IsValueType) {
                 var tinfo = model.GetTypeInfo(node);
                 try {
                     elementType = ConvertToCLRType(tinfo.Type);
@@ -212,7 +212,7 @@ namespace ILNumerics.Accelerator.Segmenter
             }
             // Nullable<T> has arity 1 and is handled separately, because the check above requires
             // arity 0.
-            if (namedTypeSymbol.Arity == 1 && namedTypeSymbol.Name == "Nullable") {
+            if (namedTypeSymbol != null && namedTypeSymbol.Arity == 1 && namedTypeSymbol.Name == "Nullable") {
                 // handle nullables
                 var tinfo = model.GetTypeInfo(node);
                 try {
@@ -245,7 +245,7 @@ namespace ILNumerics.Accelerator.Segmenter
                 case MemberAccessExpressionSyntax memberAccess:
                     // Only a plain Enum.Member access that the compiler can fold to a constant
                     // qualifies. Of all enums, only StorageOrders passes ConvertToCLRType.
-                    if (namedTypeSymbol.TypeKind == TypeKind.Enum           // case Enum.case
+                    if (namedTypeSymbol != null && namedTypeSymbol.TypeKind == TypeKind.Enum           // case Enum.case
                         && memberAccess.IsKind(SyntaxKind.SimpleMemberAccessExpression)) {
                         var cVal1 = model.GetConstantValue(node);
                         if (cVal1.HasValue) {
@@ -265,7 +265,7 @@ namespace ILNumerics.Accelerator.Segmenter
                     // An identifier counts only when it names a compile-time constant, such as a
                     // const local or field. Ordinary variables have no constant value and return
                     // false here.
-                    if (namedTypeSymbol.IsValueType) {
+                    if (namedTypeSymbol != null && namedTypeSymbol.IsValueType) {
                         var cVal2 = model.GetConstantValue(ide);
                         if (cVal2.HasValue) {
                             Value = cVal2.Value;
