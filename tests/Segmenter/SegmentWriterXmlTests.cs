@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ILNumerics.Accelerator.Segmenter;
 using ILNumerics.Accelerator.Segmenter.AST;
 using Xunit;
@@ -29,6 +30,20 @@ namespace ILNumerics.Tests.Segmenter
             Assert.Equal(new[] { "A", "B" }, add.Children.ConvertAll(c => c.Name));
             Assert.Equal("tagA", add.Children[0].Tag);
             Assert.Equal(typeof(double), add.Children[1].Type);
+        }
+
+        [Fact]
+        public void ScalarConstantKeepsTheTypeOfItsValue()
+        {
+            var input = new SegmentWriterInput
+            {
+                SessionID = "s1", VersionILNumerics = "7.0.1", VersionAPI = "1.2",
+                SegmentAST = new RootNode(new MultiplyNode<double>(new InputArray("A", typeof(double)), new ScalarConstant(typeof(double), typeof(double), 2.5))),
+            };
+            var back = SegmentWriterInput.Deserialize(input.Serialize());
+
+            var constant = Assert.IsType<ScalarConstant>(back.SegmentAST.Children.Single().Children[1]);
+            Assert.Equal(2.5, constant.Value);
         }
 
         [Fact]

@@ -26,7 +26,17 @@ namespace ILNumerics.Accelerator.Segmenter.AST {
 
         protected override void ContentFromXml(XmlReader reader) {
             base.ContentFromXml(reader);
-            this.Value = reader.ReadElementString("Value");
+            string s = reader.ReadElementString("Value");
+            System.Type t = this.Type;
+            if (t == null || t == typeof(string) || !typeof(IConvertible).IsAssignableFrom(t)) {
+                this.Value = s;
+            } else if (s.Length == 0) {
+                this.Value = null;
+            } else if (t.IsEnum) {
+                this.Value = Enum.Parse(t, s);
+            } else {
+                this.Value = Convert.ChangeType(s, t);
+            }
         }
     }
     #endregion
