@@ -133,8 +133,8 @@ namespace ILNumerics.Accelerator.Segmenter.AST
         public override bool TryResolveType(Type dataContractType, Type declaredType, DataContractResolver knownTypeResolver, out System.Xml.XmlDictionaryString typeName, out System.Xml.XmlDictionaryString typeNamespace)
         {
             // IsAssignableFrom is checked in this direction, so this branch matches only types
-            // that BaseNode can be assigned to.
-            if (dataContractType.FullName.StartsWith(acceptedNamespace) && (dataContractType.IsAssignableFrom(typeof(BaseNode))) && !dataContractType.IsAbstract)
+            // that can be assigned to BaseNode.
+            if (dataContractType.FullName.StartsWith(acceptedNamespace) && (typeof(BaseNode).IsAssignableFrom(dataContractType)) && !dataContractType.IsAbstract)
             {
                 XmlDictionary dictionary = new XmlDictionary();
                 if (dataContractType.IsGenericType)
@@ -165,9 +165,9 @@ namespace ILNumerics.Accelerator.Segmenter.AST
             {
                 var namePrefix = typeName.Substring(0, idx);
                 Type template;
-                // The table is keyed by names like "AddNode`1", so the short prefix "AddNode" only
-                // matches a type whose Name has no backtick.
-                if (knownTypes.TryGetValue(namePrefix, out template) && template.IsGenericTypeDefinition)
+                // The table is keyed by names like "AddNode`1", so the arity suffix is appended to
+                // the short prefix "AddNode" before the lookup.
+                if (knownTypes.TryGetValue(namePrefix + "`1", out template) && template.IsGenericTypeDefinition)
                 {
                     var targName = typeName.Substring(idx + 1);
                     Type targType = getLoadedType(targName);
