@@ -7,6 +7,7 @@ namespace ILNumerics.Accelerator.Segmenter
     [DataContract()]
     public struct CompilerSettings
     {
+        [DataMember]
         public string SettingPrefix;
         /// <summary>
         /// All boolean options are packed into this word: bit 0 Enabled, 1 DebugBreakInCLRKernels,
@@ -14,6 +15,7 @@ namespace ILNumerics.Accelerator.Segmenter
         /// AllowLegacyFallback, 6 BinLoggingEnabled. FromFlags and GetHashCode depend on this
         /// layout, so bits must not be moved.
         /// </summary>
+        [DataMember]
         uint m_flags;
 
         #region  BITMASK
