@@ -151,6 +151,14 @@ namespace ILNumerics.Tests.Core
             // A dimension beyond the last one has length 1: the reduction is a copy.
             Assert.Equal(new[] { 1, 4, 5, 2, 3, 6 }, V(K.Max.Int32.Instance.operate(Make(Dense23, M), 2)));
 
+            // Two outer dimensions, the second not following on the first (a 2 x 3 x 2 array with its last
+            // two dimensions swapped): each counter wraps at its dimension's end.
+            var p = Make(new Size(0, new long[] { 2, 2, 3 }, new long[] { 1, 6, 2 }), Enumerable.Range(1, 12).Select(v => (float)v).ToArray());
+            var maxp = K.Max_npNaN.Single.Instance.operate(p, 2, out var ip);
+            Assert.Equal(new[] { 9f, 10, 11, 12 }, V(maxp));
+            Assert.Equal(new long[] { 2, 2, 2, 2 }, V(ip));
+            Assert.Equal(V(maxp), V(K.Max_npNaN.Single.Instance.operate(p, 2)));
+
             var any = K.Any.Int32.Instance.operate(Make(Dense23, 0, 0, 0, 7, 0, 0), 0, out long trues);
             Assert.Equal(new[] { false, true, false }, V(any));
             Assert.Equal(1L, trues);

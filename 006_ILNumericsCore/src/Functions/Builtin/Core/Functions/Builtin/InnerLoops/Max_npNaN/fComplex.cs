@@ -116,7 +116,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Max_npNaN
             // lower dimensions that have reached their end are wound back to 0.
             for (C = 0; C < NDim; C++)
             {
-                if (count[C] < xDimAndDelta[C] )
+                if (count[C] < *(bsdIn + C))
                 {
                     pSrc += *(xDimAndDelta + C);
                     pDest += stepsOut[C];
@@ -198,7 +198,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Max_npNaN
                                                   if (--len == 0) goto Exit;
                                                   for (C = 0; C < NDim; C++)
                                                   {
-                                                      if (count[C] < xDimAndDelta[C] )
+                                                      if (count[C] < *(bsdIn + C))
                                                       {
                                                           pSrc += *(xDimAndDelta + C);
                                                           pDest += stepsOut[C];
@@ -305,7 +305,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Max_npNaN
             if (len-- == 0) goto Exit;
             for (C = 0; C < NDim; C++)
             {
-                if (count[C] < xDimAndDelta[C] )
+                if (count[C] < *(bsdIn + C))
                 {
                     pSrc += *(xDimAndDelta + C);
                     pDest += stepsOut[C];
@@ -379,7 +379,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Max_npNaN
                                                   if (--len == 0) goto Exit;
                                                   for (C = 0; C < NDim; C++)
                                                   {
-                                                      if (count[C] < xDimAndDelta[C] )
+                                                      if (count[C] < *(bsdIn + C))
                                                       {
                                                           pSrc += *(xDimAndDelta + C);
                                                           pDest += stepsOut[C];
@@ -485,7 +485,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Max_npNaN
             if (len-- == 0) goto Exit;
             for (C = 0; C < NDim; C++)
             {
-                if (count[C] < xDimAndDelta[C] )
+                if (count[C] < *(bsdIn + C))
                 {
                     pSrc += *(xDimAndDelta + C);
                     pDest += stepsOut[C];
@@ -559,7 +559,7 @@ namespace ILNumerics.Core.Functions.Builtin.InnerLoops.Max_npNaN
                                                   if (--len == 0) goto Exit;
                                                   for (C = 0; C < NDim; C++)
                                                   {
-                                                      if (count[C] < xDimAndDelta[C] )
+                                                      if (count[C] < *(bsdIn + C))
                                                       {
                                                           pSrc += *(xDimAndDelta + C);
                                                           pDest += stepsOut[C];
