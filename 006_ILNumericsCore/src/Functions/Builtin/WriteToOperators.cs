@@ -52,7 +52,7 @@ namespace ILNumerics.Core.Functions.Builtin {
               break;
           }
           return;
-        } else if (src is ManagedHostHandle<T>) {
+        } else if (src is ManagedHostHandle<T> && !(src is ManagedHostHandle<IStorage>)) {
           // For a managed source, dest must be a ManagedHostHandle of the same element type.
           // Otherwise the cast yields null.
           WriteTo_BSD_Ref(src as ManagedHostHandle<T>, inSize, dest as ManagedHostHandle<T>, outBSD);
