@@ -515,9 +515,8 @@ namespace ILNumerics.Accelerator.AST {
             m_specializeFlags = ctx.SpecializeFlags.Value;
             // prepare kernel context flags
             Flags &= KernelFlags.CLRSIMDDisabled;
-            // Saturation behavior is recorded only when the SIMD disabled bit is set, since
-            // otherwise Flags is zero here.
-            if (Flags != 0) {
+            // Saturation behavior is recorded whether or not the SIMD disabled bit is set.
+            {
                 // save integer saturation behavior reported by the execution context
                 if (ctx.ArrayStyle == ArrayStyles.ILNumericsV4) {
                     Flags |= KernelFlags.SaturateIntegerBinaryOpsEnabled;
