@@ -156,6 +156,12 @@ namespace ILNumerics.Tests.Accelerator
         }
 
         [Fact]
+        public void FeatureCheckFindsAMethodWithSeveralOverloads()
+        {
+            Assert.True(new IsFeatureSupportedByCLRCondition("System.Math", "Abs", BindingFlags.Static | BindingFlags.Public).Evaluate(null));
+        }
+
+        [Fact]
         public void UnsupportedNodeComesBackAsError()
         {
             // the core tree has no node for tan

@@ -25,8 +25,8 @@ namespace ILNumerics.Accelerator.AST {
             Type a_type = Type.GetType(ClassName);
             if (a_type == null) return false; 
             if (string.IsNullOrEmpty(MethodName)) return true;
-            MethodInfo method = a_type.GetMethod(MethodName, BindingFlags);
-            return method != null;
+            MemberInfo[] methods = a_type.GetMember(MethodName, MemberTypes.Method, BindingFlags);
+            return methods.Length > 0;
         }
 
         /// <summary>
