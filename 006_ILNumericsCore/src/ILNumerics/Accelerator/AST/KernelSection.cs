@@ -54,7 +54,10 @@ namespace ILNumerics.Accelerator.AST
                 throw new ArgumentNullException("Start");
 
             if (End == Start)
+            {
                 yield return Start;
+                yield break;
+            }
 
             var kernExp = Kernel.GetExpressions();
 
