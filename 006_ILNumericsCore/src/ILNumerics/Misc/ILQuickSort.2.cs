@@ -571,7 +571,7 @@ namespace ILNumerics.Misc {
             if (vecP.Length < 2) return;
             // Pinning keeps vec valid for every worker started below.
             fixed (ushort* vec = vecP) {
-                s_threadCount = 1; // ensure thread count remains > 0 until thread completed!
+                Interlocked.Increment(ref s_threadCount); // ensure thread count remains > 0 until thread completed!
                 QuickSortAsc_ITMT_noNaN(vec, lo, hi, inc);
                 // The caller gives up its own count. The spin then waits only for queued workers.
                 Interlocked.Decrement(ref s_threadCount);
@@ -597,7 +597,7 @@ namespace ILNumerics.Misc {
         public static unsafe void QuickSortDescMT(ushort[] vecP, int lo, int hi, int inc) {
             if (vecP.Length < 2) return;
             fixed (ushort* vec = vecP) {
-                s_threadCount = 1; // ensure thread count remains > 0 until thread completed!
+                Interlocked.Increment(ref s_threadCount); // ensure thread count remains > 0 until thread completed!
                 QuickSortDesc_ITMT_noNaN(vec, lo, hi, inc);
                 Interlocked.Decrement(ref s_threadCount);
                 SpinWait.SpinUntil(() => s_threadCount <= 0);
@@ -625,7 +625,7 @@ namespace ILNumerics.Misc {
             // idxP must have at least as many elements as vecP covers between lo and hi.
             fixed (int* vecIdx = idxP) {
                 fixed (ushort* vec = vecP) {
-                    s_threadCount = 1; // ensure thread count remains > 0 until thread completed!
+                    Interlocked.Increment(ref s_threadCount); // ensure thread count remains > 0 until thread completed!
                     QuickSortAscIDX_ITMT_noNaN(vec, vecIdx, lo, hi, inc);
                     Interlocked.Decrement(ref s_threadCount);
                     SpinWait.SpinUntil(() => s_threadCount <= 0);
