@@ -273,7 +273,7 @@ namespace ILNumerics.Misc
             {
                 // The calling thread counts as one running sort. It lowers the count after its own
                 // share and then spins until every queued work item has lowered its share.
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 QuickSortAsc_ITMT_noNaN(vec, lo, hi, inc);
                 Interlocked.Decrement(ref s_threadCount);
                 SpinWait.SpinUntil(() => s_threadCount <= 0);
@@ -291,7 +291,7 @@ namespace ILNumerics.Misc
             // Pinning must outlast the spin wait below, for the same reason as in QuickSortAscMT.
             fixed (int* vec = vecP)
             {
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 QuickSortDesc_ITMT_noNaN(vec, lo, hi, inc);
                 Interlocked.Decrement(ref s_threadCount);
                 SpinWait.SpinUntil(() => s_threadCount <= 0);
@@ -313,7 +313,7 @@ namespace ILNumerics.Misc
             {
                 fixed (int* vec = vecP)
                 {
-                    s_threadCount = 1;
+                    Interlocked.Increment(ref s_threadCount);
                     QuickSortAscIDX_ITMT_noNaN(vec, vecIdx, lo, hi, inc);
                     Interlocked.Decrement(ref s_threadCount);
                     SpinWait.SpinUntil(() => s_threadCount <= 0);
@@ -1132,7 +1132,7 @@ namespace ILNumerics.Misc
             // pointers into it.
             fixed (short* vec = vecP)
             {
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 QuickSortAsc_ITMT_noNaN(vec, lo, hi, inc);
                 Interlocked.Decrement(ref s_threadCount);
                 SpinWait.SpinUntil(() => s_threadCount <= 0);
@@ -1152,7 +1152,7 @@ namespace ILNumerics.Misc
             {
                 // The caller counts as one running sort and waits until every queued part has
                 // finished.
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 QuickSortDesc_ITMT_noNaN(vec, lo, hi, inc);
                 Interlocked.Decrement(ref s_threadCount);
                 SpinWait.SpinUntil(() => s_threadCount <= 0);
@@ -1173,7 +1173,7 @@ namespace ILNumerics.Misc
             fixed (int* vecIdx = idxP)
             fixed (short* vec = vecP)
             {
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 QuickSortAscIDX_ITMT_noNaN(vec, vecIdx, lo, hi, inc);
                 Interlocked.Decrement(ref s_threadCount);
                 SpinWait.SpinUntil(() => s_threadCount <= 0);
