@@ -30,9 +30,9 @@ namespace ILNumerics.Misc
             if (vecP.Length < 2) return;
             fixed (uint* vec = vecP)
             {
-                // The count starts at 1 for the calling thread itself. It cannot reach zero while
+                // The calling thread adds one to the count for itself. It cannot reach zero while
                 // this thread is still partitioning, even if every pool worker finishes early.
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 QuickSortAsc_ITMT_noNaN(vec, lo, hi, inc);
                 // The caller releases its own share only after its loop has drained. Any worker
                 // queued meanwhile raised the count before it was queued, so the count stays above
@@ -61,7 +61,7 @@ namespace ILNumerics.Misc
             {
                 // The calling thread counts as one running sorter, so the count cannot reach zero
                 // before this thread's own loop is done.
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 QuickSortDesc_ITMT_noNaN(vec, lo, hi, inc);
                 Interlocked.Decrement(ref s_threadCount);
                 // Pool workers use the pinned pointer, so the spin wait must finish before the
@@ -90,7 +90,7 @@ namespace ILNumerics.Misc
             fixed (int* vecIdx = idxP)
             {
                 // The calling thread counts as one running sorter until its own loop has drained.
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 // Index entries are only moved together with their values; no index is ever
                 // written fresh. The result is a permutation of positions only if idxP came in
                 // holding positions.
