@@ -549,6 +549,7 @@ namespace ILNumerics
         {
             // both input arrays provide DimensionArray definitions
             int ndims = Math.Max(bsd_in_out[0].ToInt32(), bsd2[0].ToInt32());
+            bsd_in_out[0] = new IntPtr(ndims);
             long lastStride = 1;
             for (int i = 0; i < ndims; ++i)
             {
