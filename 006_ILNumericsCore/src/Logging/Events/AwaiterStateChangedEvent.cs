@@ -11,10 +11,10 @@ namespace ILNumerics.Core.Logging.Events
     public class AwaiterStateChangedEvent : AwaiterEventBase
     {
         /// <inheritdoc />
-        public string ShortInfo()
+        public override string ShortInfo()
         {
-            // The instance ShortInfo is not an override, so calls made through a LogEventBase
-            // reference use the base text instead.
+            // The instance ShortInfo is an override, so calls made through a LogEventBase
+            // reference use this text as well.
             return $"{Ticks} {Type} {AwaiterID} State: {NewState} on thread: {ThreadID}";
         }
 
