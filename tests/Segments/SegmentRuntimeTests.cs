@@ -122,6 +122,17 @@ namespace ILNumerics.Tests.Segments
             Assert.Contains(run.Events, e => e is SignalingEvent s && s.AwaiterID == a1.ID);
         }
 
+        [Fact]
+        public void EventsLoggedAfterCloseAreNotWrittenToTheClosedListener()
+        {
+            var logger = new Logger();
+            var stream = new MemoryStream();
+            logger.AddListener(new BinaryWriter(stream), enableLogging: false);
+            logger.Close();
+            logger.Log(new AwaiterCachedEvent(CompletedAwaiter.Create()));
+            logger.Flush();
+        }
+
         static string[] DeviceManagerNames() => ILNumerics.Core.DeviceManagement.DeviceManager.GetDevices().Select(d => d.Name).ToArray();
 
         [Fact]

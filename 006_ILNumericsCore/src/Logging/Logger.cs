@@ -61,6 +61,7 @@ namespace ILNumerics.Core.Logging
             }
             if (!path.EndsWith(".ilbinlog")) path += ".ilbinlog";
             var writer = new BinaryWriter(new FileStream(path, FileMode.Create, FileAccess.ReadWrite)); // FileMode.Create == overwrite existing files! (-> "Create")
+            lock (m_synch) m_localWriters.Add(writer);
             AddListener(writer, enableLogging);
         }
 
@@ -95,6 +96,7 @@ namespace ILNumerics.Core.Logging
                 {
                     writer.Close();
                 }
+                m_writers.Clear();
             }
         }
 
@@ -119,6 +121,7 @@ namespace ILNumerics.Core.Logging
                 // away, so late events still reach the writers while they are open.
                 if (m_isDisposed)
                 {   // write remaining events.
+                    if (logEvent != null) bag.Add(logEvent);
                     m_pendingBags.Add(bag); // make sure, cbag gets written!
                     WriteInternal();
                 }
