@@ -123,6 +123,29 @@ namespace ILNumerics.Tests.Segments
         }
 
         [Fact]
+        public void ReportTakesTheEventsInTheOrderOfTheirStartWhateverOrderTheyComeIn()
+        {
+            long T(double ms) => (long)((ms + 1) * Profiler.FrequencyMS);
+            var a = CompletedAwaiter.Create();
+            var logger = new Logger();
+            var stream = new MemoryStream();
+            logger.AddListener(new BinaryWriter(stream), enableLogging: false);
+            // generated segments log the arguments before the awaiter's creation, which started earlier
+            logger.Log(new AwaiterScalarArgumentSetEvent(a) { SegmentID = 5, KernelArgumentIndex = 2, TypeName = typeof(float).Name, Value = 2.5f, Ticks = T(2.7) });
+            logger.Log(new SegmentAwaiterCreatedEvent(a, T(2.5)) { SegmentID = 5, Ticks = T(3) });
+            logger.Log(new AwaiterCachedEvent(a) { Ticks = T(8) });
+            logger.Flush();
+
+            var events = Logger.Read(new MemoryStream(stream.ToArray()));
+            foreach (var order in new[] { events, events.Reverse().ToList() })
+            {
+                var run = Assert.Single(new SegmentsBuilder(order).Awaiters[a.ID]);
+                Assert.Equal(0, run.StartMs, 2);
+                Assert.Equal(5.5, run.EndMs, 2);
+            }
+        }
+
+        [Fact]
         public void EventsLoggedAfterCloseAreNotWrittenToTheClosedListener()
         {
             var logger = new Logger();

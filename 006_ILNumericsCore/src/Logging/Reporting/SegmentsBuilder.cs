@@ -140,13 +140,13 @@ namespace ILNumerics.Core.Logging.Reporting
             // can be matched to them after the main pass.
             ThreadIndex tI = new ThreadIndex();
 
-            var evts = events.ToList();
-            evts.Sort((a, b) => a.Ticks < b.Ticks ? -1 : 1);
+            // Ordered by start, as Logger.Read orders them: a run starts with its earliest event.
+            var evts = events.OrderBy(e => e.GetStartTicks()).ToList();
             // Legacy ProcessingCompletedEvents are held back and only assigned after every run is
             // known, because a matching run may appear later in the stream.
             var legacyProcessedEvents = new List<ProcessingCompletedEvent>();
 
-            foreach (var ev in events)
+            foreach (var ev in evts)
             {
                 // SegmentAwaiter events:
                 if (ev is AwaiterArrayArgumentSetEvent evArgSet)
