@@ -254,9 +254,15 @@ namespace ILNumerics.Core.Segments.Awaiter {
                         if (m_context.BinloggingEnabled) {
                             Settings.Logger.Log(new CompileKernelStartedEvent(m_segment, (kernelNode as Level1Node<long>)?.KernelIdentifier ?? -1) { AwaiterID = ID });
                         }
-                        var kernel = m_segment.GetKernel(device, m_context);
-                        m_segment.OnBeforeCompileKernel(m_context, device, ref kernel);
-                        m_context.BuildKernel = new StaticKernel(kernel, m_context);
+                        try {
+                            var kernel = m_segment.GetKernel(device, m_context);
+                            m_segment.OnBeforeCompileKernel(m_context, device, ref kernel);
+                            m_context.BuildKernel = new StaticKernel(kernel, m_context);
+                        } catch (Exception buildEx) {
+                            kernelNode.Builder = Task.FromException(buildEx);
+                            Release();
+                            throw;
+                        }
                         kernelNode.Builder = Task.Run(() => FinishBuildingKernel(device, kernelNode)); 
                     }
                     // While the kernel is not yet built, legacy fallback disables intermediate
@@ -962,10 +968,10 @@ namespace ILNumerics.Core.Segments.Awaiter {
                 if (prevState != null) { // >> has a valid state object
                     if (prevStateful != null &&
                         prevStateful == Interlocked.CompareExchange(ref Storage, other, prevStateful as IStorage)) {
-                        prevStateful.Release();
-                        if ((Storage as IStateful)?.SetEvent(null, prevState) == prevState) {
+                        if (prevStateful.SetEvent(null, prevState) == prevState) {
                             (other as IStateful)?.SetEvent(prevState, null);
                         }
+                        prevStateful.Release();
                     }
                     prevState.Release();
                     return true;
