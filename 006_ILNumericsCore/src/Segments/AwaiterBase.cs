@@ -315,9 +315,11 @@ using System.Runtime.ExceptionServices;
             this.ID = Interlocked.Increment(ref IDCounter);
             this.m_context = ExecutionContext.Create(this);
             this.DelegateKeepAlive = CLCallback;
-            // List<T> is not synchronised; constructing awaiters concurrently on several threads
-            // races here.
-            AwaitersKeepAlive.Add(this);
+            // List<T> is not synchronised; additions from awaiters constructed concurrently on
+            // several threads are serialised here.
+            lock (AwaitersKeepAlive) {
+                AwaitersKeepAlive.Add(this);
+            }
         }
 
         internal long GetSetupTicks() {
@@ -369,9 +371,15 @@ using System.Runtime.ExceptionServices;
             // Each stored error is taken at most once; an empty bag does nothing.
             if (m_lastError.TryTake(out first) && first != null) {
                 if (m_lastError.Count > 0) {
-                    // Reads the rest without removing it, so those errors stay in the bag and will
-                    // be reported again on the next call.
-                    throw new AggregateException(m_lastError.Select(ex => ex.SourceException).Concat(new Exception[] { first.SourceException }));
+                    // Takes the rest out of the bag as well, so each error is reported once.
+                    var rest = new List<Exception>();
+                    ExceptionDispatchInfo next;
+                    while (m_lastError.TryTake(out next)) {
+                        if (next != null) {
+                            rest.Add(next.SourceException);
+                        }
+                    }
+                    throw new AggregateException(rest.Concat(new Exception[] { first.SourceException }));
                 }
                 first.Throw();
             }
@@ -677,11 +685,16 @@ using System.Runtime.ExceptionServices;
                     }
                 } catch (Exception ex) {
                     // Rethrows only if the pool thread is the main thread; otherwise the error is
-                    // stored and an OperationCanceledException escapes the work item.
-                    AddError(ExceptionDispatchInfo.Capture(ex), this);
+                    // stored and the resulting OperationCanceledException ends here.
+                    try {
+                        AddError(ExceptionDispatchInfo.Capture(ex), this);
+                    } catch (OperationCanceledException) {
+                        ;
+                    }
                 }
                 finally
                 {
+                    m_threadCanContinue = false;
                     Release();
                 }
             }, null);
