@@ -156,6 +156,18 @@ namespace ILNumerics.Tests.Segments
             logger.Flush();
         }
 
+        [Fact]
+        public void CilIteratorStepsOverTheJumpTargetsOfASwitch()
+        {
+            // ldarg.0; switch (2 targets); ret
+            var il = new byte[] { 0x02, 0x45, 2, 0, 0, 0, 1, 0, 0, 0, 2, 0, 0, 0, 0x2A }
+                .Select((b, i) => new IndexedByte { IL = b, Index = i }).ToArray();
+            var iter = new CILInstructionsIter<int>(il);
+            var found = new List<(System.Reflection.Emit.OpCode, int, object)>();
+            while (iter.MoveNext()) found.Add((iter.Current.OpCode, iter.Current.Location, iter.Current.Operand));
+            Assert.Equal(new[] { (System.Reflection.Emit.OpCodes.Ldarg_0, 0, (object)null), (System.Reflection.Emit.OpCodes.Switch, 1, 2UL), (System.Reflection.Emit.OpCodes.Ret, 14, null) }, found);
+        }
+
         static string[] DeviceManagerNames() => ILNumerics.Core.DeviceManagement.DeviceManager.GetDevices().Select(d => d.Name).ToArray();
 
         [Fact]

@@ -132,8 +132,8 @@ namespace ILNumerics.Core.Segments
                 case OperandType.InlineMethod: // break through
                 case OperandType.InlineSig: // break through
                 case OperandType.InlineString: // break through
-                // Only the 4-byte count of a switch is read; the jump targets that follow are
-                // decoded as separate instructions.
+                // Only the 4-byte count of a switch is kept as operand; the jump targets that follow are
+                // skipped.
                 case OperandType.InlineSwitch: // break through
                 case OperandType.InlineTok: // break through
                 case OperandType.InlineType: // break through
@@ -147,6 +147,16 @@ namespace ILNumerics.Core.Segments
                     operandLen = 4;
                     operand = m_cil[++curIdx].IL | ((ulong)m_cil[++curIdx].IL << 8) |
                               ((ulong)m_cil[++curIdx].IL << 16) | ((ulong)m_cil[++curIdx].IL << 24);
+                    if (opC.OperandType == OperandType.InlineSwitch)
+                    {
+                        long targetsEnd = (long)curIdx + 4L * (long)operand;
+                        if (targetsEnd >= m_cil.Length)
+                        {
+                            // not enough data (invalid stream)
+                            return (false);
+                        }
+                        curIdx = (int)targetsEnd;
+                    }
                     break;
                 case OperandType.InlineI8: // break through
                 case OperandType.InlineR:
