@@ -62,10 +62,9 @@ namespace ILNumerics.Core.Segments.OpenCL {
             // calls release the unmanaged object at most once; only the caller whose exchange
             // succeeds calls Release.
             IntPtr oldId = m_id;
-            // If oldId is already zero the exchange still succeeds and Release is called with a
-            // zero pointer, so callers must not rely on a second Dispose being a no-op at the
-            // native level.
-            if(Interlocked.CompareExchange(ref m_id, IntPtr.Zero, oldId) == oldId) {
+            // If oldId is already zero Release is not called, so a second Dispose is a no-op at
+            // the native level.
+            if(oldId != IntPtr.Zero && Interlocked.CompareExchange(ref m_id, IntPtr.Zero, oldId) == oldId) {
                 Release(oldId); // can break, in theory           
             }
             // No finalizer is declared here, but suppressing finalization keeps derived classes
