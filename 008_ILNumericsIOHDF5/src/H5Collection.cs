@@ -115,7 +115,7 @@ namespace ILNumerics.IO.HDF5 {
                             dict.Add(obj.Path, obj as ObjT);
                     }
                 }
-                if (includeAttributes && obj is IH5Attributable && typeof(ObjT) is H5Attribute) {
+                if (includeAttributes && obj is IH5Attributable && typeof(ObjT) == typeof(H5Attribute)) {
                     foreach (var attr in (obj as IH5Attributable).Attributes) {
                         // Attribute entries are keyed as the path followed by "/@" and the name,
                         // which keeps them apart from object paths.
