@@ -59,11 +59,11 @@ namespace ILNumerics.IO.HDF5 {
             if (userblockLength > 0) {
                 // find next larger power of two
                 double pw = Math.Log(userblockLength) / Math.Log(2);
-                // The floor of 9 keeps every userblock at 1024 bytes or more.
-                int exPw = (int)Math.Max(Math.Ceiling(pw), 9);
-                // The result is 2^(exPw+1): a request of 100 gives pw ≈ 6.6, which is raised to 9,
-                // so the userblock becomes 2 << 9 = 1024 bytes.
-                m_userblockLength = 2ul << exPw;
+                // The floor of 10 keeps every userblock at 1024 bytes or more.
+                int exPw = (int)Math.Max(Math.Ceiling(pw), 10);
+                // The result is 2^exPw: a request of 100 gives pw ≈ 6.6, which is raised to 10,
+                // so the userblock becomes 1 << 10 = 1024 bytes.
+                m_userblockLength = 1ul << exPw;
             } else
                 m_userblockLength = 0;
         }
