@@ -558,10 +558,10 @@ namespace ILNumerics.IO.HDF5 {
                 } else {
                     // relative to current group. use current as starting point:
                     var current = File.Get<H5Group>(Path);
-                    // Relative paths create every segment unconditionally. If an intermediate
-                    // group already exists, H5Gcreate2 fails and an exception is thrown.
+                    // Existing groups along the relative path are reused; only missing segments
+                    // are created.
                     return segments.Aggregate(current, (current_, seg) => 
-                        current_.NewGroup(seg.Trim()));
+                        current_.Get<H5Group>(seg.Trim()) ?? current_.NewGroup(seg.Trim()));
                 }
             }
 
