@@ -197,9 +197,11 @@ namespace ILNumerics.IO.HDF5
         public override bool Equals(object obj)
         {
             H5Object other = obj as H5Object;
-            // Equality uses path and file ID only; the object type is not compared. An object with
-            // a null File throws NullReferenceException here.
-            return !Object.Equals(other,null) && (other.Path == this.Path && other.File.ID == this.File.ID);
+            // Equality uses path and file ID only; the object type is not compared. Objects without
+            // a file are equal only to objects without a file at the same path.
+            return !Object.Equals(other,null) && (other.Path == this.Path
+                && (Object.ReferenceEquals(other.File, this.File)
+                    || (!Object.Equals(other.File, null) && !Object.Equals(this.File, null) && other.File.ID == this.File.ID)));
         }
 
         /// <summary>
