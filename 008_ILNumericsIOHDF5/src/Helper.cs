@@ -154,7 +154,7 @@ namespace ILNumerics.IO.HDF5
         public static string GetGroupFromAttributePath(string Path)
         {
             string attrName = GetNameFromAttributePath(Path);
-            return Path.Substring(0, Path.Length - attrName.Length);
+            return Path.Substring(0, Path.Length - attrName.Length - 1);
         }
 
         /// <summary>
