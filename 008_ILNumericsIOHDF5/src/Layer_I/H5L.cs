@@ -556,8 +556,8 @@ namespace ILNumerics.IO.HDF5.Layer_I
         /// H5Lget_val, which is a file name and an object path, each ending in a null byte.
         /// </summary>
         [DllImport("hdf5dll", CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity, SecuritySafeCritical]
-        public static extern int H5Lunpack_elink_val(nint ext_linkval, ulong link_size, int flags, 
-            [Out] string filename, [Out] string obj_path);
+        public static extern int H5Lunpack_elink_val(nint ext_linkval, ulong link_size, out uint flags, 
+            out nint filename, out nint obj_path);
         /// <summary>
         /// file_name names the target file and obj_name the path inside it. The new link is created
         /// at link_name relative to link_loc_id.
