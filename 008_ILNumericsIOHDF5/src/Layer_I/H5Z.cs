@@ -214,7 +214,7 @@ namespace ILNumerics.IO.HDF5.Layer_I
                                             //* <->
                                             ulong cd_nelmts,
                                             //* <->
-                                            [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U8, SizeParamIndex = 1)]ulong[] cd_values,
+                                            [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.U4, SizeParamIndex = 1)]uint[] cd_values,
                                             //* value
                                             ulong nbytes,
                                             //* <->
