@@ -141,9 +141,9 @@ namespace ILNumerics
 
         public static RetArray<fcomplex> max(this ConcreteArray<fcomplex, Array<fcomplex>, InArray<fcomplex>, OutArray<fcomplex>, RetArray<fcomplex>, Storage<fcomplex>> A, int? axis = null, OutArray<System.Int64> indices = null)
         {
-            // Single-precision complex max passes MathInternal.max as the per-axis reducer. The
-            // double-precision complex max further down passes numpyInternal.max instead.
-            return performMINMAXInternal<fcomplex>(A, ref axis, indices, StorageOrders.ColumnMajor, false, MathInternal.maxall, MathInternal.max);
+            // Single-precision complex max passes numpyInternal.max as the per-axis reducer, like
+            // the double-precision complex max further down.
+            return performMINMAXInternal<fcomplex>(A, ref axis, indices, StorageOrders.ColumnMajor, false, MathInternal.maxall, numpyInternal.max);
         }
 
         public static RetArray<complex> nanmax (this ConcreteArray<complex, Array<complex>, InArray<complex>, OutArray<complex>, RetArray<complex>, Storage<complex>> A, int? axis = null, OutArray<System.Int64> indices = null) {
@@ -180,8 +180,8 @@ namespace ILNumerics
 
         public static RetArray<fcomplex> min(this ConcreteArray<fcomplex, Array<fcomplex>, InArray<fcomplex>, OutArray<fcomplex>, RetArray<fcomplex>, Storage<fcomplex>> A, int? axis = null, OutArray<System.Int64> indices = null)
         {
-            // Single-precision complex min uses numpyInternal.min along an axis, unlike fcomplex
-            // max, which stays on MathInternal.max.
+            // Single-precision complex min uses numpyInternal.min along an axis, like fcomplex
+            // max, which uses numpyInternal.max.
             return performMINMAXInternal<fcomplex>(A, ref axis, indices, StorageOrders.ColumnMajor, false, MathInternal.minall, numpyInternal.min);
         }
     }
