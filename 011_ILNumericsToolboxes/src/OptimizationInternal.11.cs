@@ -102,9 +102,9 @@ namespace ILNumerics.Toolboxes {
                     }
 
                     // Scaling gamma = s'y / y'y; NaN or inf means the step or gradient change
-                    // vanished, so the new point is returned at once.
+                    // vanished, so the loop stops at the new point.
                     Array<double> gammaInit = (ILMath.multiply(xk.T, dg) / ILMath.multiply(dg.T, dg));
-                    if (isnan(gammaInit) || isinf(gammaInit)) { return xnew; }
+                    if (isnan(gammaInit) || isinf(gammaInit)) { M = xnew.C; break; }
                     if (d.Length > 4 * loopCounter) { // L-BFGS
                         tcost = gammaInit * eye(M.Length, M.Length);
                     } else {

@@ -50,6 +50,19 @@ namespace ILNumerics.Tests.Optimization
         }
 
         [Fact]
+        public void LbfgsUsesItsNewestPair_AndCountsNoStepAtTheMinimum()
+        {
+            // 30 variables take the L-BFGS direction; after the first pair it holds the exact inverse hessian I/2.
+            Toolboxes.Optimization.ObjectiveFunction<double> f = x => sum((x - 1.0) * (x - 1.0));
+            Toolboxes.Optimization.DerivativeFunction<double> gradient = OptimizationInternal.jacobian_prec;
+            Near(Enumerable.Repeat(1.0, 30).ToArray(), OptimizationInternal.fminunconst_lbfgs_int(f, zeros(30, 1), gradientFunc: gradient), 1e-6);
+            // Started at the minimum no step is taken, and the count says so.
+            Array<int> count = -1;
+            OptimizationInternal.fminunconst_lbfgs_int(x => sum(x * x), vector(0.0, 0.0), gradientFunc: gradient, iterationCount: count);
+            Assert.Equal(0, (int)count);
+        }
+
+        [Fact]
         public void LeastSquaresFitsAnExponentialModel()
         {
             // y = 2.5 exp(-1.3 t) at t = 0, 0.25, ..., 2
@@ -59,6 +72,19 @@ namespace ILNumerics.Tests.Optimization
             Near(new[] { 2.5, -1.3 }, OptimizationInternal.leastsq_pdl(residuals, vector(1.0, 0.0), jacobianFunc: OptimizationInternal.jacobian_prec), 1e-5);
             // leastsq_levm runs Levmar, which checks the licence when it is created.
             Assert.ThrowsAny<Exception>(() => OptimizationInternal.leastsq_levm(residuals, vector(1.0, 0.0)));
+        }
+
+        [Fact]
+        public void LeastSquaresStepsDownhillAndAlongTheDogleg()
+        {
+            // y = 2 + 3 t from (0, 0): every residual y - model is positive, the first step must lower the squared sum.
+            var t = new[] { 0.0, 1, 2, 3 };
+            Toolboxes.Optimization.ObjectiveFunction<double> line = p => vector(t.Select(ti => p.GetValue(0) + p.GetValue(1) * ti - (2 + 3 * ti)).ToArray());
+            double SquaredSum(InArray<double> p) => (double)sum(line(p) * line(p));
+            Assert.True(SquaredSum(OptimizationInternal.leastsq_pdl(line, vector(0.0, 0.0), jacobianFunc: OptimizationInternal.jacobian_prec, maxIter: 1)) < SquaredSum(vector(0.0, 0.0)));
+            // Rosenbrock as residuals (10 (x1 - x0^2), 1 - x0): steps between the gradient and the Gauss-Newton step.
+            Toolboxes.Optimization.ObjectiveFunction<double> rosen = p => vector(10 * (p.GetValue(1) - p.GetValue(0) * p.GetValue(0)), 1 - p.GetValue(0));
+            Near(new[] { 1.0, 1.0 }, OptimizationInternal.leastsq_pdl(rosen, vector(-1.2, 1.0), jacobianFunc: OptimizationInternal.jacobian_prec, maxIter: 20), 1e-6);
         }
 
         [Fact]
