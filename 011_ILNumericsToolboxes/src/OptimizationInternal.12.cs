@@ -151,9 +151,9 @@ namespace ILNumerics.Toolboxes {
 
                     // Calc the trust-region step direction 
                     Array<double> delu;
-                    // The sign of the gradient step is chosen from the smallest residual entry.
+                    // The gradient step points along J'·epsp, the descent direction of the squared residual.
                     if (min(epsp) >= 0) {
-                        delu = -lambda * ax;
+                        delu = lambda * ax;
                     }
                     else {
                         delu = lambda * ax;
@@ -205,7 +205,7 @@ namespace ILNumerics.Toolboxes {
                             else {
                                 // calc how much we want to go towards the CG step,
                                 // while not going outside the trust region
-                                Array<double> u = lambda * delu;
+                                Array<double> u = delu;
                                 Array<double> cg = dx;
                                 Array<double> ut_d = multiply(u.T, cg - u);
                                 double t;
@@ -220,7 +220,7 @@ namespace ILNumerics.Toolboxes {
                                     t = (double)(((Delta * Delta) - sum(u * u, dimension: 0))
                                         / (ut_d + sqrt(ut_d * ut_d + sum((cg - u) * (cg - u), dimension: 0) * ((Delta * Delta) - sum(u * u, dimension: 0)))));
                                 }
-                                dx_temp2 = lambda * dx_temp2 + t * (dx - delu);
+                                dx_temp2 = delu + t * (dx - delu);
 
                                 // A NaN t, for instance from cg = u, falls back to the Steihaug CG
                                 // step.
