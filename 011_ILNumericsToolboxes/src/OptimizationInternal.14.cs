@@ -124,7 +124,7 @@ namespace ILNumerics.Toolboxes {
 				double XTol = tol;									// Threshold for the equality constraint violation
 				double TolRho = tol;								// Tolerance of the current subproblem
 				double TolLambda = tol;								// Tolerance of the next subproblem
-				double lambda_lower_bound = -1e-20;					// Lower bound on lambda
+				double lambda_lower_bound = -1e20;					// Lower bound on lambda
 				double lambda_upper_bound = 1e20;					// Upper bound on lambda
 				double mu_upper_bound = 1e20;						// Upper bound on mu
 				double rho_threshold = 10;							// Growth factor of the penalty parameter
