@@ -222,7 +222,7 @@ namespace ILNumerics.Toolboxes {
                 //
                 q = ILNumerics.ILMath.multiply(Hk0L, gradkL);
                 //
-                for (int i = (k - m > 0 ? k - m : 0); i < ((k - 1 < m ? k - 1 : m - 1)); ++i) {
+                for (int i = (k - m > 0 ? k - m : 0); i <= ((k - 1 < m ? k - 1 : m - 1)); ++i) {
                     beta = (rho[i] * multiply(yk[full, i].T, q));
                     q = q + ((alpha[i] - beta) * sk[full, i]);
                 };
