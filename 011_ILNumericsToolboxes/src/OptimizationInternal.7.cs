@@ -19,7 +19,7 @@ namespace ILNumerics.Toolboxes {
                 // D holds the column 2-norms of Bk on its diagonal; B is Bk rescaled by D^-0.5 on
                 // the left and D^0.5 on the right.
                 Array<double> D = ILMath.diag(ILMath.sqrt(ILMath.sum(Bk*Bk, 0)), 0);
-                Array<double> B = ILMath.multiply(ILMath.pow(D, -0.5), Bk, ILMath.sqrt(D));
+                Array<double> B = ILMath.multiply(ILMath.diag(ILMath.pow(ILMath.diag(D), -0.5)), Bk, ILMath.sqrt(D));
                 double gamma = (double) ILMath.norm(B, 2);
                 Array<double> L;
                 Array<double> I = ILMath.eye(x.Length, x.Length);
@@ -30,14 +30,14 @@ namespace ILNumerics.Toolboxes {
                     mu = 0;
                 else
                     mu = gamma/2;
-                L = ILMath.chol(B + mu*I, true);
+                L = ILMath.chol(B + mu*I, false);
                 for (int n = 0; n < maxIter; n++) {
                     // Loop exits when L's first dimension matches B's; otherwise the shift is
                     // raised again.
                     if (B.S[0] == L.S[0])
                         return L;
                     mu = (double) ILMath.max(2*mu, gamma/2);
-                    L = ILMath.chol(B + mu*I, true);
+                    L = ILMath.chol(B + mu*I, false);
                 }
                 // If maxIter rounds pass without a match, the last factor is returned as is.
                 return L;
@@ -86,7 +86,7 @@ namespace ILNumerics.Toolboxes {
                     x = x.T;
                 if ((long)dx.S[0] == 1)
                     dx = dx.T;
-                Array<double> xk = xs.C;
+                Array<double> xk = x.C;
                 double alpha_hat = alpha;
                 double norm_sk_dk = (double)ILMath.norm(x + alpha_hat*dx, 2);
                 // A full step whose norm is below deltaj + beta is accepted at once.
