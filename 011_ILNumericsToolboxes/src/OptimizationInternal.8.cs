@@ -32,7 +32,7 @@ namespace ILNumerics.Toolboxes {
 			if (search.S[0] == 1) {
 				search = search.T;
 			}
-            Array<double> x0 = xsearchline.C;
+            Array<double> x0 = xk.C;
             
 			double stepSize = alpha;
             Array<double> gradV = gradk.C;
@@ -143,7 +143,7 @@ namespace ILNumerics.Toolboxes {
 			if (IneqConst != null && !(ILMath.isnull(muk))) {
 				// Inequality constraints only contribute where g(x) + mu/rho is positive.
 				auxVec = ILMath.max((feval(IneqConst, x) + (muk / rhok)), 0);
-				Lfunc = Lfunc + (rhok * 0.5) * ILMath.sumall(ILMath.multiply(auxVec, auxVec.T));
+				Lfunc = Lfunc + (rhok * 0.5) * ILMath.sumall(auxVec * auxVec);
 			}
 
 			if (EquConst != null && !(ILMath.isnull(lambdak))) {
