@@ -38,8 +38,8 @@ namespace ILNumerics.Toolboxes
                 // positive part of the second's; max(0, .) drops entries that are already
                 // non-positive. For values [3, 4] and [-1, 2] this gives 25 + 4 = 29, returned as
                 // 14.5.
-                Array<double> Phi = ILMath.pow(ILMath.norm(feval(InequalityConstraint, x), 2), 2.0)
-                + ILMath.pow(ILMath.norm(ILMath.max(0, feval(EqualityConstraint, x)), 2), 2.0);
+                Array<double> Phi = ILMath.pow(ILMath.norm(feval(EqualityConstraint, x), 2), 2.0)
+                + ILMath.pow(ILMath.norm(ILMath.max(0, feval(InequalityConstraint, x)), 2), 2.0);
 
                 // The factor one half makes the gradient of Phi the plain sum of constraint value
                 // times constraint gradient. The result is never negative.
