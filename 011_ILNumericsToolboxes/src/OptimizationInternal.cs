@@ -57,7 +57,7 @@ namespace ILNumerics.Toolboxes {
                 if (x_.IsColumnVector) x_.a = x_.T;
                 long N = x_.S[1];
                 // One float result per row, starting at zero for the summation.
-                Array<float> y = zeros<float>(x_.S[0]);
+                Array<float> y = zeros<float>(x_.S[0], 1);
                 Array<float> x1, x2, xx;
                 for (int i = 0; i < N - 1; i++) {
                     x1 = x_[full, i];
