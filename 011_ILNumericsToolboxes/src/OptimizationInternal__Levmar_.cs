@@ -495,7 +495,7 @@ namespace ILNumerics.Toolboxes {
       m_gradientNorms.a = ILMath.horzcat(m_gradientNorms, m_gradientNorms);
     }
     // Passes null for F(x), so the derivative function has to compute the residuals itself.
-    m_gradientNorms[":", (double)m_iterCount] = func(m_callbackObjFunc, m_pos, null);
+    m_gradientNorms[":", (double)m_iterCount] = ILMath.norm(func(m_callbackObjFunc, m_pos, null));
   }
 
   }
