@@ -225,11 +225,11 @@ namespace ILNumerics.Toolboxes.Distributions {
             using (ILScope.Enter())
             {
                 result = ILMath.zeros(size);
-                // Adds one squared uniform draw per degree of freedom, then takes the square root.
+                // Adds one squared standard normal draw per degree of freedom, then takes the square root.
                 // With freedom = 0 the result is all zeros.
                 for (int i = 0; i < freedom; i++)
                 {
-                    result = result + ILMath.pow(ILMath.rand(size.ToIntArray()), 2);
+                    result = result + ILMath.pow(ILMath.randn(size.ToIntArray()), 2);
                 }
 
                 return ILMath.sqrt(result);
@@ -291,7 +291,7 @@ namespace ILNumerics.Toolboxes.Distributions {
                 // gives 3 squared draws.
                 for (int i = 0; i < m_freedom; i++)
                 {
-                    result = result + ILMath.pow(ILMath.rand(size.ToIntArray()), 2);
+                    result = result + ILMath.pow(ILMath.randn(size.ToIntArray()), 2);
                 }
 
                 return ILMath.sqrt(result);
