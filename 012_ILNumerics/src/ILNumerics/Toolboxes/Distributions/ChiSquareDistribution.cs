@@ -125,8 +125,8 @@ namespace ILNumerics.Toolboxes.Distributions {
         /// </summary>
         public double Mode
         {
-            // Not clamped at zero, so for k < 2 the value returned is negative.
-            get { return m_freedom - 2; }
+            // Clamped at zero, so for k < 2 the value returned is zero.
+            get { return Math.Max(m_freedom - 2, 0.0); }
         }
 
         /// <summary>
@@ -213,9 +213,9 @@ namespace ILNumerics.Toolboxes.Distributions {
                 // squared draws. This differs from the chi loop, which rounds up.
                 int rint = (int)freedom;
                 for (int i = 0; i < rint; i++)
-                    result = result + ILMath.pow(ILMath.rand(size.ToIntArray()), 2);
-                // The square root is applied to the sum of squares here as well.
-                return ILMath.sqrt(result);
+                    result = result + ILMath.pow(ILMath.randn(size.ToIntArray()), 2);
+                // The sum of squared standard normal draws is returned without a square root.
+                return result.C;
             }
         }
 
