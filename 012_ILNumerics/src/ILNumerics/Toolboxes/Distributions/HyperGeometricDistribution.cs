@@ -121,9 +121,9 @@ namespace ILNumerics.Toolboxes.Distributions {
         /// </summary>
         public double Variance
         {
-            // The numerator is an int product and is cast to double only afterwards, so large
-            // counts can overflow. When the population is 1 the denominator is zero.
-            get { return m_draws * m_success * (m_population - m_draws) * (m_population - m_success) / ((double)(m_population * m_population * (m_population - 1d))); }
+            // The products are taken in double, so large counts do not overflow. When the
+            // population is 1 the denominator is zero.
+            get { return (double)m_draws * m_success * (m_population - m_draws) * (m_population - m_success) / ((double)m_population * m_population * (m_population - 1d)); }
         }
         
         /// <summary>
@@ -224,12 +224,15 @@ namespace ILNumerics.Toolboxes.Distributions {
                     if (ix < Minimum)
                     {
                         cf[idx] = 0.0;
+                        idx++;
+                        continue;
                     }
-                    // The clamps to 0 and 1 do not skip the summation below, which still adds to
-                    // the same slot.
+                    // The clamps to 0 and 1 skip the summation below.
                     if (ix >= Maximum)
                     {
                         cf[idx] = 1.0;
+                        idx++;
+                        continue;
                     }
                     // Only the integer part is summed, so x = 2.7 accumulates the terms for k = 0,
                     // 1 and 2.
@@ -240,11 +243,11 @@ namespace ILNumerics.Toolboxes.Distributions {
                     ILRetArray pmf = ILMath.binomialCoefficientsLog(m_population, m_draws);
                     for (int i = 0; i <= k; i++)
                     {
-                        // Adds log-mass values, not probabilities, so the sum is in log space.
-                        cf[idx] +=
+                        // Adds the probability of each term, taken back from log space.
+                        cf[idx] += ILMath.exp(
                             (ILMath.binomialCoefficientsLog(m_success, i) +
                             ILMath.binomialCoefficientsLog(m_population - m_success, m_draws - i)) -
-                            pmf;
+                            pmf);
                     }
                     idx++;
                 }
@@ -272,9 +275,9 @@ namespace ILNumerics.Toolboxes.Distributions {
                 // each time.
                 while (n > 0)
                 {
-                    // A single threshold, taken as the largest remaining ratio over all slots, is
-                    // shared by every slot in this step.
-                    double rM_max = (double)ILMath.maxall(ILMath.todouble(rM) / N);
+                    // Each slot uses its own threshold, its remaining ratio of successes, in this
+                    // step.
+                    ILArray<double> rM_max = ILMath.todouble(rM) / N;
                     ILArray<double> x = ILMath.rand(size.ToIntArray());
                     // The mask is recomputed for each indexing, always from the same x, so the
                     // count and rM are updated for the same slots.
