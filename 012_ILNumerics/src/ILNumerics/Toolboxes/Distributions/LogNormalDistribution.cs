@@ -122,9 +122,9 @@ namespace ILNumerics.Toolboxes.Distributions {
         public double Skewness
         {
             get {
-                // The name aside, this holds exp(σ²) and not the variance; it is held in an
-                // ILRetArray and used twice below.
-                ILRetArray expVariance = ILMath.exp(m_sigma*m_sigma);
+                // The name aside, this holds exp(σ²) and not the variance; it is held in a
+                // double and used twice below.
+                double expVariance = ILMath.exp(m_sigma*m_sigma);
                 return (expVariance + 2) * ILMath.sqrt(expVariance - 1); 
             }
         }
@@ -234,7 +234,7 @@ namespace ILNumerics.Toolboxes.Distributions {
             // bound.
             if (x <= 0.0) return 0.0;
             if (x >= 1.0) return double.PositiveInfinity;
-            return ILMath.exp(m_mu - m_sigma * ILMath.sqrt(2) * ILMath.errorFunctionInverse(2 * x));
+            return ILMath.exp(m_mu + m_sigma * ILMath.sqrt(2) * ILMath.errorFunctionInverse(2 * x - 1));
         }
 
         /// <summary>
