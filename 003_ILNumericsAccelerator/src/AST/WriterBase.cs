@@ -34,13 +34,13 @@ namespace ILNumerics.Accelerator.AST
             return new ConditionalExpression(new CodeLiteral(vectorFunc), new CodeLiteral(scalarFunc), new IsVectorLenUnequalCondition(1));
         }
 
-        /// <summary>The value of <paramref name="constant"/> as a literal of its type, e.g. "(double)(2)" (C# and OpenCL C alike).</summary>
-        protected static string decorateLiteralType(ScalarConstant constant)
+        /// <summary>The value of <paramref name="constant"/> as a literal of its type, e.g. "(double)(2)" (OpenCL C; C# type names for <paramref name="clr"/>, e.g. "(Byte)(2)").</summary>
+        protected static string decorateLiteralType(ScalarConstant constant, bool clr = false)
         {
             var value = constant.Value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : constant.Value?.ToString();
             if (constant.Type == typeof(bool))
                 return value.ToLower();
-            return "(" + Helper.MapCLR2OCLScalarType(constant.Type.Name) + ")(" + value + ")";
+            return "(" + (clr ? constant.Type.Name : Helper.MapCLR2OCLScalarType(constant.Type.Name)) + ")(" + value + ")";
         }
     }
 
