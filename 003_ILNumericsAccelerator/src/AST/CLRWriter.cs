@@ -131,7 +131,7 @@ namespace ILNumerics.Accelerator.AST
             {
                 // Constants used inside a size definition are left out of the const declarations.
                 if (c.Find<SizeDefinition>() == null)
-                    kernel.Add(new CodeLiteral("const " + c.Type.Name + " " + c.GetVariableName().ToLower() + " = " + decorateLiteralType(c) + ";"));
+                    kernel.Add(new CodeLiteral("const " + c.Type.Name + " " + c.GetVariableName().ToLower() + " = " + decorateLiteralType(c, clr: true) + ";"));
             }
             var prominentVectorElementType = findProminentVectorElementType(context);
             // With no common vector width across all global arrays, vectorization is turned off
