@@ -79,7 +79,7 @@ namespace ILNumerics.Accelerator.AST
 
             // In CLR ouput we generate input variables differently: this is done via the aggregated struct.
             // -- this restores the default parameter definition, even if not used. 
-            if (kernel.Parameters?.Count() == 0)
+            if (kernel.Parameters == null || kernel.Parameters.Count() == 0)
             {
                 // Parameters are normally passed in the aggregated struct; the list is rebuilt
                 // here so the signature still has its default parameters.
