@@ -494,9 +494,9 @@ namespace ILNumerics.Misc {
             // skipped.
             if (vecP.Length < 2) return;
             fixed (long* vec = vecP) {
-                // The caller's own share counts as one. Each queued work item adds one before it
+                // The caller adds its own share of one. Each queued work item adds one before it
                 // is queued and removes one when it finishes.
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 QuickSortAsc_ITMT_noNaN(vec, lo, hi, inc);
                 // This caller's share is dropped first, and the spin stays inside the fixed block.
                 // Queued items still write through vec, so the array must stay pinned until the
@@ -510,7 +510,7 @@ namespace ILNumerics.Misc {
         unsafe public static void QuickSortDescMT(long[] vecP, int lo, int hi, int inc) {
             if (vecP.Length < 2) return;
             fixed (long* vec = vecP) {
-                s_threadCount = 1;
+                Interlocked.Increment(ref s_threadCount);
                 QuickSortDesc_ITMT_noNaN(vec, lo, hi, inc);
                 Interlocked.Decrement(ref s_threadCount);
                 // wait until all other sorts have finished: ... busy wait loop:
@@ -527,7 +527,7 @@ namespace ILNumerics.Misc {
             ILMemoryPool.Pool.New<int>(Settings.MaxSafeQuicksortRecursionDepth * 2);
             fixed (int* vecIdx = idxP) {
                 fixed (long* vec = vecP) {
-                    s_threadCount = 1;
+                    Interlocked.Increment(ref s_threadCount);
                     QuickSortAscIDX_ITMT_noNaN(vec, vecIdx, lo, hi, inc);
                     Interlocked.Decrement(ref s_threadCount);
                     // wait until all other sorts have finished: ... busy wait loop:
