@@ -17,10 +17,10 @@ namespace ILNumerics.Core.Logging.Events
         }
 
         /// <inheritdoc />
-        public string ShortInfo()
+        public override string ShortInfo()
         {
-            // This does not override the base ShortInfo, so calls made through a base reference
-            // show the generic text.
+            // This overrides the base ShortInfo, so calls made through a base reference show this
+            // text as well.
             return $"{Ticks} Segment {SegmentID}/{SegmentName} instantiated on thread: {ThreadID}.";
         }
 
