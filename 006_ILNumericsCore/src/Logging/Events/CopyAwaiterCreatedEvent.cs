@@ -20,10 +20,10 @@ namespace ILNumerics.Core.Logging.Events {
         }
 
         /// <summary>
-        /// This does not override the base ShortInfo, so calls made through a base reference get
-        /// the generic text.
+        /// This overrides the base ShortInfo, so calls made through a base reference get this
+        /// text as well.
         /// </summary>
-        public string ShortInfo()
+        public override string ShortInfo()
         {
             return $"{Ticks} {Type} {AwaiterID} created on thread: {ThreadID}: " +
                    $"From device {FromDeviceId} to {ToDeviceId}.";
