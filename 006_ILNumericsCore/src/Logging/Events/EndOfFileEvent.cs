@@ -17,7 +17,7 @@ namespace ILNumerics.Core.Logging.Events
             return ShortInfo();
         }
 
-        public string ShortInfo()
+        public override string ShortInfo()
         {
             // Writes only the base fields: Ticks and ThreadID.
             return $"{Ticks} End of file.";
