@@ -156,6 +156,12 @@ namespace ILNumerics.Tests.Accelerator
         }
 
         [Fact]
+        public void FeatureCheckFindsAMethodWithSeveralOverloads()
+        {
+            Assert.True(new IsFeatureSupportedByCLRCondition("System.Math", "Abs", BindingFlags.Static | BindingFlags.Public).Evaluate(null));
+        }
+
+        [Fact]
         public void UnsupportedNodeComesBackAsError()
         {
             // the core tree has no node for tan
@@ -180,6 +186,23 @@ namespace ILNumerics.Tests.Accelerator
             File.WriteAllText(file, "{ \"Add\": { \"DEVICETYPE_CPU\": 1 }, \" Add \": { \"DEVICETYPE_CPU\": 2 } }");
             Assert.Throws<ArgumentException>(() => Configuration.InitCosts(file));
             File.Delete(file);
+        }
+    }
+}
+
+namespace ILNumerics.Tests.Accelerator
+{
+    using ILNumerics.Accelerator.Segments;
+
+    public class CodeRunnerTests
+    {
+        /// <summary>Snippet functions are declared as in the examples of the runner's methods: static, without access modifier.</summary>
+        [Fact]
+        public void SnippetFunctionsDeclaredAsInTheExamplesRun()
+        {
+            const string twice = "static int Twice(int x) { return 2 * x; }";
+            Assert.Equal(42, CodeRunner.RunFunctionSnippet(twice, "Twice", new object[] { 21 }));
+            Assert.Equal(42, new CodeRunner().RunSetSizeFunction(twice, "Twice", new object[] { 21 }));
         }
     }
 }

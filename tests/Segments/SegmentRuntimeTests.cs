@@ -122,6 +122,52 @@ namespace ILNumerics.Tests.Segments
             Assert.Contains(run.Events, e => e is SignalingEvent s && s.AwaiterID == a1.ID);
         }
 
+        [Fact]
+        public void ReportTakesTheEventsInTheOrderOfTheirStartWhateverOrderTheyComeIn()
+        {
+            long T(double ms) => (long)((ms + 1) * Profiler.FrequencyMS);
+            var a = CompletedAwaiter.Create();
+            var logger = new Logger();
+            var stream = new MemoryStream();
+            logger.AddListener(new BinaryWriter(stream), enableLogging: false);
+            // generated segments log the arguments before the awaiter's creation, which started earlier
+            logger.Log(new AwaiterScalarArgumentSetEvent(a) { SegmentID = 5, KernelArgumentIndex = 2, TypeName = typeof(float).Name, Value = 2.5f, Ticks = T(2.7) });
+            logger.Log(new SegmentAwaiterCreatedEvent(a, T(2.5)) { SegmentID = 5, Ticks = T(3) });
+            logger.Log(new AwaiterCachedEvent(a) { Ticks = T(8) });
+            logger.Flush();
+
+            var events = Logger.Read(new MemoryStream(stream.ToArray()));
+            foreach (var order in new[] { events, events.Reverse().ToList() })
+            {
+                var run = Assert.Single(new SegmentsBuilder(order).Awaiters[a.ID]);
+                Assert.Equal(0, run.StartMs, 2);
+                Assert.Equal(5.5, run.EndMs, 2);
+            }
+        }
+
+        [Fact]
+        public void EventsLoggedAfterCloseAreNotWrittenToTheClosedListener()
+        {
+            var logger = new Logger();
+            var stream = new MemoryStream();
+            logger.AddListener(new BinaryWriter(stream), enableLogging: false);
+            logger.Close();
+            logger.Log(new AwaiterCachedEvent(CompletedAwaiter.Create()));
+            logger.Flush();
+        }
+
+        [Fact]
+        public void CilIteratorStepsOverTheJumpTargetsOfASwitch()
+        {
+            // ldarg.0; switch (2 targets); ret
+            var il = new byte[] { 0x02, 0x45, 2, 0, 0, 0, 1, 0, 0, 0, 2, 0, 0, 0, 0x2A }
+                .Select((b, i) => new IndexedByte { IL = b, Index = i }).ToArray();
+            var iter = new CILInstructionsIter<int>(il);
+            var found = new List<(System.Reflection.Emit.OpCode, int, object)>();
+            while (iter.MoveNext()) found.Add((iter.Current.OpCode, iter.Current.Location, iter.Current.Operand));
+            Assert.Equal(new[] { (System.Reflection.Emit.OpCodes.Ldarg_0, 0, (object)null), (System.Reflection.Emit.OpCodes.Switch, 1, 2UL), (System.Reflection.Emit.OpCodes.Ret, 14, null) }, found);
+        }
+
         static string[] DeviceManagerNames() => ILNumerics.Core.DeviceManagement.DeviceManager.GetDevices().Select(d => d.Name).ToArray();
 
         [Fact]

@@ -79,7 +79,7 @@ namespace ILNumerics.Accelerator.AST
 
             // In CLR ouput we generate input variables differently: this is done via the aggregated struct.
             // -- this restores the default parameter definition, even if not used. 
-            if (kernel.Parameters?.Count() == 0)
+            if (kernel.Parameters == null || kernel.Parameters.Count() == 0)
             {
                 // Parameters are normally passed in the aggregated struct; the list is rebuilt
                 // here so the signature still has its default parameters.
@@ -131,7 +131,7 @@ namespace ILNumerics.Accelerator.AST
             {
                 // Constants used inside a size definition are left out of the const declarations.
                 if (c.Find<SizeDefinition>() == null)
-                    kernel.Add(new CodeLiteral("const " + c.Type.Name + " " + c.GetVariableName().ToLower() + " = " + decorateLiteralType(c) + ";"));
+                    kernel.Add(new CodeLiteral("const " + c.Type.Name + " " + c.GetVariableName().ToLower() + " = " + decorateLiteralType(c, clr: true) + ";"));
             }
             var prominentVectorElementType = findProminentVectorElementType(context);
             // With no common vector width across all global arrays, vectorization is turned off
