@@ -37,7 +37,7 @@ namespace ILNumerics.Accelerator.AST
         /// </summary>
         public override unsafe string ToString()
         {
-            string var = "v" + BaseNodeID;
+            string prefix = "v" + BaseNodeID;
             switch (Kind)
             {
                 case ParameterPropertyKinds.Dims:
@@ -46,10 +46,10 @@ namespace ILNumerics.Accelerator.AST
                     var bsds = Kernel?.Context?.BSDs;
                     if (bsds != null && bsds[Parameter + 1] != null)
                         return bsds[Parameter + 1][2].ToString();
-                    return "bsd" + var + "[2]";
+                    return "bsd" + prefix + "[2]";
                 default:
                     uint dim = RedDimensionIndex == -2 ? Kernel.UnrollDim.Index : Kernel.VectorDim.Index;
-                    return var + STR + dim;
+                    return prefix + STR + dim;
             }
         }
 
