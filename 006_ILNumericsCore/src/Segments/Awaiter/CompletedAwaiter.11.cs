@@ -126,14 +126,14 @@ namespace ILNumerics.Core.Segments.Awaiter
             a.SetKernelArguments(In2.GetIStorage(), null, false);
 
             // create storage for output
-            StorageLayer.Storage<Out0T> outStolage = null;
+            StorageLayer.Storage<Out0T> outStorage = null;
             // The output storage is created during setup, so its RetArray can be returned right
             // away. Assign2 fills its values only when the deferred work completes.
-            outStolage = outStolage.CreateSegmentInternal();
-            var outArr0T = outStolage.GetRetArray();
+            outStorage = outStorage.CreateSegmentInternal();
+            var outArr0T = outStorage.GetRetArray();
             // Outputs are registered after all inputs, with true marking them as outputs. The
             // completed action reads them back by index in this order.
-            a.SetKernelArguments(outStolage, null, true);
+            a.SetKernelArguments(outStorage, null, true);
             a.SetKernelArguments(Out1?.GetIStorage(), null, true);
             a.SetKernelArguments(Out2?.GetIStorage(), null, true);
 
@@ -233,12 +233,12 @@ namespace ILNumerics.Core.Segments.Awaiter
             a.SetKernelArguments(In3.GetIStorage(), null, false);
 
             // create storage for output
-            StorageLayer.Storage<Out0T> outStolage = null;
+            StorageLayer.Storage<Out0T> outStorage = null;
             // Created before the work runs, so the returned array is available at once and filled
             // in on completion.
-            outStolage = outStolage.CreateSegmentInternal();
-            var outArr0T = outStolage.GetRetArray();
-            a.SetKernelArguments(outStolage, null, true);
+            outStorage = outStorage.CreateSegmentInternal();
+            var outArr0T = outStorage.GetRetArray();
+            a.SetKernelArguments(outStorage, null, true);
 
             (In0 as IVolatile)?.Dispose();
             (In1 as IVolatile)?.Dispose();
