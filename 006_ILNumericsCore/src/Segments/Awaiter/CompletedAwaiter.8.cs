@@ -24,7 +24,7 @@ namespace ILNumerics.Core.Segments.Awaiter {
     /// 
     /// The functions wrapped around this construct are known to the system and its type specifics. 
     /// 
-    /// This class implements the state machine for System.Runtime.CompilerServices.AsyncmethodBuilder. It is therefore
+    /// This class implements the state machine for System.Runtime.CompilerServices.AsyncTaskMethodBuilder. It is therefore
     /// necessary to directly re-use a successfully created object without further modification. 
     /// Re-using this object in other, unrelated contexts may cause false operation of the library.
     /// </summary>
