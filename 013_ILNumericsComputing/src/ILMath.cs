@@ -74,10 +74,10 @@ namespace ILNumerics
         }
 
         /// <summary>Memory for n elements of T on the host, which stays put until <see cref="free{T}"/>.</summary>
-        public static MemoryHandle New<T>(long n, uint device = 0, bool clear = false) => DeviceManager.GetDevice(device).New<T>((ulong)n, clear);
+        public static MemoryHandle New<T>(long n, uint device = DeviceManager.PinnedDeviceID, bool clear = false) => DeviceManager.GetDevice(device).New<T>((ulong)n, clear);
 
         /// <summary>Gives back memory from <see cref="New{T}"/>.</summary>
-        public static void free<T>(MemoryHandle handle, uint device = 0, bool clear = false) => handle?.Dispose();
+        public static void free<T>(MemoryHandle handle, uint device = DeviceManager.PinnedDeviceID, bool clear = false) => handle?.Dispose();
 
         /// <summary><paramref name="A"/>, or if it is null, what <paramref name="create"/> gives.</summary>
         public static RetArray<double> checknull(InArray<double> A, Func<RetArray<double>> create) => isnull(A) ? create() : A.C;
