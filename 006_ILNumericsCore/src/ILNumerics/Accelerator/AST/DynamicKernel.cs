@@ -515,14 +515,11 @@ namespace ILNumerics.Accelerator.AST {
             m_specializeFlags = ctx.SpecializeFlags.Value;
             // prepare kernel context flags
             Flags &= KernelFlags.CLRSIMDDisabled;
-            // Saturation behavior is recorded whether or not the SIMD disabled bit is set.
-            {
-                // save integer saturation behavior reported by the execution context
-                if (ctx.ArrayStyle == ArrayStyles.ILNumericsV4) {
-                    Flags |= KernelFlags.SaturateIntegerBinaryOpsEnabled;
-                } else {
-                    Flags |= KernelFlags.SaturateIntegerBinaryOpsDisabled;
-                }
+            // save integer saturation behavior reported by the execution context, whether or not the SIMD disabled bit is set
+            if (ctx.ArrayStyle == ArrayStyles.ILNumericsV4) {
+                Flags |= KernelFlags.SaturateIntegerBinaryOpsEnabled;
+            } else {
+                Flags |= KernelFlags.SaturateIntegerBinaryOpsDisabled;
             }
             Context = ctx;
         }
