@@ -333,10 +333,10 @@ namespace ILNumerics.Toolboxes
                     {
                         double h = stepsize;
                         // Reset for every pair so that no state from another entry carries over.
-                        double rgnhxj = 1e-4;
+                        double hessianErr = 1e-4;
                         // The step is chosen per column variable j from the function value at x.
                         h = StepsizeComputation(func, fx_, j, x); // stepsize depends
-                        G[i, j] = Hessian(func, x, h, i, j, ref rgnhxj, ref h);
+                        G[i, j] = Hessian(func, x, h, i, j, ref hessianErr, ref h);
                     } // all mixed partial for pair (j, i)
                 } // all columns
                 // prepare output by symmetrizing G:
