@@ -72,7 +72,7 @@ namespace ILNumerics
         /// This is int.MinValue, used as the "not yet resolved" marker for m_id. The IDs reserved
         /// for special segments are the negative values -1 to -4.
         /// </summary>
-        public const int NoSegmentID = -2147483648;
+        public const int NoSegmentID = int.MinValue;
 
 
 
