@@ -12,6 +12,6 @@ namespace ILNumerics.Accelerator.LateBound { }
 namespace ILNumerics.Accelerator.Providers { }
 namespace ILNumerics.Accelerator.Utils { }
 namespace ILNumerics.Accelerator.Messages {
-    // CSharpSegmenter.2.cs imports this class with 'using static' and uses none of its members.
+    // CSharpSegmenter.Parse.cs imports this class with 'using static' and uses none of its members.
     internal static class ACClientCommonStrings { }
 }

@@ -39,7 +39,7 @@ namespace ILNumerics.Core.Misc
         #endregion
 
         #region any ordered type
-        // The float sorts (QuickSort.5.cs) without their NaN pass: lo and hi are element offsets, hi
+        // The float sorts (QuickSort.Single.cs) without their NaN pass: lo and hi are element offsets, hi
         // included, inc the distance between neighbours; the chunks still to be sorted wait in the
         // thread's QuickSortThreadingContext.
 
