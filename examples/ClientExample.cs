@@ -5,7 +5,7 @@ using S = ILNumerics.Accelerator.Segmenter.AST;
 
 namespace Examples
 {
-    // 002 Accelerator client: sends the segment C = A + 2 * sin(B) to the segment creation service and
+    // Accelerator client: sends the segment C = A + 2 * sin(B) to the segment creation service and
     // prints the generated segment. The service is the stand-in of stubs/SegmentService: give its address,
     // or the example starts it on a free port of 127.0.0.1.
     static class ClientExample

@@ -5,7 +5,7 @@ using static ILNumerics.Globals;
 
 namespace Examples
 {
-    // 006 Core and 013 Computing: arrays, element-wise operators and reductions through the kernels,
+    // Core and Computing: arrays, element-wise operators and reductions through the kernels,
     // indexing, and a linear system solved by ILMath.
     static class CoreExample
     {

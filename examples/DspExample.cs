@@ -5,7 +5,7 @@ using MathWorks.MATLAB.NET.Utility;
 
 namespace Examples
 {
-    // 001 DSPMatlab: filters a signal with each of the five DSP functions. The MATLAB Runtime is a
+    // DSPMatlab: filters a signal with each of the five DSP functions. The MATLAB Runtime is a
     // stand-in here (stubs/MathWorks): it shows each call that reaches it and runs no M-code.
     static class DspExample
     {

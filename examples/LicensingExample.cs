@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 namespace Examples
 {
-    // 007 RenbeRix: validates the licence of a licensed class, as every segment does on creation.
+    // RenbeRix: validates the licence of a licensed class, as every segment does on creation.
     // Without an installed licence the check refuses.
     static class LicensingExample
     {

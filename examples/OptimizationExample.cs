@@ -4,7 +4,7 @@ using ILNumerics.Toolboxes;
 
 namespace Examples
 {
-    // 011 Toolboxes: minimizes the Rosenbrock function with fmin. The toolbox checks its licence first;
+    // Toolboxes: minimizes the Rosenbrock function with fmin. The toolbox checks its licence first;
     // without an installed licence it refuses.
     static class OptimizationExample
     {

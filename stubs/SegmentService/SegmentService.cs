@@ -1,4 +1,4 @@
-// Stand-in for the segment creation service that the accelerator client (002 SegmenterClient) posts
+// Stand-in for the segment creation service that the accelerator client (SegmenterClient) posts
 // segments to; its real host is a server that can't be had here. It serves HTTP on 127.0.0.1 (the port
 // given on the command line, or a free one), reads each request body as the client sends it (the XML of a
 // SegmentWriterInput), hands it to 003's SegmentWriterService and answers with the result's XML.
