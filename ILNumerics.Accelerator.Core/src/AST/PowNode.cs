@@ -30,11 +30,17 @@ namespace ILNumerics.Accelerator.AST {
         }
 
         /// <summary>
-        /// Operator character as used for scalar mono kernels
-        /// Must be overriden by binary operators which support scalar operation (e.g. +, -, *)
+        /// Partial fragment of a scalar expression: the cast and the start of the Math.Pow call
+        /// </summary>
+        public override string BeginWriteScalar() {
+            return "(" + Type.Name + ")Math.Pow(";
+        }
+
+        /// <summary>
+        /// Partial fragment of a scalar expression: the separator of the Math.Pow arguments
         /// </summary>
         public override string WriteScalar() {
-            return " + ";
+            return ", ";
         }
 
         /// <summary>
