@@ -26,8 +26,8 @@ namespace ILNumerics.Accelerator.Segmenter.Transformers {
         /// <param name="node">the expression</param>
         /// <param name="Context">the transformer context</param>
         /// <returns>instance of ReleaseBeforeAssignmentTransformer</returns>
-        /// <remarks>an instance is always created. It records the type of the left side
-        /// and whether the right side is not an array.
+        /// <remarks>null when the left side is no array variable. Otherwise the instance records
+        /// the type of the left side and whether the right side is not an array.
         /// </remarks>
         public static ReleaseBeforeAssignmentTransformer TryApplies(AssignmentExpressionSyntax node, ITransformer Context) {
             //  left expression is an Array var or env param            
@@ -36,8 +36,8 @@ namespace ILNumerics.Accelerator.Segmenter.Transformers {
             //  or is right expression is not an Array
             bool isArrayR = !isArrayVariableOrType(node.Right, Context, out ITypeSymbol itemTypeRight, out TypeInfo rightArrType, 
                 typeof(BaseArray).FullName);
-            // An instance is returned even when neither check matched; the type info for the left
-            // side is then whatever the failed check left in it.
+            // Process needs the element type of the left array, so only array variables qualify.
+            if (!isArrayL) return null;
             return new ReleaseBeforeAssignmentTransformer(node, Context, leftArrType, itemTypeLeft, isArrayR);
         }
 
