@@ -45,7 +45,7 @@ namespace ILNumerics.Accelerator.AST
                     // When both settings use the same dimension, the offset is unroll *
                     // vectorFactor + lane, scaled by one stride. For example, unroll 1, factor 4
                     // and lane 2 give offset 6.
-                    valueFormat = Value + " + ({{0}} * {1} + {0}) * " + strideValue;
+                    valueFormat = Value + " + ({{0}} * " + Kernel.VectorDim.Factor + " + {0}) * " + strideValue;
                 }
             }
             else if (Kernel.Unrolling)
