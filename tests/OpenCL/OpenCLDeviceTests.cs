@@ -222,6 +222,10 @@ namespace ILNumerics.Tests.OpenCL
             Assert.True(SpinWait.SpinUntil(() => dst.State == null, 10000));
             Buffer.ReleaseState(cpu.CommandQueue.EnqueueReadBuffer(dst, result));
             Assert.Equal(new double[] { 4, 5, 6 }, result);
+
+            Buffer.ReleaseState(cpu.CommandQueue.EnqueueFillBuffer(dst, 7.0, 0, (IntPtr)24));
+            Buffer.ReleaseState(cpu.CommandQueue.EnqueueReadBuffer(dst, result));
+            Assert.Equal(new double[] { 7, 7, 7 }, result);
             src.Release(); dst.Release();
         }
     }

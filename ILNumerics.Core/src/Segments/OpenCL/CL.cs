@@ -181,7 +181,7 @@ namespace ILNumerics.Core.Segments.OpenCL {
         internal static extern unsafe int clEnqueueCopyBuffer(IntPtr queue, IntPtr srcBuffer, IntPtr dstBuffer, IntPtr srcOffset, IntPtr dstOffset, IntPtr size, uint numEventsInWaitList, IntPtr* eventWaitList, IntPtr* evnt);
 
         [DllImport(Library)]
-        internal static extern int clEnqueueFillBuffer(IntPtr queue, IntPtr buffer, IntPtr pattern, IntPtr patternSize, IntPtr offset, IntPtr size, uint numEventsInWaitList, ref IntPtr eventWaitList, ref IntPtr evnt);
+        internal static extern int clEnqueueFillBuffer(IntPtr queue, IntPtr buffer, IntPtr pattern, IntPtr patternSize, IntPtr offset, IntPtr size, uint numEventsInWaitList, IntPtr eventWaitList, ref IntPtr evnt);
 
         [DllImport(Library)]
         internal static extern int clEnqueueBarrierWithWaitList(IntPtr queue, uint numEventsInWaitList, ref IntPtr eventWaitList, ref IntPtr evnt);

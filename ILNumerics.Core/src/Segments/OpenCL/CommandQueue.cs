@@ -154,8 +154,6 @@ namespace ILNumerics.Core.Segments.OpenCL {
             IntPtr _event = default;
             int result = 0;
             try {
-                // The number of events in the wait list is zero, so the same _event variable
-                // serves as an ignored wait list and as the output event.
                 result = CL.clEnqueueFillBuffer(m_id,
                     storageBuffer.ID, 
                     handle.AddrOfPinnedObject(),        // [IN] a POINTER (to pattern)
@@ -163,7 +161,7 @@ namespace ILNumerics.Core.Segments.OpenCL {
                     new IntPtr(start),          // [IN] start of area to work in
                     sizeBytes,                  // [IN] size of area / work
                     0,                          // [IN] ? number of events in wait list
-                    ref _event,                 // [IN] ? wait list
+                    IntPtr.Zero,                // [IN] ? wait list
                     ref _event);                // [OUT] result code
             } finally {
                 if(handle.IsAllocated) {
