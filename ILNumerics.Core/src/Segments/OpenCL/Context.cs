@@ -231,9 +231,9 @@ namespace ILNumerics.Core.Segments.OpenCL {
                     d.Context = this;
                 }
             } finally {
-                // The pin is released at the end of construction, so the user_data address given
-                // to the native side is no longer pinned afterwards.
-                if(m_userDataHandle.IsAllocated) {
+                // The native side hands the user_data address to every later notification, so the
+                // pin is released here only when no context was created, and else on Dispose.
+                if(m_userDataHandle.IsAllocated && m_id == IntPtr.Zero) {
                     m_userDataHandle.Free();
                 }
             }
@@ -428,6 +428,13 @@ namespace ILNumerics.Core.Segments.OpenCL {
         [SecuritySafeCritical]
         protected override int Release(IntPtr ptr) {
             return CL.clReleaseContext(ptr);
+        }
+
+        protected override void Dispose(bool disposing) {
+            base.Dispose(disposing);
+            if(m_userDataHandle.IsAllocated) {
+                m_userDataHandle.Free();
+            }
         }
 
         [SecuritySafeCritical]
