@@ -118,11 +118,12 @@ namespace ILNumerics.IO.HDF5 {
                     return;
                 }
                 // if the attribute does not exist yet of it's dimension does not match with existing .. 
-                ILSize dims = Size;
+                // Reading Size opens the attribute, so it is read only for an existing attribute.
+                ILSize dims = new H5AttributeCollection(File, Path).ContainsKey(Name) ? Size : null;
                 // A shape change cannot be written in place, because an HDF5 attribute's dataspace
                 // is fixed at creation; the entry is removed and re-added with the new data
-                // instead. Reading Size also opens the attribute, so it must already exist here.
-                if (!A.S.IsSameShape(dims)) {
+                // instead. A missing attribute is added the same way.
+                if (dims == null || !A.S.IsSameShape(dims)) {
                     H5AttributeCollection cA = new H5AttributeCollection(File, Path);
                     cA.Remove(Name);
                     cA.Add(Name, A);
