@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Security;
+using System.Text;
 using System.Runtime.InteropServices;
 using ILNumerics.IO.HDF5.Exceptions;
 
@@ -196,7 +197,7 @@ namespace ILNumerics.IO.HDF5.Layer_I
         /// </param>
         /// <param name="op_data">User data pointer</param>
         /// <returns></returns>
-        public delegate int iterate_t(int obj, string name, ref info_t info, object op_data);
+        public delegate int iterate_t(int obj, string name, ref info_t info, nint op_data);
         #endregion iterate_t
 
         /// <summary>
@@ -402,7 +403,7 @@ namespace ILNumerics.IO.HDF5.Layer_I
         /// </returns>
         [DllImport("hdf5dll", CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity, SecuritySafeCritical]
         public static extern long H5Oget_comment(int obj_id,
-            [Out] string comment, ulong bufsize);
+            StringBuilder comment, ulong bufsize);
 
         /// <summary>
         /// Reads the comment of an object. 
@@ -416,7 +417,7 @@ namespace ILNumerics.IO.HDF5.Layer_I
         /// <returns>herr_t</returns>
         [DllImport("hdf5dll", CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity, SecuritySafeCritical]
         public static extern long H5Oget_comment_by_name(int loc_id, string name, 
-            [Out] string comment, ulong bufsize, int lapl_id);
+            StringBuilder comment, ulong bufsize, int lapl_id);
 
         #region H5O Visit
         /// <summary>
@@ -460,7 +461,7 @@ namespace ILNumerics.IO.HDF5.Layer_I
         [DllImport("hdf5dll", CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity, SecuritySafeCritical]
         public static extern int H5Ovisit_by_name(
             int loc_id, string obj_name, H5.index_t idx_type, 
-            H5.iter_order_t order,  iterate_t op,  object op_data, int lapl_id);
+            H5.iter_order_t order,  iterate_t op,  nint op_data, int lapl_id);
         #endregion H5O Visit
 
         /// <summary>
