@@ -209,7 +209,7 @@ namespace ILNumerics.IO.HDF5
 				if (dataset_id >= 0)
 					H5D.H5Dclose(dataset_id);
 				if (plist_id >= 0)
-					H5S.H5Sclose(plist_id);
+					H5P.H5Pclose(plist_id);
 			}
 		}
         
@@ -268,7 +268,9 @@ namespace ILNumerics.IO.HDF5
                         pinnedData = GCHandle.Alloc(data, GCHandleType.Pinned);
 
                         // read data
-                        H5D.H5Dread(dataset_id, nativeType, 0, 0, 0, pinnedData.AddrOfPinnedObject());
+                        int status = H5D.H5Dread(dataset_id, nativeType, 0, 0, 0, pinnedData.AddrOfPinnedObject());
+                        if (status < 0) throw new IO.HDF5.Exceptions.H5DreadException(
+                            string.Format("Error reading data from the dataset '{0}'.", Path), status);
                         // Handles freed early are no longer allocated, so the check in finally
                         // does not free them a second time.
                         pinnedData.Free();
@@ -306,7 +308,9 @@ namespace ILNumerics.IO.HDF5
                                 pinnedData = GCHandle.Alloc(data, GCHandleType.Pinned);
 
                                 // read the hyperslab selection from file into memory
-                                H5D.H5Dread(dataset_id, nativeType, memspace, filespace, 0, pinnedData.AddrOfPinnedObject());
+                                int status = H5D.H5Dread(dataset_id, nativeType, memspace, filespace, 0, pinnedData.AddrOfPinnedObject());
+                                if (status < 0) throw new IO.HDF5.Exceptions.H5DreadException(
+                                    string.Format("Error reading data from the dataset '{0}'.", Path), status);
                                 pinnedData.Free();
                                 // The returned array owns the pooled buffer, which is unpinned
                                 // right before.
@@ -327,6 +331,8 @@ namespace ILNumerics.IO.HDF5
 						H5S.H5Sclose(filespace);
 					if (memspace >= 0)
 						H5S.H5Sclose(memspace);
+					if (H5T_type >= 0)
+						H5T.H5Tclose(H5T_type);
 					if (dataset_id >= 0)
 						H5D.H5Dclose(dataset_id);
 				}
@@ -478,6 +484,9 @@ namespace ILNumerics.IO.HDF5
                             // written into the selected hyperslab in storage order.
                             status = H5D.H5Dwrite(dataset_id, memtype, memspace, filespace, 0, pinnedData.AddrOfPinnedObject());
                             pinnedData.Free();
+                            if (status < 0)
+                                throw new IO.HDF5.Exceptions.H5DwriteException(
+							        "Error writing data to the dataset!", status);
                         } else {
                             // Unlike Get, writing has no fallback through a full read, so an
                             // irregular range is refused.
