@@ -101,6 +101,17 @@ namespace ILNumerics.Accelerator.Segmenter
             return base.Visit(node);
         }
 
+        public override SyntaxNode VisitInvocationExpression(InvocationExpressionSyntax node)
+        {
+            var visited = base.VisitInvocationExpression(node);
+            // An output segment that was widened to a following Dispose() call replaces the whole call.
+            if (node.Expression is MemberAccessExpressionSyntax ma && Context.Segments.TryGetValue(ma.Expression, out var segment)
+                && segment.SyntaxTreeRoot is InvocationExpressionSyntax widened && widened.Expression is MemberAccessExpressionSyntax wma
+                && wma.Name.ToString() == nameof(IDisposable.Dispose))
+                return segment.SyntaxOptimized ?? segment.SyntaxTreeRoot;
+            return visited;
+        }
+
         #endregion CodeAnlysis
 
         #region Private Methods
