@@ -77,7 +77,8 @@ namespace ILNumerics.IO.HDF5
         /// Get the current maximum shape (size) this dataset 
         /// 
         /// The maximum size may be set to UInt64.MaxValue. 
-        /// In this case, the dataset may grow without a limit. ILInt comes with a 
+        /// In this case, the dataset may grow without a limit, and MaxSize reports 
+        /// that dimension as int.MaxValue. ILInt comes with a 
         /// pre-configured maximum size for each array, which equals Int64.MaxValue. 
         /// This allows to create ILArrays in "unlimited" size while maintaining
         /// backwards compatibility to .NET int.
@@ -684,7 +685,7 @@ namespace ILNumerics.IO.HDF5
                     // The order is reversed, so a stored extent of {4,3} is reported as a 3 x 4
                     // array.
                     idims[i] = (int)dims[rank - 1 - i];  // flip dimensions for use with MATLAB file format
-					maxDimints[i] = (int)maxDimulongs[rank - 1 - i]; // flip dimensions for use with MATLAB file format
+					maxDimints[i] = (int)Math.Min(maxDimulongs[rank - 1 - i], (ulong)int.MaxValue); // flip dimensions for use with MATLAB file format
 				}
 
             	// return the result
