@@ -48,18 +48,18 @@ namespace ILNumerics.Toolboxes {
                     Array<double> d_old = m;
                     while (dt >= deltaT) {
                         if (m[idx] < 0) {
-                            xc_old[idx] = lowerBound;
+                            xc_old[idx] = lowerBound[idx];
                         } else if (m[idx] > 0) {
-                            xc_old[idx] = upperBound;
+                            xc_old[idx] = upperBound[idx];
                         }
-                        xc_old[m < 0] = lowerBound;
+                        xc_old[m < 0] = lowerBound[m < 0];
                         d_old[idx] = xc_old[idx] - xk[idx];
                         xc = xc + deltaT * d;
                         fp = fp + deltaT * fpp + gradk[idx] * gradk[idx] + thetak * gradk[idx] * d_old[idx]
-                            - (gradk[idx] * ILMath.multiply(Wk[idx, full].T, Mk, xc));
-                        fpp = fpp - (thetak * gradk[idx] * gradk[idx]) - (2.0 * gradk[idx] * ILMath.multiply(Wk[idx, full].T, Mk, d)) - (gradk[idx] * gradk[idx] * ILMath.multiply(Wk[idx, full].T, Mk, Wk[idx, full]));
-                        d = d + gradk[idx] * Wk[idx, full];
-                        m = 0.0;
+                            - (gradk[idx] * ILMath.multiply(Wk[idx, full], Mk, xc));
+                        fpp = fpp - (thetak * gradk[idx] * gradk[idx]) - (2.0 * gradk[idx] * ILMath.multiply(Wk[idx, full], Mk, d)) - (gradk[idx] * gradk[idx] * ILMath.multiply(Wk[idx, full], Mk, Wk[idx, full].T));
+                        d = d + gradk[idx] * Wk[idx, full].T;
+                        m[idx] = 0.0;
                         dt = (double)(-fp / fpp);
                         dt_old = t;
                         t = (double)ILMath.min(vk[F], idx, -1, true);
